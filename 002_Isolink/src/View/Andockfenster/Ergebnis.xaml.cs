@@ -1,0 +1,13 @@
+/*
+ * Result tool window; it only loads its XAML, which is empty.
+ */
+namespace Isolink.View.Andockfenster
+{
+    public partial class Ergebnis
+    {
+        public Ergebnis()
+        {
+            InitializeComponent();
+        }
+    }
+}

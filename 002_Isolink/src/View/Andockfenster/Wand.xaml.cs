@@ -1,0 +1,13 @@
+/*
+ * Wall tool window; it only loads its XAML, which is empty.
+ */
+namespace Isolink.View.Andockfenster
+{
+    public partial class Wand
+    {
+        public Wand()
+        {
+            InitializeComponent();
+        }
+    }
+}
