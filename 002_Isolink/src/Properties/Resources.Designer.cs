@@ -59,6 +59,15 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Ablaufdatum.
+        /// </summary>
+        public static string Ablaufdatum {
+            get {
+                return ResourceManager.GetString("Ablaufdatum", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Abstand der Auflager.
         /// </summary>
         public static string AbstandAuflager {
@@ -572,6 +581,15 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Das Betriebssystem wird nicht unterstützt!.
+        /// </summary>
+        public static string Betriebssystem {
+            get {
+                return ResourceManager.GetString("Betriebssystem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Bezeichnung.
         /// </summary>
         public static string Bezeichnung {
@@ -766,6 +784,15 @@ namespace Isolink.Properties {
         public static string Datum {
             get {
                 return ResourceManager.GetString("Datum", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Das Ablaufdatum des Programms ist überschritten..
+        /// </summary>
+        public static string DatumAbgelaufen {
+            get {
+                return ResourceManager.GetString("DatumAbgelaufen", resourceCulture);
             }
         }
         
@@ -2259,6 +2286,15 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Information.
+        /// </summary>
+        public static string Information {
+            get {
+                return ResourceManager.GetString("Information", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Interne Demo-Version.
         /// </summary>
         public static string InterneDemoversion {
@@ -2363,6 +2399,15 @@ namespace Isolink.Properties {
         public static string Kontakt {
             get {
                 return ResourceManager.GetString("Kontakt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to _Kopie.
+        /// </summary>
+        public static string Kopie {
+            get {
+                return ResourceManager.GetString("Kopie", resourceCulture);
             }
         }
         
@@ -3508,6 +3553,60 @@ namespace Isolink.Properties {
         public static string Projekt {
             get {
                 return ResourceManager.GetString("Projekt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Das Projekt konnte nicht gelesen werden..
+        /// </summary>
+        public static string Projekt_Lade_Ausnahme {
+            get {
+                return ResourceManager.GetString("Projekt_Lade_Ausnahme", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fehler beim Laden des Projekts..
+        /// </summary>
+        public static string Projekt_Lade_Fehler {
+            get {
+                return ResourceManager.GetString("Projekt_Lade_Fehler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Das Projekt konnte nicht in XML geschrieben werden..
+        /// </summary>
+        public static string Projekt_Speichere_Ausnahme {
+            get {
+                return ResourceManager.GetString("Projekt_Speichere_Ausnahme", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fehler beim Speichern des Projekts..
+        /// </summary>
+        public static string Projekt_Speichere_Fehler {
+            get {
+                return ResourceManager.GetString("Projekt_Speichere_Fehler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unbekanntes XML-Attribut '.
+        /// </summary>
+        public static string Projekt_XMLAttributFehler {
+            get {
+                return ResourceManager.GetString("Projekt_XMLAttributFehler", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unbekannter XML-Knoten: .
+        /// </summary>
+        public static string Projekt_XMLKnotenFehler {
+            get {
+                return ResourceManager.GetString("Projekt_XMLKnotenFehler", resourceCulture);
             }
         }
         
