@@ -9,7 +9,7 @@ using Cadida.CAD.EngineDWG.Elemente.Eigenschaften;
 using static Cadida.CAD.EngineDWG.Elemente.Eigenschaften.LinienStärke;
 using Cadida.CAD.EngineDWG.Layerly;
 using Ixlavio.Common.Geometrie;
-using static System.Double;
+// using static System.Double entfällt: seit .NET 7 hat Double wie Math Abs, Min, Sin, Cos (mehrdeutige Aufrufe).
 using static System.Math;
 using static System.String;
 using ICadidaCad = TA2_Calculation.contracts.ICadidaCad;
@@ -292,6 +292,7 @@ namespace TA2_Calculation
                     }
                     var pktAnker = v.Tah.Positionen.First(pkt => pkt.ObjektID == objId);
                     v.AnkerRaster.TahPositionen.Remove(new PunktS(pktAnker.X, pktAnker.Y, 0));
+                    AktPosition.IstGeaendert = true;
                     return;
                 }
                 if (v.Tad.Positionen.Any(pkt => pkt.ObjektID == objId))
@@ -303,6 +304,7 @@ namespace TA2_Calculation
                     }
                     var pktAnker = v.Tad.Positionen.First(pkt => pkt.ObjektID == objId);
                     v.AnkerRaster.TadPositionen.Remove(new PunktS(pktAnker.X, pktAnker.Y, 0));
+                    AktPosition.IstGeaendert = true;
                     return;
                 }
             }

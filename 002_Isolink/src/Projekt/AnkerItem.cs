@@ -77,7 +77,7 @@ namespace Isolink.Projekt
 					PunktS vPunktS = anker.TahPositionen[i];
 					// The PunktS is copied into a CAD Punkt so that PunktItem, which reads only
 					// that type, can store its coordinates.
-					Sollavex.CAD.EngineDWG.Elemente.Punkt nPunkt = new Sollavex.CAD.EngineDWG.Elemente.Punkt(vPunktS.X, vPunktS.Y, vPunktS.Z);
+					Cadida.CAD.EngineDWG.Elemente.Punkt nPunkt = new Cadida.CAD.EngineDWG.Elemente.Punkt(vPunktS.X, vPunktS.Y, vPunktS.Z);
 					nPunktItem.ReadFrom(nPunkt);
 					TahPositionenListe.Add(nPunktItem);
 				}
@@ -85,7 +85,7 @@ namespace Isolink.Projekt
 				{
 					PunktItem nPunktItem = new PunktItem();
 					PunktS vPunktS = anker.TadPositionen[i];
-					Sollavex.CAD.EngineDWG.Elemente.Punkt nPunkt = new Sollavex.CAD.EngineDWG.Elemente.Punkt(vPunktS.X, vPunktS.Y, vPunktS.Z);
+					Cadida.CAD.EngineDWG.Elemente.Punkt nPunkt = new Cadida.CAD.EngineDWG.Elemente.Punkt(vPunktS.X, vPunktS.Y, vPunktS.Z);
 					nPunktItem.ReadFrom(nPunkt);
 					TadPositionenListe.Add(nPunktItem);
 				}
@@ -93,7 +93,7 @@ namespace Isolink.Projekt
 				{
 					PunktItem nPunktItem = new PunktItem();
 					PunktS vPunktS = anker.TahPositionenKonstruktiv[i];
-					Sollavex.CAD.EngineDWG.Elemente.Punkt nPunkt = new Sollavex.CAD.EngineDWG.Elemente.Punkt(vPunktS.X, vPunktS.Y, vPunktS.Z);
+					Cadida.CAD.EngineDWG.Elemente.Punkt nPunkt = new Cadida.CAD.EngineDWG.Elemente.Punkt(vPunktS.X, vPunktS.Y, vPunktS.Z);
 					nPunktItem.ReadFrom(nPunkt);
 					TahPositionenKonstruktivListe.Add(nPunktItem);
 				}
@@ -150,21 +150,21 @@ namespace Isolink.Projekt
 						{
 							// Each saved point goes back through a CAD Punkt and is then copied
 							// into a new PunktS, which reverses the conversion in ReadFrom.
-							Sollavex.CAD.EngineDWG.Elemente.Punkt nPunkt = new Sollavex.CAD.EngineDWG.Elemente.Punkt();
+							Cadida.CAD.EngineDWG.Elemente.Punkt nPunkt = new Cadida.CAD.EngineDWG.Elemente.Punkt();
 							TahPositionenListe[i].WriteInto(ref nPunkt);
 							PunktS vPunktS = new PunktS(nPunkt.X, nPunkt.Y, nPunkt.Z);
 							anker.TahPositionen.Add(vPunktS);
 						}
 						for (int i = 0; i < TadPositionenListe.Count; i++)
 						{
-							Sollavex.CAD.EngineDWG.Elemente.Punkt nPunkt = new Sollavex.CAD.EngineDWG.Elemente.Punkt();
+							Cadida.CAD.EngineDWG.Elemente.Punkt nPunkt = new Cadida.CAD.EngineDWG.Elemente.Punkt();
 							TadPositionenListe[i].WriteInto(ref nPunkt);
 							PunktS vPunktS = new PunktS(nPunkt.X, nPunkt.Y, nPunkt.Z);
 							anker.TadPositionen.Add(vPunktS);
 						}
 						for (int i = 0; i < TahPositionenKonstruktivListe.Count; i++)
 						{
-							Sollavex.CAD.EngineDWG.Elemente.Punkt nPunkt = new Sollavex.CAD.EngineDWG.Elemente.Punkt();
+							Cadida.CAD.EngineDWG.Elemente.Punkt nPunkt = new Cadida.CAD.EngineDWG.Elemente.Punkt();
 							TahPositionenKonstruktivListe[i].WriteInto(ref nPunkt);
 							PunktS vPunktS = new PunktS(nPunkt.X, nPunkt.Y, nPunkt.Z);
 							anker.TahPositionenKonstruktiv.Add(vPunktS);

@@ -145,7 +145,7 @@ namespace Isolink.Projekt
             //Umrissliste   ggf. wichtig für Vorsatzschichten, die von der Wand abweichende Höhe haben
             for (var i = 0; i < UmrissListe.Count; i++)
             {
-                var uP = new Sollavex.CAD.EngineDWG.Elemente.Punkt();
+                var uP = new Cadida.CAD.EngineDWG.Elemente.Punkt();
                 UmrissListe[i].WriteInto(ref uP);
                 vorsatzschich.Umrisspunkte.PunktenList.Add(uP);
             }

@@ -20,7 +20,7 @@ namespace Isolink.Projekt
 		/// Fills with data from obj
 		/// </summary>
 		/// <param name="punkt"></param>
-		public void ReadFrom(Sollavex.CAD.EngineDWG.Elemente.Punkt punkt)
+		public void ReadFrom(Cadida.CAD.EngineDWG.Elemente.Punkt punkt)
 		{
 			foreach (string x in EigenschaftenKeysArray )
 			{
@@ -36,7 +36,7 @@ namespace Isolink.Projekt
 		/// Writes content to obj
 		/// </summary>
 		/// <param name="punkt"></param>
-		public void WriteInto(ref Sollavex.CAD.EngineDWG.Elemente.Punkt punkt)
+		public void WriteInto(ref Cadida.CAD.EngineDWG.Elemente.Punkt punkt)
 		{
 			foreach (string x in EigenschaftenKeysArray)
 			{

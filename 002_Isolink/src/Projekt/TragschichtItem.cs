@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using TA2_Calculation;
 using Sollavex;
-using Sollavex.CAD.EngineDWG.Elemente;
+using Cadida.CAD.EngineDWG.Elemente;
 
 namespace Isolink.Projekt
 {

@@ -387,5 +387,14 @@ namespace Isolink.Properties {
                 this["AutoSpeichern"] = value;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("file:///C:/ProgramData/Isolink/Aktualisierung/")]
+        public System.String AktualisierungsQuelle {
+            get {
+                return ((System.String)(this["AktualisierungsQuelle"]));
+            }
+        }
     }
 }

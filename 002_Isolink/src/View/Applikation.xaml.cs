@@ -51,7 +51,7 @@ namespace Isolink.View
         /// Created and shown on a separate thread; stays null when no splash is started.
         /// </summary>
         private static Begrüßungsbildschirm _begrüßungsBildschirm;
-        private readonly DateTime _ablaufDatum = Properties.Settings.Default.Ablaufdatum;
+        private readonly DateTime _ablaufDatum = Isolink.Properties.Settings.Default.Ablaufdatum;
         /// <summary>
         /// The splash is started only when the previous startup took longer than this, so 1250 ms
         /// shows it and 400 ms does not.
@@ -61,7 +61,7 @@ namespace Isolink.View
         /// Holds the duration measured on the previous run until ProgrammaufbauFertig replaces it
         /// with the current one.
         /// </summary>
-        private static double _programmStartDauer = Properties.Settings.Default.ProgrammStartDauer;
+        private static double _programmStartDauer = Isolink.Properties.Settings.Default.ProgrammStartDauer;
         /// <summary>
         /// Makes Application_Activated run its checks only on the first activation.
         /// </summary>
@@ -111,7 +111,7 @@ namespace Isolink.View
                     _programmStartDauer = (_programmEndZeit - _programmStartZeit).TotalMilliseconds;
                     // Written to settings here; it is persisted when the program exits with code
                     // 0.
-                    Properties.Settings.Default.ProgrammStartDauer = _programmStartDauer;
+                    Isolink.Properties.Settings.Default.ProgrammStartDauer = _programmStartDauer;
 
                     if (MainWindow.IsLoaded)
                     {
@@ -175,7 +175,7 @@ namespace Isolink.View
                 string entwicklerSettingsPfad = programm.Location.Replace(@"\debug\", @"\settings\");
 
                 // The flag is the negated result of Datei.IstDateiVorhanden for the derived path.
-                Properties.Settings.Default.AnzeigenEntwicklerversion = !Datei.IstDateiVorhanden(entwicklerSettingsPfad);
+                Isolink.Properties.Settings.Default.AnzeigenEntwicklerversion = !Datei.IstDateiVorhanden(entwicklerSettingsPfad);
             }
         }
         /// <summary>
@@ -189,12 +189,12 @@ namespace Isolink.View
 
             try
             {
-                Fehler.IstLogbuchSpeichern = Properties.Settings.Default.LogbuchSpeichern;
-                Fehler.LogbuchPfad = Properties.Settings.Default.LogbuchPfad;
-                Fehler.LogbuchAufruflistenTiefe = Properties.Settings.Default.LogbuchAufruflistenTiefe;
+                Fehler.IstLogbuchSpeichern = Isolink.Properties.Settings.Default.LogbuchSpeichern;
+                Fehler.LogbuchPfad = Isolink.Properties.Settings.Default.LogbuchPfad;
+                Fehler.LogbuchAufruflistenTiefe = Isolink.Properties.Settings.Default.LogbuchAufruflistenTiefe;
                 Fehler.LogbuchDateiname = "Logbuch_Isolink";
-                Projekt.LogCleaner.ClearLog(Fehler.LogbuchPfad, Fehler.LogbuchDateiname, Properties.Settings.Default.LogbuchDateienMax);
-                Programm.PrüfeObProgrammDateienVollständig(Properties.Settings.Default.ProgrammDateien);
+                Projekt.LogCleaner.ClearLog(Fehler.LogbuchPfad, Fehler.LogbuchDateiname, Isolink.Properties.Settings.Default.LogbuchDateienMax);
+                Programm.PrüfeObProgrammDateienVollständig(Isolink.Properties.Settings.Default.ProgrammDateien);
                 WerteDosEingabeAus(e.Args);
                 BehandleErstenStart();
                 SetzeSprache();
@@ -205,12 +205,12 @@ namespace Isolink.View
                 Fehler.Info(nameof(Debuggen.IstDebug) + ": " + Debuggen.IstDebug, false, true);
                 Fehler.Info(nameof(_programmStartDauer) + ": " + _programmStartDauer, false, true);
                 Fehler.Info(nameof(_begrüßungsbildschirmMindestDauer) + ": " + _begrüßungsbildschirmMindestDauer, false, true);
-                Fehler.Info(nameof(Properties.Settings.Default.AnzeigenEntwicklerversion) + ": " + Properties.Settings.Default.AnzeigenEntwicklerversion, false, true);
+                Fehler.Info(nameof(Isolink.Properties.Settings.Default.AnzeigenEntwicklerversion) + ": " + Isolink.Properties.Settings.Default.AnzeigenEntwicklerversion, false, true);
                 // The splash is started only for a normal start, not for the developer version,
                 // and only when the previous startup exceeded the minimum duration.
                 if (IstSetupStart == false)
                 {
-                    if (Properties.Settings.Default.AnzeigenEntwicklerversion == false)
+                    if (Isolink.Properties.Settings.Default.AnzeigenEntwicklerversion == false)
                     {
                         if (_programmStartDauer > _begrüßungsbildschirmMindestDauer)
                         {
@@ -312,12 +312,12 @@ namespace Isolink.View
                     }
                     else if (istWindowsGültig == false)
                     {
-                        MessageBox.Show(Lokalisation.GebeLaenderspezifischenText(nameof(Properties.Resources.Betriebssystem)), Lokalisation.GebeLaenderspezifischenText(nameof(Properties.Resources.Information)), MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show(Lokalisation.GebeLaenderspezifischenText(nameof(Isolink.Properties.Resources.Betriebssystem)), Lokalisation.GebeLaenderspezifischenText(nameof(Isolink.Properties.Resources.Information)), MessageBoxButton.OK, MessageBoxImage.Error);
                         Current.Shutdown();
                     }
                     else if (tageDatumDifferenz <= 0)
                     {
-                        MessageBox.Show(Lokalisation.GebeLaenderspezifischenText(nameof(Properties.Resources.DatumAbgelaufen)), Lokalisation.GebeLaenderspezifischenText(nameof(Properties.Resources.Ablaufdatum)), MessageBoxButton.OK, MessageBoxImage.Error);
+                        MessageBox.Show(Lokalisation.GebeLaenderspezifischenText(nameof(Isolink.Properties.Resources.DatumAbgelaufen)), Lokalisation.GebeLaenderspezifischenText(nameof(Isolink.Properties.Resources.Ablaufdatum)), MessageBoxButton.OK, MessageBoxImage.Error);
                         Current.Shutdown();
                     }
 
@@ -336,7 +336,7 @@ namespace Isolink.View
             Fehler.Info("OnStartup abgeschlossen", false, true);
             // Raised from base.OnStartup; saving here keeps the language code and developer flag
             // written during OnStartup, even if the program later exits without saving.
-            Properties.Settings.Default.Save();
+            Isolink.Properties.Settings.Default.Save();
 
             WpfFarbe.FärbeWindowFrame(this, Colors.DarkGray);
 
@@ -353,7 +353,7 @@ namespace Isolink.View
             {
                 case 0:
                     Fehler.Info("ApplicationExit / Habe alle Einstellungen gespeichert", false, true);
-                    Properties.Settings.Default.Save();
+                    Isolink.Properties.Settings.Default.Save();
                     break;
                 case 1:
                     Fehler.Info("ApplicationExit / Aufruf ohne Einstellungen speichern ", false, true);
@@ -424,28 +424,28 @@ namespace Isolink.View
         private void SetzeSprache()
         {
             // The list of supported languages is set before any language is chosen or checked.
-            Lokalisation.SprachenUnterstützt = LadeSprachenDictionary(Properties.Settings.Default.UnterstuetzteSparachen);
+            Lokalisation.SprachenUnterstützt = LadeSprachenDictionary(Isolink.Properties.Settings.Default.UnterstuetzteSparachen);
             if (IstSetupStart)
             {
                 // Programm wird zur Zeit ausgeführt mit dem Argument /Setup
                 if (!string.IsNullOrEmpty(_setupSprache))
                 {
                     // The setup language is only stored in settings and is not applied here.
-                    Properties.Settings.Default.Sprachkürzel = _setupSprache;
+                    Isolink.Properties.Settings.Default.Sprachkürzel = _setupSprache;
                 }
                 else
                 {
                     // Without a setup language, the operating system language is applied and its
                     // code is stored.
                     Lokalisation.SetzeSpracheVomBetriebssystem();
-                    Properties.Settings.Default.Sprachkürzel = Lokalisation.GibSprachkürzel();
+                    Isolink.Properties.Settings.Default.Sprachkürzel = Lokalisation.GibSprachkürzel();
                     Fehler.Info("OnStartup / Sprachwechsel durchgeführt");
                 }
             }
             else
             {
                 //Eingestellte Sprache verwenden
-                string sprachkürzel = Properties.Settings.Default.Sprachkürzel;
+                string sprachkürzel = Isolink.Properties.Settings.Default.Sprachkürzel;
 
                 // An unsupported stored code leaves both the current language and the setting
                 // unchanged.
@@ -453,7 +453,7 @@ namespace Isolink.View
                 {
                     // Eingestellte Sprache ist gültig
                     Lokalisation.SetzeSprache(sprachkürzel);
-                    Properties.Settings.Default.Sprachkürzel = sprachkürzel;
+                    Isolink.Properties.Settings.Default.Sprachkürzel = sprachkürzel;
                 }
             }
         }

@@ -25,21 +25,17 @@ using System.Windows.Shapes;
 using Ixlavio.Common.Geometrie;
 using Isolink.ViewModels;
 using Isolink.Models;
-using Isolink.Parameter.ProjektEigenschaften.Anker;
 using ActiproSoftware.Windows.Controls.Ribbon;
 using Sollavex.Gemeinsam.Logbuch;
 using Sollavex.Gemeinsam.Allgemein;
-using Isolink.Forms;
 using Sollavex.Textformat.WPF;
 using Sollavex.CAD.EngineDWG.Ausgabe;
-using CADSteuern;
 using Isolink.View.Dialoge;
 using Sollavex.Programm.Aktualisierung;
 
 using Sollavex.Einstellung.Dateien.Medium;
 
 using Sollavex.Einstellung.Datentypen;
-using Isolink.Forms.Verwaltung;
 
 namespace Isolink.View
 {
@@ -366,7 +362,7 @@ namespace Isolink.View
                 foreach (var argument in args)
                 {
                     Fehler.Info(argument, false, true);
-                    if (argument.EndsWith(ProjektDateiEndung.Endung, StringComparison.OrdinalIgnoreCase))
+                    if (argument.EndsWith(Isolink.Projekt.Einstellungen.DateiEndung, StringComparison.OrdinalIgnoreCase))
                     {
                         string datei = argument;
                         if (!string.IsNullOrEmpty(datei))
@@ -478,7 +474,7 @@ namespace Isolink.View
             // The fixed ticket passed on depends only on whether the application was started as
             // setup.
             String ticket = appli.IstSetupStart ? "637116338087620215:" : "637172655530160097:";// Masterblob für die Statistik Veröffentlichung : hier ist dann die DLL aktuell
-            this.Projekt.Blob(istProgrammstart: true, Ticket: ticket);
+            this.Projekt.Blob(true, ticket);
         }
 
 
@@ -871,7 +867,7 @@ namespace Isolink.View
                 {
                     if (geaendert)
                     {
-                        Projekt.Blob(result == System.Windows.Forms.DialogResult.Yes, Ticket: "637172655687892867:");    // Masterblob für die Statistik
+                        Projekt.Blob(result == System.Windows.Forms.DialogResult.Yes, "637172655687892867:");    // Masterblob für die Statistik
                     }
                 }
 

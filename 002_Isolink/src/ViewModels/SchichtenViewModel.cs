@@ -6,7 +6,7 @@
  * support layer, facing layer and openings child view models, handing them this instance. A
  * layer's outline points can be turned into numbered rows for a grid.
  */
-using Sollavex.CAD.EngineDWG.Elemente;
+using Cadida.CAD.EngineDWG.Elemente;
 using Isolink.Models;
 using System;
 using System.Collections.Generic;

@@ -34,7 +34,7 @@ namespace Isolink.ViewModels
         private readonly Model _model;
         private SchichtenViewModel _schichtenViewModel;
         private HauptViewModel _hauptViewModel;
-        private ObservableCollection<Sollavex.CAD.EngineDWG.Elemente.Punkt> _CADkoordinatenPunkte;
+        private ObservableCollection<Cadida.CAD.EngineDWG.Elemente.Punkt> _CADkoordinatenPunkte;
 
         // Eigenschaften
         public string TragschichtBezeichnung
@@ -98,7 +98,7 @@ namespace Isolink.ViewModels
             }
         }
 
-        public ObservableCollection<Sollavex.CAD.EngineDWG.Elemente.Punkt> CADKoordinatenPunkte
+        public ObservableCollection<Cadida.CAD.EngineDWG.Elemente.Punkt> CADKoordinatenPunkte
         {
             get { return _CADkoordinatenPunkte; }
             set
@@ -155,7 +155,7 @@ namespace Isolink.ViewModels
         {
             // Builds a fresh copy of the model's point list, so the setter always accepts it and
             // the grid rebinds.
-            CADKoordinatenPunkte = new ObservableCollection<Sollavex.CAD.EngineDWG.Elemente.Punkt>(_model.TAObject.Tragschicht.Umrisspunkte.PunktenList);
+            CADKoordinatenPunkte = new ObservableCollection<Cadida.CAD.EngineDWG.Elemente.Punkt>(_model.TAObject.Tragschicht.Umrisspunkte.PunktenList);
         }
 
         private void ModelEigenschaftenGeändert(object sender, EventArgs e)
@@ -180,7 +180,7 @@ namespace Isolink.ViewModels
             // change, even when the openings are the same.
             ÖffnungenListe = new ObservableCollection<Oeffnung>(_model.TAObject.Tragschicht.Oeffnungen);
             OnPropertyChanged();
-            CADKoordinatenPunkte = new ObservableCollection<Sollavex.CAD.EngineDWG.Elemente.Punkt>(_model.TAObject.Tragschicht.Umrisspunkte.PunktenList);
+            CADKoordinatenPunkte = new ObservableCollection<Cadida.CAD.EngineDWG.Elemente.Punkt>(_model.TAObject.Tragschicht.Umrisspunkte.PunktenList);
         }
 
         public void CADPunkteTabelleIstGeändert()

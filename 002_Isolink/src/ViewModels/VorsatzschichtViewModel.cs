@@ -16,7 +16,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
-using Sollavex.CAD.EngineDWG.Elemente;
+using Cadida.CAD.EngineDWG.Elemente;
 using Sollavex.CAD.EngineDWG.Helfer;
 using Sollavex.Gemeinsam.Allgemein;
 using Sollavex.Gemeinsam.WPF.Sprache;

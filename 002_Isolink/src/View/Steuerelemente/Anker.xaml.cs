@@ -15,7 +15,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.ComponentModel;
-using Isolink.Base;
 using Isolink.ViewModels;
 using Sollavex.Gemeinsam.Allgemein;
 

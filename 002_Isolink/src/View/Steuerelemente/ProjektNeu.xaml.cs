@@ -60,7 +60,7 @@ namespace Isolink.View.Steuerelemente
                 // Clears the real-name mark and the settings file name, so no earlier file name
                 // stays attached to the new project.
                 _projekt.echterSpeicherNameVergeben = false;
-                Projekt.Einstellungen.DateiName = "";
+                Isolink.Projekt.Einstellungen.DateiName = "";
 
                 _hauptfenster.DocumentName = Lokalisation.GebeLaenderspezifischenText("Neues Projekt");
                 entwurf.CadViewModel.ZeichneNeu();

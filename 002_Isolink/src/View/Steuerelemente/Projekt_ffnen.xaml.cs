@@ -81,7 +81,7 @@ namespace Isolink.View.Steuerelemente
                     }
 
                     Isolink.Projekt.Einstellungen.LadeEigenesProjekt(dateiUndPfad);
-                    Projekt.Einstellungen.DateiName = dateiUndPfad;
+                    Isolink.Projekt.Einstellungen.DateiName = dateiUndPfad;
                     var viewmodel = (ProjektViewModel)DataContext;
                     viewmodel.LadeEigenesProjekt(dateiUndPfad);
 

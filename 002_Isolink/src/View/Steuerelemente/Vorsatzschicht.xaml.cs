@@ -16,11 +16,6 @@ using Sollavex.Gemeinsam.WPF.Spracheinstellungen;
 using Sollavex.Gemeinsam.WPF.Steuerelemente.MCN.Aktivierungsrahmen;
 using Sollavex.Gemeinsam.WPF.Steuerelemente.MCN.Bedienelemente;
 using Sollavex.Textformat.WPF;
-using Isolink.Export;
-using Isolink.Infrastruktur;
-using Isolink.Model;
-using Isolink.Skripte;
-using Isolink.Skripte.Rechenboxberechnung;
 using Isolink.ViewModels;
 using IVisual = Sollavex.CAD.EngineDWG.IVisual;
 

@@ -16,7 +16,6 @@ using Sollavex.Gemeinsam.WPF.Spracheinstellungen;
 using Sollavex.Gemeinsam.WPF.Steuerelemente.MCN.Aktivierungsrahmen;
 using Sollavex.Gemeinsam.WPF.Steuerelemente.MCN.Bedienelemente;
 using Sollavex.Textformat.WPF;
-using Isolink.Export;
 using Isolink.ViewModels;
 
 namespace Isolink.View.Steuerelemente

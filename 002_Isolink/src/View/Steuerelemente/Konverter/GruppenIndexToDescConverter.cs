@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Windows.Data;
 using Sollavex.Gemeinsam.WPF.Sprache;
 
-namespace Isolink.View.Steuerelemente.Konverter
+namespace Isolink.Gemeinsame.Konverter
 {
     /// <summary>
     /// Converter für eine Umwandung einer nummerischen Textanzeige in Klartext.
