@@ -324,7 +324,7 @@ namespace TA2_Calculation
 
                 Zeichnung.SelektiereKeine();
                 Objekt.Lösche("LayerBemaßung");
-                Objekt.Lösche("");
+                Objekt.Lösche("LayerSeitenanscht");
                 Objekt.Lösche("LayerDraufsicht");
                 Objekt.Lösche("LayerBemaßungAnker");
                 ZeichneBemaßung();
@@ -475,10 +475,10 @@ namespace TA2_Calculation
         {
             Zeichnung.SelektiereKeine();
             Objekt.Lösche("LayerTragschicht");
-            Objekt.Lösche("");
+            Objekt.Lösche("LayerVorsatzschicht");
             Objekt.Lösche("LayerBemaßung");
             Objekt.Lösche("LayerBemaßungAnker");
-            Objekt.Lösche("");
+            Objekt.Lösche("LayerSeitenanscht");
             Objekt.Lösche("LayerDraufsicht");
             Objekt.Lösche("LayerTah");
             Objekt.Lösche("LayerTad");
