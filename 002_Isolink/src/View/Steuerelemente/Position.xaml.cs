@@ -70,12 +70,12 @@ namespace Isolink.View.Steuerelemente
             var positionViewModel = (PositionViewModel)DataContext;
 
             if (string.IsNullOrEmpty(name))
-                name = KürzelBezeichnung.Position + 0;
+                name = Isolink.Properties.Resources.Position + 0;
             else
             {
-                // Each character of Schriftgrößen.VerboteneZeichen is turned into a space, and the
+                // Each character of VerboteneZeichen is turned into a space, and the
                 // trim then removes any that end up at either end.
-                foreach (char c in Schriftgrößen.VerboteneZeichen)
+                foreach (char c in VerboteneZeichen)
                     name = name.Replace(c, ' ');
                 name = name.Trim(); // Führende und anhängende Leerzeichen entfernen
             }
