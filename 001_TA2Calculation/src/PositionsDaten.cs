@@ -90,10 +90,6 @@ namespace TA2_Calculation
         public string ItemRem { get; set; } = "";
         /// <summary>Anzahl gleicher Elemente.</summary>
         public int ItemNum { get; set; } = 1;
-        /// <summary>Wie ItemNum (Spalte "Anzahl" der Positionsliste).</summary>
-        public int Anzahl { get => ItemNum; set => ItemNum = value; }
-        /// <summary>Wie ItemRem (Spalte "Bemerkung" der Positionsliste).</summary>
-        public string Bemerkung { get => ItemRem; set => ItemRem = value; }
         public TaRegulation ItemNorm { get => _itemNorm; set => Setze(ref _itemNorm, value); }
 
         public bool IstSandwich { get => _istSandwich; set => Setze(ref _istSandwich, value); }

@@ -23,9 +23,6 @@ namespace Sollavex.Gemeinsam.WPF.Sprache
         {
             /// <summary>Vorgabename einer neuen Öffnung, in der aktuellen Sprache.</summary>
             public static string Schicht_Newname => GebeLaenderspezifischenText("Neu");
-
-            /// <summary>Typname der Rechtecköffnung, mit dem der Laufzeittyp einer neuen Öffnung verglichen wird.</summary>
-            public const string Schicht_TypOeffnungRechteck = "TA2_Calculation.OeffnungRechteck";
         }
 
         /// <summary>Text zum Schlüssel in der aktuellen Sprache; ein fehlender Schlüssel kommt unverändert zurück.</summary>

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Isolink.Tests
 {
+    [Collection("Logbuch")]
     public class LogbuchTests
     {
         [Fact]

@@ -503,12 +503,12 @@ namespace Isolink.Models
         {
             // A DispatcherTimer is bound to the dispatcher of the thread that creates it, so the
             // Model must be built on the UI thread. ApplicationIdle priority means a tick is only
-            // handled once the dispatcher has no more urgent work, and IsEnabled = true starts
-            // counting at construction.
+            // handled once the dispatcher has no more urgent work, and IsEnabled starts counting
+            // at construction when autosave (read from the settings by Initialisiere) is on.
             _aktivitätsTimer = new DispatcherTimer(DispatcherPriority.ApplicationIdle)
             {
                 Interval = TimeSpan.FromSeconds(30),
-                IsEnabled = true
+                IsEnabled = _automatischesSpeichern
             };
         }
         private void StarteAktivitätsTimerNeu()
@@ -559,7 +559,7 @@ namespace Isolink.Models
             // Copied once here. SetzePositionsAnzahl writes only to TAObject.ItemNum, so this
             // field keeps the value read at initialization.
             _positionsAnzahl = TAObject.ItemNum;
-            _automatischesSpeichern = true;
+            _automatischesSpeichern = Isolink.Properties.Settings.Default.AutoSpeichern;
             _istSandwichwand = TAObject.IstSandwich;
             _istGestützt = TAObject.IstGestuetzt;
             // A position without facing layers gets 100 as its cached facing thickness instead of
@@ -1203,9 +1203,8 @@ namespace Isolink.Models
 
         /// <summary>
         /// A null name falls back to the localized default. The new position inherits only the
-        /// current norm and becomes TAObject. It is appended to the list, but
-        /// _indexAktuellePosition keeps its old value and the calculation event of the new position
-        /// is not subscribed here.
+        /// current norm and becomes TAObject. It is appended to the list and selected as the current
+        /// position, which subscribes its calculation event.
         /// </summary>
         public bool SetzeNeuePosition(string positionsName)
         {
@@ -1236,6 +1235,7 @@ namespace Isolink.Models
             
 
             FügePositionZuProjektHinzu();
+            SetzeIndexAktuellePosition(ProjektPositionsListe.Count - 1);
             SendeEigenschaftenGeändertEvent();
             return true;
         }
@@ -1299,6 +1299,7 @@ namespace Isolink.Models
             neuePosition.ItemName = neuerName;
             TAObject = neuePosition;
             FügePositionZuProjektHinzu();
+            SetzeIndexAktuellePosition(ProjektPositionsListe.Count - 1);
             _positionKopieren = false;
 
             return true;

@@ -41,9 +41,9 @@ namespace Isolink.Projekt
 
 		public AnkerItem()
 		{
-			// PassRaster is not among these keys, so neither method stores it or sets it through
-			// the store.
-			EigenschaftenKeysArray = new string[] { "Bezeichnung", "NeigungsbereichVon", "NeigungsbereichBis", "ZugKraftTreppen", "KmSchubdrehSchrauben", "QkD", "StandardQku", "zugkraefte", "EntwurfsNeigung", "Bemessung", "FelderFestgelegtX", "FelderFestgelegtY" };
+			// PassRaster is set from the store before WriteInto checks it for Neutral.
+			EigenschaftenKeysArray = new string[] { "Bezeichnung", "NeigungsbereichVon", "NeigungsbereichBis", "ZugKraftTreppen", "KmSchubdrehSchrauben", "QkD", "StandardQku", "zugkraefte", "EntwurfsNeigung", "Bemessung", "FelderFestgelegtX", "FelderFestgelegtY",
+				"PassRaster", "MinXedR", "MinXedL", "MinYedO", "MinYedU", "MinAbstTaH", "MinAbstTaD" };
 
 			TahPositionenListe = new List<PunktItem>();
 			TadPositionenListe = new List<PunktItem>();

@@ -17,7 +17,8 @@ namespace Isolink.Projekt
 			// Each key must name a public readable and writable property of EWK, since GetProperty
 			// returns null for any other name and the following call then throws.
 			EigenschaftenKeysArray = new string[] { "Bezeichnung", "p", "MatEf", "QkEf", "MhgEigenEf", "VvkEf", "erhoehungZugkraefte",
-			"Effektivitaetsbeiwerte", "iZuganker", "Az1", "qSchD", "KDS", "AuskragungBeruecksichtigen" };
+			"Effektivitaetsbeiwerte", "iZuganker", "Az1", "qSchD", "KDS", "AuskragungBeruecksichtigen",
+			"GammaG", "GammaQ", "Eigengewicht", "GewichtBekleidung", "Erddruck", "Winddruck", "Windsog", "Frischbetondruck", "Temperaturdifferenz", "TemperaturdifferenzLinear", "Auflast" };
 		}
 
 		/// <summary>

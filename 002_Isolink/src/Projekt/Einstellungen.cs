@@ -52,7 +52,8 @@ namespace Isolink.Projekt
             // ReadFrom and WriteInto look it up with GetProperty, which returns null for an
             // unknown name.
             EigenschaftenKeysArray = new[]{
-                nameof(TA2_Calculation.Vorsatzschicht.Hoehe)
+                nameof(TA2_Calculation.Vorsatzschicht.Hoehe),
+                nameof(TA2_Calculation.Vorsatzschicht.Bezeichnung)
             };
             // ReadFrom and WriteInto only append to lists, never clear them, so both expect a
             // fresh, empty target.
@@ -281,7 +282,7 @@ namespace Isolink.Projekt
         /// <summary>
         /// Dateiendung des Isolink-Projekts  
         /// </summary>
-        public static string DateiEndung = ".isolink";
+        public static string DateiEndung = "isolink";
         #endregion
 
         #region DateiName
@@ -320,7 +321,7 @@ namespace Isolink.Projekt
         public static string DateiPfadOhneEndung
             {
             get
-            {  string dateiPfadOhneEndung = DateiName.Replace(Properties.Settings.Default.SicherheitsDateiSubstring, "");
+            {  string dateiPfadOhneEndung = DateiName.Replace(Properties.Settings.Default.SicherheitsDateiSubstring + "_" + DateiEndung, "");
                dateiPfadOhneEndung = dateiPfadOhneEndung.Replace("." +DateiEndung, "");
                return dateiPfadOhneEndung;
             }
@@ -392,7 +393,7 @@ namespace Isolink.Projekt
                 json = JsonConvert.SerializeObject(properties);
                 jsonSerialized["Settings"] = JObject.Parse(json);
 
-                // The serialized project's "Position" array is indexed by the position of each
+                // The serialized project's "PositionsListe" array is indexed by the position of each
                 // entry in Positions, so both lists are expected to line up. Several per-position
                 // fields are blanked, and TaBerechnung is replaced with the serialized CalcMain of
                 // the matching PositionsDaten.
@@ -402,13 +403,13 @@ namespace Isolink.Projekt
                     CalcMain posCalcMain = posDaten.TaBerechnung;
                     var jsonPosition = JsonConvert.SerializeObject(posCalcMain, new JsonConverter[] { new StringEnumConverter() });
                     JObject jsonPositionSerialized = JObject.Parse(jsonPosition);
-                    jsonSerialized["Position"][i]["Speicherpfad"] = "";
-                    jsonSerialized["Position"][i]["narrowDownTemp"] = "";
-                    jsonSerialized["Position"][i]["MauerTempDaten"] = "";
-                    jsonSerialized["Position"][i]["selectedOED"] = "";
-                    jsonSerialized["Position"][i]["AlternativeNachweiseTempDaten"] = "";
-                    jsonSerialized["Position"][i]["alternativeNachweisTemp"] = "";
-                    jsonSerialized["Position"][i]["TaBerechnung"] = jsonPositionSerialized;
+                    jsonSerialized["PositionsListe"][i]["Speicherpfad"] = "";
+                    jsonSerialized["PositionsListe"][i]["narrowDownTemp"] = "";
+                    jsonSerialized["PositionsListe"][i]["MauerTempDaten"] = "";
+                    jsonSerialized["PositionsListe"][i]["selectedOED"] = "";
+                    jsonSerialized["PositionsListe"][i]["AlternativeNachweiseTempDaten"] = "";
+                    jsonSerialized["PositionsListe"][i]["alternativeNachweisTemp"] = "";
+                    jsonSerialized["PositionsListe"][i]["TaBerechnung"] = jsonPositionSerialized;
                 }
 
                 jsonSerialized["Time"] = DateTime.Now.ToString();

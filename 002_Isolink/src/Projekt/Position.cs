@@ -53,7 +53,12 @@ namespace Isolink.Projekt
 				nameof(PositionsDaten.EWKAnzahl),
 				nameof(PositionsDaten.VorsatzschichtenAnzahl),
 				nameof(PositionsDaten.Ergebnisnummer),
-				nameof(PositionsDaten.InsertTime)
+				nameof(PositionsDaten.InsertTime),
+				nameof(PositionsDaten.ItemNum), nameof(PositionsDaten.ItemRem), nameof(PositionsDaten.ItemNorm),
+				nameof(PositionsDaten.IstSandwich), nameof(PositionsDaten.IstGestuetzt), nameof(PositionsDaten.DickeVorsatz),
+				nameof(PositionsDaten.DickeDaemm), nameof(PositionsDaten.DickeOrtbeton), nameof(PositionsDaten.EinbindetiefeTs),
+				nameof(PositionsDaten.EinbindetiefeVs), nameof(PositionsDaten.EinbindeTiefeManuell), nameof(PositionsDaten.BetonVorsatz),
+				nameof(PositionsDaten.BetonTrag), nameof(PositionsDaten.BetonOrtbeton), nameof(PositionsDaten.Daemmstoff)
 			};
 
 			// The layer and all lists start out non-null, so ReadFrom and WriteInto can use them

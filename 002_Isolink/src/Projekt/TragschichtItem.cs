@@ -1,5 +1,5 @@
 /*
- * Saves a support layer's Bezeichnung, its Bewehrungsgrad and its outline points, and restores
+ * Saves a support layer's Bezeichnung, Bewehrungsgrad, Dicke and outline points, and restores
  * them. The scalar values go through the inherited store by reflection, and each outline point
  * becomes its own PunktItem in UmrissListe, in the layer's point order. ReadFrom takes a
  * Tragschicht, while WriteInto accepts any Schicht.
@@ -25,7 +25,7 @@ namespace Isolink.Projekt
 
 		public TragschichtItem()
 		{
-			EigenschaftenKeysArray = new string[] { "Bezeichnung", "Bewehrungsgrad" };
+			EigenschaftenKeysArray = new string[] { "Bezeichnung", "Bewehrungsgrad", "Dicke" };
 			// Starts empty, so ReadFrom can append to it directly.
 			UmrissListe = new List<PunktItem>();
 		}

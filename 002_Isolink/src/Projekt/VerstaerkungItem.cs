@@ -1,6 +1,6 @@
 /*
  * Stores a reinforcement's name, its runtime type name and its properties as name/value pairs, and
- * restores them. A rectangle stores y, Breite, Hoehe, Schichten and Bewehrungsgrad besides
+ * restores them. A rectangle stores x, y, Breite, Hoehe, Schichten, Bewehrungsgrad and Dicke besides
  * Bezeichnung, while other types store only Bezeichnung.
  */
 using System.Xml.Serialization;
@@ -34,7 +34,7 @@ namespace Isolink.Projekt
 
             if (verstaerkungRechteck != null)
 			{
-                p_prop = new string[] { "Bezeichnung", "y", "Breite", "Hoehe", "Schichten", "Bewehrungsgrad" };
+                p_prop = new string[] { "Bezeichnung", "x", "y", "Breite", "Hoehe", "Schichten", "Bewehrungsgrad", "Dicke" };
             }
 
             foreach (string x in p_prop)
@@ -57,7 +57,7 @@ namespace Isolink.Projekt
 
 			if (Typ == typeof(VerstaerkungRechteck).ToString())
             {
-                p_prop = new string[] { "Bezeichnung", "y", "Breite", "Hoehe", "Schichten", "Bewehrungsgrad" };
+                p_prop = new string[] { "Bezeichnung", "x", "y", "Breite", "Hoehe", "Schichten", "Bewehrungsgrad", "Dicke" };
                 // The ref parameter lets the caller receive this new rectangle in place of the
                 // object passed in; properties not in the list keep the new object's defaults.
                 verstaerkung = new VerstaerkungRechteck();

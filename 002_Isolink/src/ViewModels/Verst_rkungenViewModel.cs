@@ -223,12 +223,12 @@ namespace Isolink.ViewModels
         private bool PruefeVerstärkungsGiltigkeit(Verstaerkung neueVerstaerkung)
         {
             bool neueVerstaerkungIstGueltig = false;
-            // Checks only in new mode, and only when the runtime type's full name matches that
-            // string exactly; any other type stays invalid.
+            // Checks only in new mode, and only when the runtime type's full name is that of
+            // VerstaerkungRechteck; any other type stays invalid.
             if (neueVerstaerkung != null && _newModus)
             {
                 var typ = neueVerstaerkung.GetType().ToString();
-                if (typ == "Isolink.DataKlasses.TA2_Calculation.Verstaerkungen.VerstaerkungRechteck")
+                if (typ == typeof(VerstaerkungRechteck).ToString())
                 {
                     var verstKasten = (VerstaerkungRechteck)neueVerstaerkung;
                     // All three dimensions must be above zero; for example, a height of 100, a

@@ -228,10 +228,10 @@ namespace Isolink.ViewModels
             if (neueOeffnung != null&&_newModus)
             {
                 string neueOeffnungTyp = neueOeffnung.GetType().ToString();
-                // The runtime type's full name is compared with a localized text; any other type
-                // stays invalid. Example: Hoehe 1.2 with Laenge 0 gives false, and the opening
+                // The runtime type's full name is compared with that of OeffnungRechteck; any other
+                // type stays invalid. Example: Hoehe 1.2 with Laenge 0 gives false, and the opening
                 // stays pending.
-                if( neueOeffnungTyp == Lokalisation.TranslationKeys.Schicht_TypOeffnungRechteck)
+                if( neueOeffnungTyp == typeof(OeffnungRechteck).ToString())
                 {
                     OeffnungRechteck neueOeffnungRechteck = (OeffnungRechteck)neueOeffnung;
                     ergebnis=(neueOeffnungRechteck.Hoehe > 0.0);

@@ -48,7 +48,7 @@ public partial class ProgrammUpdate
     /// Standardpfad für das Checken der Aktualität
     /// </summary>
     private string QuellPfadAktuellInstalliert =>
-        @"https://updates.example/updateisolink/currentv{buildNummer}.msi"
+        Isolink.Properties.Settings.Default.AktualisierungsQuelle + @"currentv{buildNummer}.msi"
             .Replace(@"{buildNummer}", BuildNummerAktuell.ToString());
 
     /// <summary>
@@ -160,7 +160,7 @@ public partial class ProgrammUpdate
         try
         {
             _dateiDownloader.MaximaleAnzahlVersuchen = 15;
-            _dateiDownloader.LadeDateiAsync(new Uri(@"https://updates.example/updateisolink/Versionen.aktualisieren.aktuell"), ZielPfadVersionsVorlage);
+            _dateiDownloader.LadeDateiAsync(new Uri(Isolink.Properties.Settings.Default.AktualisierungsQuelle + @"Versionen.aktualisieren.aktuell"), ZielPfadVersionsVorlage);
         }
         catch (Exception ex)
         {
@@ -242,7 +242,7 @@ public partial class ProgrammUpdate
 
                         if (versionsNummer > BuildNummerAktuell)
                         {
-                            QuellPfad = @"https://updates.example/updateisolink/IsolinkSetupv{versionsNummer}.msi"
+                            QuellPfad = Isolink.Properties.Settings.Default.AktualisierungsQuelle + @"IsolinkSetupv{versionsNummer}.msi"
                                 .Replace(@"{versionsNummer}", versionsNummer.ToString());
                             VersionIstErfolgreich = true;
                         }

@@ -96,10 +96,10 @@ namespace Isolink.View.Steuerelemente
             if (Einstellungen.DateiName.Contains(Properties.Settings.Default.SicherheitsDateiSubstring))
             {
                 // A project opened from a backup copy is saved under its original name: the backup
-                // file is deleted and the substring is cut from the name, so a name built as
-                // folder\a plus substring plus _ext becomes folder\a_ext.
+                // file is deleted and the substring with the appended _ext is cut from the name, so
+                // folder\a.ext plus substring plus _ext becomes folder\a.ext again.
                 LöscheSicherheitskopie(Einstellungen.DateiName);
-                Einstellungen.DateiName = Einstellungen.DateiName.Replace(Properties.Settings.Default.SicherheitsDateiSubstring, "");
+                Einstellungen.DateiName = Einstellungen.DateiName.Replace(Properties.Settings.Default.SicherheitsDateiSubstring + $"_{Einstellungen.DateiEndung}", "");
             }
             // 1a. Keine Beachtung der GeaenderteEigenschaften (true) und soll nichts gespeichert werden
             if (!nachfragen && !echterSpeicherNameVergeben)

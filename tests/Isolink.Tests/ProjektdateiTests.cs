@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Cadida.CAD.EngineDWG.Elemente;
+using Isolink.Projekt;
+using Sollavex.Gemeinsam.Logbuch;
+using TA2;
+using TA2_Calculation;
+using Xunit;
+
+namespace Isolink.Tests
+{
+    // Teilt die Sammlung mit den anderen Tests, die das statische Logbuch umstellen.
+    [Collection("Logbuch")]
+    public class ProjektdateiTests
+    {
+        [Fact]
+        public void GespeichertesProjektKommtMitGleichenEingabenUndErgebnissenZurueck()
+        {
+            var quellen = new[] { Sandwichwand(), Elementwand() };
+            var projekt = new Isolink.Projekt.Projekt { Version = "1.0.0.50" };
+            foreach (var quelle in quellen)
+            {
+                var position = new Position();
+                position.ReadFrom(quelle);
+                projekt.PositionsListe.Add(position);
+            }
+            var datei = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".isolink");
+            var serialisierung = new Serialisierung();
+
+            serialisierung.Speichere(datei, projekt);
+            var geladen = serialisierung.Lade(datei);
+            File.Delete(datei);
+
+            Assert.Equal(2, geladen.PositionsListe.Count);
+            for (int i = 0; i < quellen.Length; i++)
+            {
+                // Wie Model.LadeProjektAusXML: füllen ohne Ereignisse, danach einmal rechnen.
+                var position = new PositionsDaten();
+                position.MeldeEreignisseAb();
+                geladen.PositionsListe[i].WriteInto(ref position);
+                position.MeldeEreignisseAn();
+                Assert.Equal(Werte(quellen[i]), Werte(position));
+            }
+        }
+
+        [Fact]
+        public void FehlendeOderKaputteDateiGibtNullUndEinenLogbucheintrag()
+        {
+            var ordner = Path.Combine(Path.GetTempPath(), "Projektdatei_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(ordner);
+            var kaputt = Path.Combine(ordner, "kaputt.isolink");
+            File.WriteAllText(kaputt, "<Projekt><PositionsListe>");
+            Fehler.IstLogbuchSpeichern = true;
+            Fehler.LogbuchPfad = ordner;
+            Fehler.LogbuchDateiname = "Logbuch_Projektdatei";
+            var serialisierung = new Serialisierung();
+
+            Assert.Null(serialisierung.Lade(Path.Combine(ordner, "fehlt.isolink")));
+            Assert.Null(serialisierung.Lade(kaputt));
+
+            var logbuch = File.ReadAllText(Directory.GetFiles(ordner, "Logbuch_Projektdatei*").Single());
+            Assert.Contains(nameof(FileNotFoundException), logbuch);
+            Assert.Contains(nameof(InvalidOperationException), logbuch);
+            Directory.Delete(ordner, true);
+        }
+
+        private static PositionsDaten Sandwichwand()
+        {
+            var position = new PositionsDaten
+            {
+                ItemName = "W1", ItemNum = 3, ItemRem = "Giebel", IstGestuetzt = true, DickeVorsatz = 80, DickeDaemm = 140,
+                EinbindeTiefeManuell = true, EinbindetiefeTs = 60, EinbindetiefeVs = 50, BetonVorsatz = ConcreteSchichten.C3545,
+                BetonTrag = Concrete.C4050, Daemmstoff = DaemmstoffArt.Steinwolle
+            };
+            position.Tragschicht.Dicke = 200;
+            var ewk = new EWK { Bezeichnung = "Wind", GammaG = 1.2, Winddruck = 1.1, Windsog = 0.9, Temperaturdifferenz = 40, Auflast = 5 };
+            var ankerverteilung = new Ankerverteilung { Bezeichnung = "Dicht", PassRaster = RasterTyp.NachReglement, MinXedR = 150, MinYedU = 120, MinAbstTaH = 380, FelderFestgelegtX = 4 };
+            position.Einwirkungskombinationen.Add(ewk);
+            position.Ankeranordnungen.Add(ankerverteilung);
+            var sockel = new Vorsatzschicht
+            {
+                Bezeichnung = "Sockel", Belastung = ewk, AnkerRaster = ankerverteilung,
+                Umrisspunkte = new Umriss(new List<Punkt> { new Punkt(0, 0, 0), new Punkt(6000, 0, 0), new Punkt(6000, 1000, 0), new Punkt(0, 1000, 0) })
+            };
+            position.FügeHinzuVorsatzschicht(ref sockel);
+            Oeffnung fenster = new OeffnungRechteck { Bezeichnung = "Fenster", x = 1000, y = 1200, Breite = 1200, Hoehe = 1000 };
+            position.FügeHinzuÖffnung(ref fenster);
+            Verstaerkung sturz = new VerstaerkungRechteck { Bezeichnung = "Sturz", x = 900, y = 2300, Breite = 1400, Hoehe = 300, Dicke = 40, Bewehrungsgrad = 0.5 };
+            position.FügeHinzuVerstärkung(ref sturz);
+            return position;
+        }
+
+        private static PositionsDaten Elementwand()
+        {
+            var position = new PositionsDaten
+            {
+                ItemName = "E1", ItemRem = "Keller", IstSandwich = false, DickeVorsatz = 70, DickeOrtbeton = 120,
+                BetonOrtbeton = ConcreteSchichten.C2530, Daemmstoff = DaemmstoffArt.PolystyrolEPS
+            };
+            position.Vorsatzschichten[0].Bezeichnung = "Innen";
+            position.Einwirkungskombinationen[0].Frischbetondruck = 30;
+            position.Einwirkungskombinationen[0].Erddruck = 2;
+            position.Ankeranordnungen[0].MinYedO = 200;
+            position.Ankeranordnungen[0].MinAbstTaD = 500;
+            return position;
+        }
+
+        /// <summary>Eingaben und Ergebnisse der Position als Text: die Werte aller Bauteile, Umrisse und Zuordnungen.</summary>
+        private static string Werte(PositionsDaten position)
+        {
+            var teile = new List<string> { Werte((object)position), Werte(position.Tragschicht), Punkte(position.Tragschicht.Umrisspunkte), Werte(position.Ergebnisse),
+                string.Join(",", position.Ergebnisse.Zusammenfassung) };
+            teile.AddRange(position.Einwirkungskombinationen.Select(Werte));
+            teile.AddRange(position.Ankeranordnungen.Select(Werte));
+            teile.AddRange(position.Oeffnungen.Select(Werte));
+            teile.AddRange(position.Verstaerkungen.Select(Werte));
+            foreach (var schicht in position.Vorsatzschichten)
+            {
+                teile.AddRange(new[] { Werte(schicht), Werte(schicht.Tah), Werte(schicht.Tad), Punkte(schicht.Umrisspunkte),
+                    position.Einwirkungskombinationen.IndexOf(schicht.Belastung) + "/" + position.Ankeranordnungen.IndexOf(schicht.AnkerRaster),
+                    schicht.Tah.Positionen.Count + "/" + schicht.Tad.Positionen.Count + "/" + string.Join(",", schicht.AusgabeFehlerListe) });
+            }
+            return string.Join("\n", teile);
+        }
+
+        private static string Werte(object objekt)
+        {
+            return string.Join(";", objekt.GetType().GetProperties().Where(p => p.PropertyType.IsValueType || p.PropertyType == typeof(string))
+                .Select(p => p.Name + "=" + p.GetValue(objekt)).Concat(objekt.GetType().GetFields().Select(f => f.Name + "=" + f.GetValue(objekt))));
+        }
+
+        private static string Punkte(Umriss umriss)
+        {
+            return string.Join(" ", umriss.PunktenList.Select(p => p.X + "," + p.Y));
+        }
+    }
+}
