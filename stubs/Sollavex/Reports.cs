@@ -1,6 +1,8 @@
 // Stand-in for the maker's report renderer Sollavex.Druck.Reports. The template (XamlData) is a FlowDocument in XAML
-// with placeholders $Loc:Schlüssel$ (translated texts) and $Wert:Name$ (report values); tables and sections of the
-// ReportData are appended as plain tables and paragraphs. Named Viewboxes raise ViewboxProcessing, Images without a
+// with placeholders $Loc:Schlüssel$ (translated texts) and $Wert:Name$ (report values). A Section whose Tag names a
+// data section is repeated once per item (the item's values fill its placeholders, and each named element inside gets
+// the section's Name plus the item index (from 0) and "_" in front, e.g. "dsSection_V01_Das_1"); a Section whose Tag
+// names a data table gets that table as a plain table. Named Viewboxes raise ViewboxProcessing, Images without a
 // source raise ImageError, and the result is rendered into an in-memory XPS document.
 using System;
 using System.Collections.Generic;
@@ -8,13 +10,13 @@ using System.Data;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
-using System.Security;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Windows.Xps.Packaging;
+using System.Xml.Linq;
 
 namespace Sollavex.Druck.Reports
 {
@@ -37,17 +39,18 @@ namespace Sollavex.Druck.Reports
 
         public XpsDocument CreateXpsDocument(ReportData daten)
         {
-            var xaml = Platzhalter.Replace(XamlData, m => SecurityElement.Escape(m.Groups[1].Value == "Loc"
+            var vorlage = XDocument.Parse(XamlData);
+            Wiederhole(vorlage.Root, daten.DataSectionItems);
+            Setze(vorlage.Root, m => m.Groups[1].Value == "Loc"
                 ? (daten.ReportDocumentLocValues.TryGetValue(m.Groups[2].Value, out var text) ? text : m.Groups[2].Value)
-                : (daten.ReportDocumentValues.TryGetValue(m.Groups[2].Value, out var wert) ? Convert.ToString(wert) : "")));
+                : (daten.ReportDocumentValues.TryGetValue(m.Groups[2].Value, out var wert) ? Convert.ToString(wert) : ""));
             var kontext = new ParserContext { BaseUri = string.IsNullOrEmpty(XamlImagePath) ? null : new Uri(Path.TrimEndingDirectorySeparator(Path.GetFullPath(XamlImagePath)) + Path.DirectorySeparatorChar) };
-            var dokument = (FlowDocument)XamlReader.Parse(xaml, kontext);
+            var dokument = (FlowDocument)XamlReader.Parse(vorlage.ToString(), kontext);
             if (double.IsNaN(dokument.ColumnWidth)) dokument.ColumnWidth = double.MaxValue;
 
             foreach (var tabelle in daten.DataTables.Where(t => t.Rows.Count > 0))
-                dokument.Blocks.Add(Tabelle(tabelle));
-            foreach (var abschnitt in daten.DataSectionItems)
-                dokument.Blocks.Add(Abschnitt(abschnitt));
+                foreach (var platz in Nachkommen<Section>(dokument).Where(a => Equals(a.Tag, tabelle.TableName)).ToList())
+                    platz.Blocks.Add(Tabelle(tabelle));
 
             foreach (var viewbox in Nachkommen<Viewbox>(dokument).ToList())
             {
@@ -96,18 +99,37 @@ namespace Sollavex.Druck.Reports
             return zeile;
         }
 
-        private static Section Abschnitt(SectionItemsData daten)
+        /// <summary>Ersetzt jede Section mit dem Namen eines Datenabschnitts im Tag durch eine Kopie ihres Inhalts je Eintrag.</summary>
+        private static void Wiederhole(XElement bereich, IEnumerable<SectionItemsData> abschnitte)
         {
-            var abschnitt = new Section();
-            abschnitt.Blocks.Add(new Paragraph(new Bold(new Run(daten.Name))));
-            foreach (var eintrag in daten.ItemsList)
+            foreach (var abschnitt in abschnitte)
             {
-                abschnitt.Blocks.Add(new Paragraph(new Run(string.Join(Environment.NewLine,
-                    eintrag.ReportDocumentValues.Select(w => w.Key + ": " + w.Value)))));
-                foreach (var unterabschnitt in eintrag.DataSectionItems)
-                    abschnitt.Blocks.Add(Abschnitt(unterabschnitt));
+                foreach (var vorlage in bereich.Descendants().Where(e => e.Name.LocalName == "Section" && (string)e.Attribute("Tag") == abschnitt.Name).ToList())
+                {
+                    var präfix = vorlage.Attributes().FirstOrDefault(a => a.Name.LocalName == "Name")?.Value;
+                    var kopien = new List<XNode>();
+                    var index = 0;
+                    foreach (var eintrag in abschnitt.ItemsList)
+                    {
+                        var kopie = new XElement(vorlage);
+                        Wiederhole(kopie, eintrag.DataSectionItems);
+                        Setze(kopie, m => m.Groups[1].Value == "Wert" && eintrag.ReportDocumentValues.TryGetValue(m.Groups[2].Value, out var wert) ? Convert.ToString(wert) : m.Value);
+                        foreach (var name in kopie.Descendants().Attributes().Where(a => a.Name.LocalName == "Name"))
+                            name.Value = präfix + index + "_" + name.Value;
+                        kopien.AddRange(kopie.Nodes());
+                        index++;
+                    }
+                    vorlage.ReplaceNodes(kopien);
+                }
             }
-            return abschnitt;
+        }
+
+        private static void Setze(XElement bereich, MatchEvaluator wert)
+        {
+            foreach (var text in bereich.DescendantNodes().OfType<XText>())
+                text.Value = Platzhalter.Replace(text.Value, wert);
+            foreach (var attribut in bereich.DescendantsAndSelf().Attributes())
+                attribut.Value = Platzhalter.Replace(attribut.Value, wert);
         }
 
         private static IEnumerable<T> Nachkommen<T>(DependencyObject element) where T : DependencyObject

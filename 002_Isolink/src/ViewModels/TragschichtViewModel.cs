@@ -176,6 +176,7 @@ namespace Isolink.ViewModels
         {
             TragschichtBezeichnung = _model.TAObject.Tragschicht.Bezeichnung;
             OnPropertyChanged();
+            VorsatzschichtListe = _schichtenViewModel.VorsatzschichtenVorlageListe;
             // A new collection is built on every refresh, so the view always receives a list
             // change, even when the openings are the same.
             ÖffnungenListe = new ObservableCollection<Oeffnung>(_model.TAObject.Tragschicht.Oeffnungen);

@@ -950,17 +950,14 @@ namespace Isolink.View.Steuerelemente.Drucken
         /// <param name="sectionName">Der Name der Section</param>
         private int GetIndexSectionFromElementName(string elementName, string sectionName)
         {
-            // Splits the name at underscores and returns the integer after the first part that
-            // starts with sectionName; it returns -1 when no part matches, and int.Parse throws if
-            // the rest is not a number.
-            var teile = elementName.Split('_');
-            foreach (var t in teile)
+            // Returns the integer that follows sectionName in the name, up to the next underscore
+            // (e.g. "dsSection_V01_Das_1" with "dsSection_V0" gives 1); it returns -1 when the name
+            // does not contain sectionName, and int.Parse throws if that part is not a number.
+            var teile = elementName.Split(sectionName);
+            if (teile.Length > 1)
             {
-                if (t.StartsWith(sectionName))
-                {
-                    var index = t.Replace(sectionName, "");
-                    return int.Parse(index);
-                }
+                var index = teile[1].Split('_')[0];
+                return int.Parse(index);
             }
             return -1;
         }
