@@ -4,8 +4,8 @@
  * header fields. Each Setze… method for wall data checks the new value, writes it into TAObject
  * and then calls AktualisiereEigenschaftenUndErgebnis, which copies TAObject's values back into
  * the cached fields and raises EigenschaftenGeändert only if something differed. Selecting a
- * position through SetzeIndexAktuellePosition swaps TAObject, rewires its BerechnungAktualisiert
- * event and resyncs the cache. Loading and saving go through the shared
+ * position through SetzeIndexAktuellePosition swaps TAObject and the lists taken from it, rewires
+ * its BerechnungAktualisiert event and resyncs the cache. Loading and saving go through the shared
  * Isolink.Projekt.Einstellungen.Projekt object. A 30-second idle DispatcherTimer is restarted
  * whenever properties or calculations change while autosave is on.
  */
@@ -64,9 +64,10 @@ namespace Isolink.Models
         /// </summary>
         internal DispatcherTimer _aktivitätsTimer;
         /// <summary>
-        /// After Initialisiere these three lists are the very list objects held by the first
-        /// TAObject, not copies, so edits made through TAObject show up here until one of the
-        /// SetzeÖffnungen/Verstärkungen/Vorsatzschicht setters replaces the reference.
+        /// After Initialisiere and after every change of position these three lists are the very
+        /// list objects held by the current TAObject, not copies, so edits made through TAObject
+        /// show up here until one of the SetzeÖffnungen/Verstärkungen/Vorsatzschicht setters
+        /// replaces the reference.
         /// </summary>
         private List<Oeffnung> _öffnungenProjektListe;
         private List<Verstaerkung> _verstärkungenProjektListe;
@@ -745,6 +746,9 @@ namespace Isolink.Models
             if (ProjektPositionsListe.Count != 0)
             {
                 TAObject = ProjektPositionsListe[_indexAktuellePosition];
+                _vorsatzschichtProjektListe = TAObject.Vorsatzschichten;
+                _öffnungenProjektListe = TAObject.Oeffnungen;
+                _verstärkungenProjektListe = TAObject.Verstaerkungen;
                 // Removing before adding keeps exactly one subscription when the same position is
                 // selected again, so calculation updates are not forwarded twice.
                 TAObject.BerechnungAktualisiert -= SendeBerechnungAktualisiertEvent;
@@ -1241,7 +1245,8 @@ namespace Isolink.Models
         }
 
         /// <summary>
-        /// Passing true removes the entry at _indexAktuellePosition. If that empties the list, a
+        /// Passing true removes the current position, which is the one selected in the grid, and
+        /// makes the entry above it (or the new first one) current. If that empties the list, a
         /// fresh default position is created so the project never stays without positions. The flag
         /// is reset to false at once, so each later call with true deletes again; passing false
         /// does nothing.
@@ -1250,13 +1255,17 @@ namespace Isolink.Models
         {
             if (positionLöschen != _positionLöschen)
             {
-            
-                ProjektPositionsListe.RemoveAt(_indexAktuellePosition);
+                var index = ProjektPositionsListe.IndexOf(TAObject);
+                ProjektPositionsListe.RemoveAt(index);
                
 
                 if (ProjektPositionsListe.Count == 0)
                 {
                     SetzeNeuePosition(Isolink.Properties.Resources.Position);
+                }
+                else
+                {
+                    SetzeIndexAktuellePosition(Math.Max(index - 1, 0));
                 }
 
                 _positionLöschen = false;

@@ -1,6 +1,7 @@
 /*
  * Turns the model's calculation results into a grouped table and a summary text for the results
- * view, and rebuilds both whenever the model reports a language change or a new calculation. The
+ * view, and rebuilds both whenever the model reports a language change, a new calculation or a
+ * change of position. The
  * constructor builds once and then subscribes to the model's events. Each rebuild replaces
  * ErgebnisTA with a fresh CollectionViewSource over a new DataTable and replaces Zusammenfassung,
  * raising PropertyChanged so bound views pick up the new objects. The table rows come from
@@ -29,7 +30,7 @@ namespace Isolink.ViewModels
     {
         /// <summary>
         /// Shared model: every rebuild reads TAObject.Ergebnisse and IstSandwich from it, and its
-        /// two events trigger the rebuilds.
+        /// three events trigger the rebuilds.
         /// </summary>
         private readonly Models.Model _model;
 
@@ -83,10 +84,11 @@ namespace Isolink.ViewModels
 
             ErzeugeErgebnise();
 
-            // Both events share one handler because either one leaves the localized texts or the
+            // The events share one handler because each one leaves the localized texts or the
             // values stale; each firing rebuilds the table and the summary completely.
             _model.LanguageChanged += OnModelErgebnisGeändert;
             _model.BerechnungAktualisiert += OnModelErgebnisGeändert;
+            _model.AktuellePositionGeändert += OnModelErgebnisGeändert;
         }
 
         private void ErzeugeErgebnise()

@@ -1,9 +1,8 @@
 /*
  * Binds the concrete grades of the facing, load-bearing and in-situ layers, and the insulation
  * type, directly to the PositionsDaten of the current position, so every set changes the model
- * object at once. The held object is fetched again from TAObject on every property or calculation
- * event, after which all bound properties are raised. There is no handler for position changes
- * here, so a new position appears once one of those events arrives. A language change only
+ * object at once. The held object is fetched again from TAObject on every property, calculation or
+ * position change event, after which all bound properties are raised. A language change only
  * re-raises the values so that they are shown again.
  */
 using System.Collections.Generic;
@@ -122,6 +121,7 @@ namespace Isolink.ViewModels
             _material = _model.TAObject;
             _model.EigenschaftenGeändert += MaterialEigenschaftenGeändert;
             _model.BerechnungAktualisiert += MaterialEigenschaftenGeändert;
+            _model.AktuellePositionGeändert += MaterialEigenschaftenGeändert;
             _model.LanguageChanged += SpracheGeaendert;
         }
 

@@ -122,8 +122,9 @@ namespace Isolink.ViewModels
             ÖffnungenViewModel = new ÖffnungenViewModel(_model, this);
 
             // Subscribing last means the first fill above happens once, directly; from here on
-            // each model change reruns the whole refresh.
+            // each model change and each change of position reruns the whole refresh.
             _model.EigenschaftenGeändert += ModelEigenschaftenGeändert;
+            _model.AktuellePositionGeändert += ModelEigenschaftenGeändert;
         }
         public void FügeVorsatzschichtDerTragschichtHinzu(string name)
         {

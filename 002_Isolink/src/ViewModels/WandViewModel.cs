@@ -1,8 +1,8 @@
 /*
  * Presents the wall geometry of the model's current TAObject for WPF binding. Each layer property
  * reads from and writes to that object directly, so an edit changes the model's data at once,
- * while only this view model raises PropertyChanged. When the model raises BerechnungAktualisiert,
- * the object is fetched again and every property is announced again, so the view shows
+ * while only this view model raises PropertyChanged. When the model raises BerechnungAktualisiert
+ * or AktuellePositionGeändert, the object is fetched again and every property is announced again, so the view shows
  * recalculated values.
  */
 using System;
@@ -152,15 +152,17 @@ namespace Isolink.ViewModels
         {
             _model = model;
             // Holds the model's current object; this reference is replaced whenever a
-            // recalculation is reported.
+            // recalculation or a change of position is reported.
             _wand = _model.TAObject;
 
             // Goes through the setter: with the field still false, a true model value is written
             // back to the model once, and a false one changes nothing.
             EinbindeTiefeManuell = _model.EinbindeTiefeManuell;
 
-            // From here on, every recalculation refreshes this view model.
+            // From here on, every recalculation and every change of position refreshes this view
+            // model.
             _model.BerechnungAktualisiert += WandEigenschaftenGeändert;
+            _model.AktuellePositionGeändert += WandEigenschaftenGeändert;
         }
 
         #endregion
@@ -170,7 +172,7 @@ namespace Isolink.ViewModels
         private void WandEigenschaftenGeändert(object sender, EventArgs eventArgs)
         {
             // Read again so the properties follow whatever object the model holds after the
-            // recalculation.
+            // recalculation or the change of position.
             _wand = _model.TAObject;
             AktualisiereWandEigenschaften();
         }

@@ -93,6 +93,7 @@ internal partial class ProjektÖffnenZuletztElement
         if (aktualisiereFensterAnzeige)
         {
             _zuletztGeöffneteDateien.AktualisiereDateiliste();
+            _projektÖffnen.ProjektÖffnenZuletzt.Fülle();
         }
     }
 

@@ -237,11 +237,10 @@ namespace Isolink.View.Steuerelemente
 
                 var temp = result != MessageBoxResult.No && result != MessageBoxResult.Cancel;
                 // The view model is told the answer in both cases. After a delete the row above
-                // becomes selected; for the first row this gives -1, which the selection handler
-                // turns back into a lookup by the remembered name.
+                // becomes selected, and after deleting the first row the new first row.
                 positionViewModel.PositionLöschen = temp;
                 if (temp)
-                    PositionDataGrid.SelectedIndex = index - 1;
+                    PositionDataGrid.SelectedIndex = Math.Max(index - 1, 0);
             }
         }
 

@@ -462,7 +462,7 @@ namespace Isolink.View.Steuerelemente
             {
                 // An empty path also lands here, because Directory.Exists returns false for it.
                 string pfadBasis = System.Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-                pfad = pfadBasis + @"\Ihr Ordnername";
+                pfad = pfadBasis + @"\Ihr Ordnername\";
                 if (!System.IO.Directory.Exists(pfad))
                 {
                     System.IO.Directory.CreateDirectory(pfad);
