@@ -86,11 +86,38 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Die PDF-Datei konnte nicht geöffnet werden. Bitte ein Programm zum Anzeigen von PDF-Dateien installieren..
+        /// </summary>
+        public static string AcrobatNichtInstalliert {
+            get {
+                return ResourceManager.GetString("AcrobatNichtInstalliert", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Adapter.
         /// </summary>
         public static string Adapter {
             get {
                 return ResourceManager.GetString("Adapter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Elemente zu dieser Symbolleiste hinzufügen.
+        /// </summary>
+        public static string AddItemsToThisToolbar {
+            get {
+                return ResourceManager.GetString("AddItemsToThisToolbar", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Zur Symbolleiste für den Schnellzugriff hinzufügen.
+        /// </summary>
+        public static string AddToQuickAccessToolBar {
+            get {
+                return ResourceManager.GetString("AddToQuickAccessToolBar", resourceCulture);
             }
         }
         
@@ -725,11 +752,29 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Symbolleiste für den Schnellzugriff erweitern.
+        /// </summary>
+        public static string CollapsedButton {
+            get {
+                return ResourceManager.GetString("CollapsedButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to © 2024 Garmelix Bauteile GmbH.
         /// </summary>
         public static string Copyright {
             get {
                 return ResourceManager.GetString("Copyright", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Diese Liste anpassen.
+        /// </summary>
+        public static string CustomizeThisList {
+            get {
+                return ResourceManager.GetString("CustomizeThisList", resourceCulture);
             }
         }
         
@@ -775,6 +820,24 @@ namespace Isolink.Properties {
         public static string DateiName_Projekt1 {
             get {
                 return ResourceManager.GetString("DateiName_Projekt1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Die Datei wurde nicht gefunden..
+        /// </summary>
+        public static string DateiNichtGefunden {
+            get {
+                return ResourceManager.GetString("DateiNichtGefunden", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Daten.
+        /// </summary>
+        public static string Daten {
+            get {
+                return ResourceManager.GetString("Daten", resourceCulture);
             }
         }
         
@@ -941,11 +1004,29 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Der Download wurde abgeschlossen. Mit Neustarten und installieren wird die Aktualisierung installiert..
+        /// </summary>
+        public static string DownloadWurdeAbgeschlossen {
+            get {
+                return ResourceManager.GetString("DownloadWurdeAbgeschlossen", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Drehfeder.
         /// </summary>
         public static string DrehfederC {
             get {
                 return ResourceManager.GetString("DrehfederC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Die ersten {0} Einträge werden angezeigt.
+        /// </summary>
+        public static string DropDownMaxCountExceeded {
+            get {
+                return ResourceManager.GetString("DropDownMaxCountExceeded", resourceCulture);
             }
         }
         
@@ -1247,6 +1328,15 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Es wurde kein E-Mail-Programm gefunden..
+        /// </summary>
+        public static string EMailAnwendungNichtGefunden {
+            get {
+                return ResourceManager.GetString("EMailAnwendungNichtGefunden", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to E-Mail senden.
         /// </summary>
         public static string Emailsenden {
@@ -1315,6 +1405,15 @@ namespace Isolink.Properties {
         public static string erfüllt {
             get {
                 return ResourceManager.GetString("erfüllt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Beiwert β.
+        /// </summary>
+        public static string Ergbeta {
+            get {
+                return ResourceManager.GetString("Ergbeta", resourceCulture);
             }
         }
         
@@ -2421,6 +2520,15 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Kräfte.
+        /// </summary>
+        public static string Kräfte {
+            get {
+                return ResourceManager.GetString("Kräfte", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to LaengeTraeger.
         /// </summary>
         public static string LaengeTraeger {
@@ -2507,6 +2615,15 @@ namespace Isolink.Properties {
         public static string LinkerRand {
             get {
                 return ResourceManager.GetString("LinkerRand", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to keine.
+        /// </summary>
+        public static string Logbuch_Pauschallast_Type_Keiner {
+            get {
+                return ResourceManager.GetString("Logbuch.Pauschallast.Type.Keiner", resourceCulture);
             }
         }
         
@@ -3593,6 +3710,24 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Projekt speichern.
+        /// </summary>
+        public static string Projekt_Speichern_Caption {
+            get {
+                return ResourceManager.GetString("Projekt.Speichern.Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Das Projekt wurde geändert. Sollen die Änderungen gespeichert werden?.
+        /// </summary>
+        public static string Projekt_Speichern_Question {
+            get {
+                return ResourceManager.GetString("Projekt.Speichern.Question", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Unbekanntes XML-Attribut '.
         /// </summary>
         public static string Projekt_XMLAttributFehler {
@@ -3652,6 +3787,24 @@ namespace Isolink.Properties {
         public static string ProzentHeruntergeladen {
             get {
                 return ResourceManager.GetString("ProzentHeruntergeladen", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to nicht vorhanden.
+        /// </summary>
+        public static string pV_nicht_vorhanden {
+            get {
+                return ResourceManager.GetString("pV_nicht_vorhanden", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to vorhanden.
+        /// </summary>
+        public static string pV_vorhanden {
+            get {
+                return ResourceManager.GetString("pV_vorhanden", resourceCulture);
             }
         }
         
@@ -3814,6 +3967,15 @@ namespace Isolink.Properties {
         public static string RechterRand {
             get {
                 return ResourceManager.GetString("RechterRand", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Aus der Symbolleiste für den Schnellzugriff entfernen.
+        /// </summary>
+        public static string RemoveFromQuickAccessToolBar {
+            get {
+                return ResourceManager.GetString("RemoveFromQuickAccessToolBar", resourceCulture);
             }
         }
         
@@ -3998,6 +4160,24 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Über dem Menüband anzeigen.
+        /// </summary>
+        public static string ShowAboveTheRibbon {
+            get {
+                return ResourceManager.GetString("ShowAboveTheRibbon", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unter dem Menüband anzeigen.
+        /// </summary>
+        public static string ShowBelowTheRibbon {
+            get {
+                return ResourceManager.GetString("ShowBelowTheRibbon", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Sofort.
         /// </summary>
         public static string Sofort {
@@ -4111,6 +4291,15 @@ namespace Isolink.Properties {
         public static string Start {
             get {
                 return ResourceManager.GetString("Start", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Hier kann das Programm auf eine neue Version aktualisiert werden..
+        /// </summary>
+        public static string StartProgrammupdate {
+            get {
+                return ResourceManager.GetString("StartProgrammupdate", resourceCulture);
             }
         }
         
@@ -4241,6 +4430,24 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to erfüllt.
+        /// </summary>
+        public static string TAD_1000039 {
+            get {
+                return ResourceManager.GetString("TAD_1000039", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to nicht erfüllt.
+        /// </summary>
+        public static string TAD_1000040 {
+            get {
+                return ResourceManager.GetString("TAD_1000040", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to tah tad.
         /// </summary>
         public static string Tah_Tad {
@@ -4273,6 +4480,15 @@ namespace Isolink.Properties {
         public static string TaRegulation_InternationalFachwerk {
             get {
                 return ResourceManager.GetString("TaRegulation_InternationalFachwerk", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Zulassung ZONG 15-132 (Aerzen).
+        /// </summary>
+        public static string TaRegulation_ZONG_15_132_Aerzen {
+            get {
+                return ResourceManager.GetString("TaRegulation_ZONG_15_132_Aerzen", resourceCulture);
             }
         }
         
@@ -4336,6 +4552,15 @@ namespace Isolink.Properties {
         public static string Temperaturdifferenz_Wandkonstruktion {
             get {
                 return ResourceManager.GetString("Temperaturdifferenz_Wandkonstruktion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Es werden alle Positionen gedruckt. Das kann einige Zeit dauern. Fortfahren?.
+        /// </summary>
+        public static string TextWarnungAllePositionenDrucken {
+            get {
+                return ResourceManager.GetString("TextWarnungAllePositionenDrucken", resourceCulture);
             }
         }
         
@@ -4511,6 +4736,15 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to konnte nicht geöffnet werden..
+        /// </summary>
+        public static string URLKonnteNichtGeoeffnetWerden {
+            get {
+                return ResourceManager.GetString("URLKonnteNichtGeoeffnetWerden", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to veränderlich.
         /// </summary>
         public static string veränderlich {
@@ -4597,6 +4831,24 @@ namespace Isolink.Properties {
         public static string Vertikal {
             get {
                 return ResourceManager.GetString("Vertikal", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Neue Ankeranordnung.
+        /// </summary>
+        public static string Viewmodels_SetzeDefaultAnkerverteilung {
+            get {
+                return ResourceManager.GetString("Viewmodels_SetzeDefaultAnkerverteilung", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Neue Einwirkungskombination.
+        /// </summary>
+        public static string Viewmodels_SetzeDefaultEinwirkung {
+            get {
+                return ResourceManager.GetString("Viewmodels_SetzeDefaultEinwirkung", resourceCulture);
             }
         }
         

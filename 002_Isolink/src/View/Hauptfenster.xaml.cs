@@ -335,8 +335,7 @@ namespace Isolink.View
 
             if (Directory.Exists(Datei.GibPfad(assembly.Location)))
             {
-                // Replace changes every ".exe" in the full path, not only the extension.
-                String DateiName = assembly.Location.Replace(".exe", ".pdb");
+                String DateiName = System.IO.Path.ChangeExtension(assembly.Location, ".pdb");
                 Isolink.Properties.Settings.Default.AnzeigenEntwicklerversion = !Datei.IstDateiVorhanden(DateiName);
             }
         }
@@ -462,6 +461,9 @@ namespace Isolink.View
 
             // Recomputes the slot sizes of all split containers after the new layout is applied.
             DockPage.RefreshSlotsSizesAllSplitContainer();
+
+            // Bindings, bounds and layout are applied: the window is shown again.
+            this.Visibility = Visibility.Visible;
 
             if (Isolink.Properties.Settings.Default.SettingsGUID == "")
             {
@@ -602,7 +604,7 @@ namespace Isolink.View
             {
                 // Passing the URL to Process.Start lets the shell open it in the default browser;
                 // any failure is logged and reported with the URL in a message box.
-                Process.Start(new ProcessStartInfo(SpezifURL.AbsoluteUri));
+                Process.Start(new ProcessStartInfo(SpezifURL.AbsoluteUri) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
@@ -625,7 +627,7 @@ namespace Isolink.View
 
             try
             {
-                Process.Start(new ProcessStartInfo(GesamtEmail));
+                Process.Start(new ProcessStartInfo(GesamtEmail) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
@@ -652,7 +654,7 @@ namespace Isolink.View
                 {
                     // Opened with the shell's default program for PDF files; a start failure is
                     // logged and reported as a missing PDF reader.
-                    Process.Start(new ProcessStartInfo(FilePath));
+                    Process.Start(new ProcessStartInfo(FilePath) { UseShellExecute = true });
                 }
                 catch (Exception ex)
                 {
@@ -682,7 +684,7 @@ namespace Isolink.View
             {
                 try
                 {
-                    Process.Start(new ProcessStartInfo(FilePath));
+                    Process.Start(new ProcessStartInfo(FilePath) { UseShellExecute = true });
                 }
                 catch (Exception ex)
                 {
@@ -763,6 +765,10 @@ namespace Isolink.View
 
         private void BenutzerprofilÄndern(object sender, ExecuteRoutedEventArgs e)
         {
+            // The user profile's buttons (restore user or factory layout) are on the program-options
+            // tab; the backstage is opened first, as in Drucken.
+            MRibbon.IsApplicationMenuOpen = true;
+            Projekt.ProgrammOptionenBackstageTab.IsSelected = true;
         }
 
         private void CADStartenBeispiel_OnClick(object sender, ExecuteRoutedEventArgs e)
@@ -908,12 +914,12 @@ namespace Isolink.View
             // "DE" and the resource "DE_Info.html".
             string sprachkuerzel = Lokalisation.GibSprachkürzel().ToUpper().Split('_')[0];
 
-            string ressourcenpfad = "pack://application:,,,/" + "Isolink.View;component/Ressourcen/LatestInfo/" + sprachkuerzel + "_Info.html";
+            string ressourcenpfad = "pack://application:,,,/" + "Isolink;component/Ressourcen/LatestInfo/" + sprachkuerzel + "_Info.html";
 
             if (!LatestInfo.UrlExists(ressourcenpfad))
             {
                 // Falls back to the German page when no page exists for the current language.
-                ressourcenpfad = "pack://application:,,,/" + "Isolink.View;component/Ressourcen/LatestInfo/" + "Info_DE.html";
+                ressourcenpfad = "pack://application:,,,/" + "Isolink;component/Ressourcen/LatestInfo/" + "Info_DE.html";
             }
 
             if (!LatestInfo.UrlExists(ressourcenpfad))

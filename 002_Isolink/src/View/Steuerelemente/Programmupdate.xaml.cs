@@ -63,6 +63,11 @@ public partial class ProgrammUpdate
     public bool VersionIstErfolgreich { get; set; }
 
     /// <summary>
+    /// Die neueste Versionsnummer aus dem Manifest
+    /// </summary>
+    private int VersionsNummerVerfügbar { get; set; }
+
+    /// <summary>
     /// Speichert ob eine Versionsabfrage getätigt wird
     /// </summary>
     public bool IstVersionsAbfrage { get; set; }
@@ -244,6 +249,7 @@ public partial class ProgrammUpdate
                         {
                             QuellPfad = Isolink.Properties.Settings.Default.AktualisierungsQuelle + @"IsolinkSetupv{versionsNummer}.msi"
                                 .Replace(@"{versionsNummer}", versionsNummer.ToString());
+                            VersionsNummerVerfügbar = versionsNummer;
                             VersionIstErfolgreich = true;
                         }
 
@@ -376,7 +382,8 @@ public partial class ProgrammUpdate
                     Aktualisieren.IsEnabled = true;
                     VersionVerfügungTextBox.Text =
                         Lokalisation.GebeLaenderspezifischenText(
-                            @"Aktualisierung auf Version $versionsNummer$ möglich.");
+                            @"Aktualisierung auf Version $versionsNummer$ möglich.")
+                            .Replace(@"$versionsNummer$", VersionsNummerVerfügbar.ToString());
                 }
                 else
                 {
