@@ -121,8 +121,7 @@ namespace Isolink.ViewModels
             VorsatzschichtViewModel = new VorsatzschichtViewModel(_model, this, hauptViewModel);
             ÖffnungenViewModel = new ÖffnungenViewModel(_model, this);
 
-            // Subscribing last means the first fill above happens once, directly; from here on
-            // each model change and each change of position reruns the whole refresh.
+            // Subscribing last: the first fill above happens once; each model or position change reruns it.
             _model.EigenschaftenGeändert += ModelEigenschaftenGeändert;
             _model.AktuellePositionGeändert += ModelEigenschaftenGeändert;
         }
