@@ -32,7 +32,8 @@ namespace TA2_Calculation
 
         /// <summary>
         /// Eine Reihe Diagonalanker in der Höhe zeile, gleichmäßig über die Breite verteilt (Feldmitten), so
-        /// viele wie verlangt, solange ihr Abstand MinAbstTaD nicht unterschreitet.
+        /// viele wie verlangt, solange ihr Abstand MinAbstTaD nicht unterschreitet. Ein Platz in einer Öffnung
+        /// oder zu nah an ihr rückt an den nächsten zulässigen Punkt links, rechts, unter oder über ihr.
         /// </summary>
         internal static List<Punkt> ErzeugeTad(Vorsatzschicht v, Ankerverteilung r, int anzahl, double zeile)
         {
@@ -42,7 +43,11 @@ namespace TA2_Calculation
                 return new List<Punkt>();
             }
             var n = laenge / anzahl >= r.MinAbstTaD ? anzahl : Math.Max(1, (int)Math.Floor(laenge / r.MinAbstTaD));
-            return Enumerable.Range(0, n).Select(i => new Punkt(von + (i + 0.5) * laenge / n, zeile, 0)).Where(p => IstZulaessig(v, r, p)).ToList();
+            var rand = new[] { r.MinXedL, r.MinXedR, r.MinYedO, r.MinYedU }.Min();
+            return Enumerable.Range(0, n).Select(i => new Punkt(von + (i + 0.5) * laenge / n, zeile, 0))
+                .Select(p => new[] { p }.Concat(v.Oeffnungen.SelectMany(o => new[] { new Punkt(o.Minxy.X - rand, p.Y, 0), new Punkt(o.Maxxy.X + rand, p.Y, 0), new Punkt(p.X, o.Minxy.Y - rand, 0), new Punkt(p.X, o.Maxxy.Y + rand, 0) }))
+                    .Where(q => IstZulaessig(v, r, q)).OrderBy(q => Math.Abs(q.X - p.X) + Math.Abs(q.Y - p.Y)).FirstOrDefault())
+                .Where(p => p != null).ToList();
         }
 
         /// <summary>Gesetzte Positionen, die in der Vorsatzschicht liegen.</summary>

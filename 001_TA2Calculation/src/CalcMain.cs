@@ -11,7 +11,7 @@ namespace TA2_Calculation
     /// <summary>
     /// Berechnung einer Position: Ankerraster und Nachweise jeder Vorsatzschicht mit ihrer
     /// Einwirkungskombination, danach die zusammengefassten Ergebnisse. Hält die Position nur in einem
-    /// privaten Feld, damit die JSON-Ausgabe keine Schleife bildet.
+    /// privaten Feld, damit die JSON-Ausgabe keine Schleife bildet; die Ergebnisse gibt sie öffentlich weiter.
     /// Einheiten: Maße mm, Flächen m², Flächenlasten kN/m², Kräfte kN, Momente kNm, Spannungen N/mm².
     /// </summary>
     public class CalcMain
@@ -45,6 +45,9 @@ namespace TA2_Calculation
         {
             _position = position;
         }
+
+        public Ergebnisse Ergebnisse => _position.Ergebnisse;
+        public List<Vorsatzschicht> Vorsatzschichten => _position.Vorsatzschichten;
 
         public void Berechne()
         {
@@ -81,7 +84,7 @@ namespace TA2_Calculation
             var breite = (v.Maxxy.X - v.Minxy.X) / 1000;
             v.SchwerPunktLast = Schwerpunkt(v);
             var gk = ewk.Eigengewicht * v.Dicke / 1000 + ewk.GewichtBekleidung;
-            var gewichtK = gk * flaeche + ewk.Auflast * breite;
+            var gewichtK = gk * flaeche + ewk.Auflast * breite + ewk.Eigengewicht * v.Verstaerkungen.Sum(s => Flaeche(s.Umrisspunkte.PunktenList) / 1e6 * s.Dicke / 1000);
             var gewichtD = ewk.GammaG * gewichtK;
             var qZug = ewk.GammaQ * ewk.Windsog;
             var qDruck = ewk.GammaQ * ewk.Winddruck + ewk.GammaG * ewk.Erddruck;
@@ -94,8 +97,8 @@ namespace TA2_Calculation
             foreach (var a in new[] { tah, tad })
             {
                 a.Querschnitt.Durchmesser = a == tah ? Thermoanker.DurchmesserTah[default(TDuebelChoices)] : Thermoanker.DurchmesserTad[default(QueryAnkerTypes)];
-                a.VerbundlaengeVs = p.EinbindeTiefeManuell ? p.EinbindetiefeVs : v.Dicke - BetondeckungAnker;
-                a.VerbundlaengeTs = p.EinbindeTiefeManuell ? p.EinbindetiefeTs : p.Tragschicht.Dicke - BetondeckungAnker;
+                a.VerbundlaengeVs = Math.Max(0, p.EinbindeTiefeManuell ? p.EinbindetiefeVs : v.Dicke - BetondeckungAnker);
+                a.VerbundlaengeTs = Math.Max(0, p.EinbindeTiefeManuell ? p.EinbindetiefeTs : p.Tragschicht.Dicke - BetondeckungAnker);
                 a.Einbauwinkel = a == tah ? 90 : neigung;
                 a.Laenge = a.VerbundlaengeVs + (frei + p.DickeOrtbeton) / Math.Sin(a.Einbauwinkel * Math.PI / 180) + a.VerbundlaengeTs;
                 a.Bezeichnung = (a == tah ? "Tah " + default(TDuebelChoices) : "Tad " + default(QueryAnkerTypes)) + "/" + Math.Round(a.Laenge);
@@ -202,7 +205,7 @@ namespace TA2_Calculation
             {
                 (tah.StatusEndzustand, "NachweisGZTendzustand"), (tah.StatusQuerschnitt, "Querschnittsversagen_Thermoanker"),
                 (tah.StatusBauzustand, "NachweisGZTbauzustand"), (tah.StatusDauerVerformung, "NachweisGZGverformung"),
-                (tah.StatusDurchbiegGrenze, "statische_Durchbiegungsgrenze"), (tad.StatusEndzustand, "Nachweis_Diagonalanker")
+                (tah.StatusDurchbiegGrenze, "statische_Durchbiegungsgrenze"), (tad.StatusEndzustand, "NachweisGZTendzustand_Diagonalanker")
             };
             v.AusgabeFehlerListe.AddRange(fehler.Where(f => !f.Ok).Select(f => f.Schluessel));
             if (v.VorhTahAnzM2 < v.ErfTahAnzM2)

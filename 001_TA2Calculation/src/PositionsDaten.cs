@@ -206,8 +206,10 @@ namespace TA2_Calculation
             Berechne();
         }
 
+        /// <summary>Eine verschobene Öffnung oder ein geänderter Umriss kann die Schicht wechseln.</summary>
         private void EingabeGeaendert(object sender, EventArgs e)
         {
+            Verteile();
             Berechne();
         }
 

@@ -54,7 +54,7 @@ namespace Isolink.Tests
             Assert.Empty(schicht.AusgabeFehlerListe);
             Assert.Equal(new[] { "Nachweis_Horizontalanker", "erfüllt" }, position.Ergebnisse.Zusammenfassung);
             Assert.False(position.Ergebnisse.SindLeer());
-            Assert.Equal("{}", JsonConvert.SerializeObject(position.TaBerechnung));
+            Assert.Contains("\"Zusammenfassung\":[\"Nachweis_Horizontalanker\",\"erfüllt\"]", JsonConvert.SerializeObject(position.TaBerechnung));
         }
 
         [Fact]
@@ -77,6 +77,11 @@ namespace Isolink.Tests
             Assert.Equal(10, schicht.Tah.Positionen.Count);
             Assert.Equal(250, schicht.AnkerRaster.VorhAchsAbstXhoriz, 6);
             Assert.Equal(800, schicht.AnkerRaster.VorhAchsAbstYhoriz, 6);
+
+            position.DickeVorsatz = 0;   // Einbindung 0 − 20 mm gilt als 0: kein Widerstand
+            Assert.Equal(0, schicht.Tah.VerbundlaengeVs);
+            Assert.False(schicht.Tah.StatusEndzustand);
+            Assert.Equal("nicht_erfüllt", position.Ergebnisse.Zusammenfassung[1]);
         }
 
         [Fact]
@@ -91,6 +96,17 @@ namespace Isolink.Tests
             Assert.Equal(4.05 / (2 * System.Math.Cos(System.Math.PI / 4)), schicht.Tad.EinwirkungZugEnd, 6);
             Assert.True(position.SindDiagonalankerGebraucht());
             Assert.NotEqual("", position.Ergebnisse.DiagAnkBezeichnung);
+
+            // Verstärkung 1200 × 100 × 60 mm: + 25·1,2·0,1·0,06 = 0,18 kN, Gd = 1,35·3,18 = 4,293 kN.
+            Verstaerkung verstaerkung = new VerstaerkungRechteck { x = 0, y = 0, Breite = 1200, Hoehe = 100, Dicke = 60 };
+            position.FügeHinzuVerstärkung(ref verstaerkung);
+            Assert.Equal(4.293 / (2 * System.Math.Cos(System.Math.PI / 4)), schicht.Tad.EinwirkungZugEnd, 6);
+
+            // Fenster 600 × 800 über die halbe Höhe: beide Plätze liegen darin und rücken 100 mm neben das Fenster.
+            Oeffnung fenster = new OeffnungRechteck { x = 300, y = 100, Breite = 600, Hoehe = 800 };
+            position.FügeHinzuÖffnung(ref fenster);
+            Assert.Equal(new[] { (200.0, 500.0), (1000.0, 500.0) }, schicht.Tad.Positionen.Select(p => (p.X, p.Y)));
+            Assert.Equal(new[] { "Nachweis_Horizontalanker", "erfüllt", "Nachweis_Diagonalanker", "erfüllt" }, position.Ergebnisse.Zusammenfassung);
         }
 
         [Fact]

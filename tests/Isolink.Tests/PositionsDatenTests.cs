@@ -63,6 +63,24 @@ namespace Isolink.Tests
         }
 
         [Fact]
+        public void VerschobeneOeffnungGehoertDerSchichtInDerSieNunLiegt()
+        {
+            // Wand 3,0 × 2,5 m aus zwei Vorsatzschichten von je 1,5 m Breite, Fenster 0,6 × 0,8 m.
+            var position = new PositionsDaten();
+            var links = position.Vorsatzschichten[0];
+            links.Umrisspunkte = new Umriss(new List<Punkt> { new Punkt(0, 0, 0), new Punkt(1500, 0, 0), new Punkt(1500, 2500, 0), new Punkt(0, 2500, 0) });
+            var rechts = new Vorsatzschicht { Umrisspunkte = new Umriss(new List<Punkt> { new Punkt(1500, 0, 0), new Punkt(3000, 0, 0), new Punkt(3000, 2500, 0), new Punkt(1500, 2500, 0) }) };
+            position.FügeHinzuVorsatzschicht(ref rechts);
+            Oeffnung fenster = new OeffnungRechteck { x = 450, y = 850, Breite = 600, Hoehe = 800 };
+            position.FügeHinzuÖffnung(ref fenster);
+
+            ((OeffnungRechteck)fenster).x = 1950;   // links 3,75 m² statt 3,75 − 0,48 = 3,27 m²
+            Assert.Empty(links.Oeffnungen);
+            Assert.Equal(new[] { fenster }, rechts.Oeffnungen);
+            Assert.Equal(links.Tah.Positionen.Count / 3.75, links.VorhTahAnzM2, 6);
+        }
+
+        [Fact]
         public void KopieIstUnabhaengigUndVerweistAufEigeneListen()
         {
             var quelle = new PositionsDaten { DickeDaemm = 120 };

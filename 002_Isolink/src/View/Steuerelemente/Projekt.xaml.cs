@@ -422,13 +422,15 @@ namespace Isolink.View.Steuerelemente
         }
 
         /// <summary>
-        /// Calls StücklisteSummenTabelle on the view model first, then hands the positions, the
+        /// Calls StücklisteSummenTabelle on the view model first and fills the project data as in
+        /// Speichere, so that it holds an entry for every position, then hands the positions, the
         /// saved flag and the event name to Einstellungen.Blob; the save handlers pass DataSaved or
         /// DataSavedAs.
         /// </summary>
         public void Blob(bool dataSaved, string blobEvent)
         {
             _viewModel.StücklisteSummenTabelle();
+            _viewModel.SpeichereProjekt();
             Einstellungen.Blob(_viewModel.Positionen, dataSaved, blobEvent);
         }
 
