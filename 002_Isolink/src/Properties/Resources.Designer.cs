@@ -2900,6 +2900,15 @@ namespace Isolink.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Nachweis GZT Endzustand Diagonalanker.
+        /// </summary>
+        public static string NachweisGZTendzustand_Diagonalanker {
+            get {
+                return ResourceManager.GetString("NachweisGZTendzustand_Diagonalanker", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Nachweis Randanker.
         /// </summary>
         public static string NachweisRandAnker {
