@@ -19,6 +19,7 @@ namespace TA2_Calculation
         private double _minAbstTaD = 420;
         private int _felderFestgelegtX;
         private int _felderFestgelegtY;
+        private double _entwurfsNeigung;
 
         public string Bezeichnung { get; set; } = "Ankerverteilung";
 
@@ -53,7 +54,7 @@ namespace TA2_Calculation
         public double QkD { get; set; }
         public double StandardQku { get; set; }
         public double zugkraefte { get; set; }
-        public double EntwurfsNeigung { get; set; }
+        public double EntwurfsNeigung { get => _entwurfsNeigung; set => Setze(ref _entwurfsNeigung, value); }
         public bool Bemessung { get; set; }
         #endregion
 

@@ -31,7 +31,7 @@ namespace TA2_Calculation
         /// <summary>Mindestanzahl Diagonalanker einer frei hängenden Vorsatzschicht (Stück).</summary>
         private const int MinAnzahlTad = 2;
         /// <summary>Einbauwinkel der Diagonalanker zur Wandebene in Grad, wenn keine Entwurfsneigung gegeben ist.</summary>
-        private const double StandardNeigungTad = 45;
+        public const double StandardNeigungTad = 45;
         /// <summary>Kleinster Achsabstand der Anker als Vielfaches der Einbindetiefe in der Vorsatzschicht (Ausbruchkegel überschneiden sich nicht) (-).</summary>
         private const double FaktorMinAchsabstand = 2.0;
         /// <summary>Kleinster Randabstand der Anker als Vielfaches der Einbindetiefe in der Vorsatzschicht (-).</summary>

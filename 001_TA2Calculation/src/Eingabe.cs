@@ -9,7 +9,7 @@ namespace TA2_Calculation
     /// </summary>
     public abstract class Eingabe
     {
-        internal event EventHandler Geaendert;
+        public event EventHandler Geaendert;
 
         protected bool Setze<T>(ref T feld, T wert)
         {

@@ -101,12 +101,17 @@ namespace ActiproSoftware.Windows.Controls.Ribbon.Controls
         }
     }
 
-    /// <summary>Ribbon combo box: a WPF ComboBox whose items sit in a plain StackPanel.</summary>
+    /// <summary>
+    /// Ribbon combo box: a WPF ComboBox whose items sit in a plain StackPanel. WPF's text search is
+    /// off, so a typed name that no entry starts with keeps the selected entry and reaches the Text
+    /// binding as its new name instead of dropping the selection.
+    /// </summary>
     public class ComboBox : System.Windows.Controls.ComboBox
     {
         public ComboBox()
         {
             ItemsPanel = new ItemsPanelTemplate(new FrameworkElementFactory(typeof(StackPanel)));
+            IsTextSearchEnabled = false;
         }
 
         /// <summary>The container of the selected item, or null.</summary>

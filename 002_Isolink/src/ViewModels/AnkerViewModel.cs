@@ -143,6 +143,15 @@ namespace Isolink.ViewModels
                     OnPropertyChanged(nameof(ZeigeAnkerabstand));
                     OnPropertyChanged(nameof(ZeigeVorgabeAbstand));
                     OnPropertyChanged(nameof(ZeigeVorgabeFelder));
+                    OnPropertyChanged(nameof(MinAbstTaH));
+                    OnPropertyChanged(nameof(MinAbstTaD));
+                    OnPropertyChanged(nameof(FelderFestgelegtX));
+                    OnPropertyChanged(nameof(FelderFestgelegtY));
+                    OnPropertyChanged(nameof(MinXedR));
+                    OnPropertyChanged(nameof(MinXedL));
+                    OnPropertyChanged(nameof(MinYedO));
+                    OnPropertyChanged(nameof(MinYedU));
+                    OnPropertyChanged(nameof(EntwurfsNeigung));
                 }
             }
         }
@@ -193,6 +202,59 @@ namespace Isolink.ViewModels
         private double _taMindestrandabstandUnten;
         private double _taAnkerabstandHorizontal;
         private double _taAnkerabstandVertikal;
+
+        // The spacings, edge distances and the inclination are those of the selected layout; the
+        // layout reports each change to its position, which recalculates.
+        public double MinAbstTaH
+        {
+            get => _selektierteAnkerverteilung.MinAbstTaH;
+            set { _selektierteAnkerverteilung.MinAbstTaH = value; OnPropertyChanged(nameof(MinAbstTaH)); }
+        }
+        public double MinAbstTaD
+        {
+            get => _selektierteAnkerverteilung.MinAbstTaD;
+            set { _selektierteAnkerverteilung.MinAbstTaD = value; OnPropertyChanged(nameof(MinAbstTaD)); }
+        }
+        public int FelderFestgelegtX
+        {
+            get => _selektierteAnkerverteilung.FelderFestgelegtX;
+            set { _selektierteAnkerverteilung.FelderFestgelegtX = value; OnPropertyChanged(nameof(FelderFestgelegtX)); }
+        }
+        public int FelderFestgelegtY
+        {
+            get => _selektierteAnkerverteilung.FelderFestgelegtY;
+            set { _selektierteAnkerverteilung.FelderFestgelegtY = value; OnPropertyChanged(nameof(FelderFestgelegtY)); }
+        }
+        public double MinXedR
+        {
+            get => _selektierteAnkerverteilung.MinXedR;
+            set { _selektierteAnkerverteilung.MinXedR = value; OnPropertyChanged(nameof(MinXedR)); }
+        }
+        public double MinXedL
+        {
+            get => _selektierteAnkerverteilung.MinXedL;
+            set { _selektierteAnkerverteilung.MinXedL = value; OnPropertyChanged(nameof(MinXedL)); }
+        }
+        public double MinYedO
+        {
+            get => _selektierteAnkerverteilung.MinYedO;
+            set { _selektierteAnkerverteilung.MinYedO = value; OnPropertyChanged(nameof(MinYedO)); }
+        }
+        public double MinYedU
+        {
+            get => _selektierteAnkerverteilung.MinYedU;
+            set { _selektierteAnkerverteilung.MinYedU = value; OnPropertyChanged(nameof(MinYedU)); }
+        }
+        public double EntwurfsNeigung
+        {
+            get => _selektierteAnkerverteilung.EntwurfsNeigung;
+            set { _selektierteAnkerverteilung.EntwurfsNeigung = value; OnPropertyChanged(nameof(EntwurfsNeigung)); }
+        }
+
+        // What the library offers: the anchor types it knows and its standard inclination.
+        public string[] TaDurchmesserListe { get; } = System.Enum.GetNames(typeof(TA2.Thermisch.TDuebelChoices));
+        public string[] DiagonalAnkerDurchmesserListe { get; } = System.Enum.GetNames(typeof(QueryAnkerTypes));
+        public double[] NeigungListe { get; } = { CalcMain.StandardNeigungTad };
 
         private string _diagonalAnkerDurchmesser;
         public string DiagonalAnkerDurchmesser
@@ -249,7 +311,11 @@ namespace Isolink.ViewModels
 
         private void AktualisiereModelEigenschaften()
         {
+            // The index is read before the list is replaced and set again after it: a combo box
+            // bound to both loses its selection when the selected name is gone (after a rename).
+            var index = _ankerverteilungIndex;
             AnkerverteilungNamenListe = GibNamenListeMitNeu();
+            AnkerverteilungIndex = index;
 
             TaDurchmesser = _model.TaDurchmesser;
 
@@ -320,9 +386,12 @@ namespace Isolink.ViewModels
             neueBezeichnung = Cadida.Gemeinsam.Allgemein.Liste.MacheNamenGültig(neueBezeichnung, AnkerverteilungNamenListe.ToList());
             // Die neue (ggf. veraenderte) Bezeichnung setzen.
             coreAnkerverteilung.Bezeichnung = neueBezeichnung;
-            SelektierteAnkerverteilungName = neueBezeichnung;
 
             _model.FügeAnkerverteilungHinzu(ref coreAnkerverteilung);
+            // The new layout is selected before its name is set, so the name does not rename the
+            // layout selected until now.
+            AnkerverteilungIndex = _model.TAObject.Ankeranordnungen.IndexOf(coreAnkerverteilung) + 1;
+            SelektierteAnkerverteilungName = neueBezeichnung;
         }
 
 

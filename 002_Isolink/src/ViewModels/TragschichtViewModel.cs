@@ -175,12 +175,12 @@ namespace Isolink.ViewModels
         private void AktualisiereModelEigenschaften()
         {
             TragschichtBezeichnung = _model.TAObject.Tragschicht.Bezeichnung;
-            OnPropertyChanged();
+            OnPropertyChanged(nameof(DickeTragschicht));
             VorsatzschichtListe = _schichtenViewModel.VorsatzschichtenVorlageListe;
             // A new collection is built on every refresh, so the view always receives a list
             // change, even when the openings are the same.
             ÖffnungenListe = new ObservableCollection<Oeffnung>(_model.TAObject.Tragschicht.Oeffnungen);
-            OnPropertyChanged();
+            OnPropertyChanged(nameof(NurEineVorsatzschicht));
             CADKoordinatenPunkte = new ObservableCollection<Cadida.CAD.EngineDWG.Elemente.Punkt>(_model.TAObject.Tragschicht.Umrisspunkte.PunktenList);
         }
 

@@ -4,9 +4,9 @@
  * the model entries, and while a new reinforcement is being created a further name at the end
  * stands for an object that is not yet in the model. Every model property change, calculation
  * update or language change rebuilds the list and reapplies the stored index. A pending rectangle
- * is added to the model only once reading SelektierteVerstärkung finds its height, length and
- * thickness all above zero. Renames and deletions go straight to the model and raise its change
- * event, which in turn rebuilds the list.
+ * is added to the model once reading SelektierteVerstärkung or a change of the rectangle finds its
+ * height, length and thickness all above zero. Renames and deletions go straight to the model and
+ * raise its change event, which in turn rebuilds the list.
  */
 using Sollavex.Gemeinsam.Allgemein;
 using Isolink.Models;
@@ -185,12 +185,14 @@ namespace Isolink.ViewModels
                 // treats as the pending entry.
                 namenListe.Add(_selektierteVerstärkung.Bezeichnung);
             }
+            // The stored index is read before the list is replaced: a combo box bound to both loses
+            // its selection when the selected name is gone from the new list (after a rename).
+            var index = _verstärkungIndex;
             VerstärkungNamenListe = namenListe;
 
 
             // The stored index is reapplied through the setter. A value from 1 to Count therefore
             // ends new mode, even during a rebuild.
-            var index = _verstärkungIndex;
             if (index == -1 && namenListe.Count > 0)
             {
                 index = 1;
@@ -215,6 +217,9 @@ namespace Isolink.ViewModels
             Name = Liste.MacheNamenGültig("Verstärkung", VerstärkungNamenListe.ToList());
             var verstärkung = new VerstaerkungRechteck();
             verstärkung.Bezeichnung = Name;
+            // Each change of its size checks the pending reinforcement again, so it enters the
+            // position once its height, length and thickness are above 0.
+            verstärkung.Geaendert += (sender, e) => PruefeVerstärkungsGiltigkeit(_selektierteVerstärkung);
             SelektierteVerstärkung = verstärkung;
 
             AktualisiereModelEigenschaften();

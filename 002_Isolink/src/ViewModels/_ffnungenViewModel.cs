@@ -2,10 +2,10 @@
  * Keeps the names list of the model's openings for selection, with entry 0 being a localized
  * title, and maps OeffnungIndex onto Oeffnungen[index - 1]. SetzeNeueÖffnung starts a new mode in
  * which an unsaved rectangular opening is selected and its name is appended as the last list
- * entry. Reading SelektierteOeffnung checks that pending opening and, once its height and length
- * are positive, adds it to the model and leaves new mode. Model, calculation and language events
- * rebuild the list through AktualisiereModelEigenschaften. LoescheÖffnungAt deletes a stored
- * opening or discards the pending one by list index.
+ * entry. Reading SelektierteOeffnung or changing the pending opening checks it and, once its
+ * height and length are positive, adds it to the model and leaves new mode. Model, calculation and
+ * language events rebuild the list through AktualisiereModelEigenschaften. LoescheÖffnungAt
+ * deletes a stored opening or discards the pending one by list index.
  */
 using System;
 using System.Collections.Generic;
@@ -56,9 +56,9 @@ namespace Isolink.ViewModels
             private set
             {
                 _schichtzugehörigkeitListe = new List<SchichtZuweisung>();
-                _schichtzugehörigkeitListe.Add(SchichtZuweisung.ÖffnungInSchicht1);
-                _schichtzugehörigkeitListe.Add(SchichtZuweisung.ÖffnungInSchicht2);
-                _schichtzugehörigkeitListe.Add(SchichtZuweisung.ÖffnungInAlleSchichten);
+                _schichtzugehörigkeitListe.Add(SchichtZuweisung.Tragschicht);
+                _schichtzugehörigkeitListe.Add(SchichtZuweisung.Vorsatzschicht);
+                _schichtzugehörigkeitListe.Add(SchichtZuweisung.TragUndVorsatzschicht);
             }
         }
         private string _name;
@@ -191,8 +191,10 @@ namespace Isolink.ViewModels
             {
                 cbContent.Add(_selektierteOeffnung.Bezeichnung);
             }
-            ÖffnungenNamenListe = cbContent;
+            // The index is read before the list is replaced: a combo box bound to both loses its
+            // selection when the selected name is gone from the new list (after a rename).
             int index = _oeffnungIndex;
+            ÖffnungenNamenListe = cbContent;
             // The title entry keeps cbContent non-empty, so an unset index of -1 always becomes 1.
             if (index == -1 && cbContent.Count > 0)
             {
@@ -218,6 +220,9 @@ namespace Isolink.ViewModels
             Name = Liste.MacheNamenGültig(Lokalisation.TranslationKeys.Schicht_Newname, ÖffnungenNamenListe.ToList());
             var neueÖffnung = new OeffnungRechteck();
             neueÖffnung.Bezeichnung = Name;
+            // Each change of its size or assignment checks the pending opening again, so it enters
+            // the position once its length and height are above 0.
+            neueÖffnung.Geaendert += (sender, e) => PruefeOeffnungsGiltigkeit(_selektierteOeffnung);
             SelektierteOeffnung = neueÖffnung;
             AktualisiereModelEigenschaften();
         }
