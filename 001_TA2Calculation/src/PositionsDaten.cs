@@ -172,7 +172,7 @@ namespace TA2_Calculation
         }
 
         /// <summary>Vorsatzschicht, die gerade im CAD gezeichnet wird; solange null, löscht das CAD neue Polylinien.</summary>
-        public Vorsatzschicht VsTemp { get; internal set; }
+        public Vorsatzschicht VsTemp { get; set; }
 
         /// <summary>Breite und Höhe der Zeichnung (Tragschicht und Vorsatzschichten) in mm.</summary>
         public double EigentlicheBreite { get; set; }
@@ -240,7 +240,15 @@ namespace TA2_Calculation
                 {
                     v.Dicke = DickeVorsatz;
                 }
+                // Anker, die an ihrem Platz bleiben, behalten ihren Block im CAD: so findet das CAD einen gelöschten
+                // oder verschobenen Anker auch nach dem Rechnen, das es selbst auslöst.
+                var bisher = Vorsatzschichten.Select(v => (v.Tah, v.Tad)).ToList();
                 TaBerechnung.Berechne();
+                for (var i = 0; i < bisher.Count; i++)
+                {
+                    BehalteCadIds(bisher[i].Tah, Vorsatzschichten[i].Tah);
+                    BehalteCadIds(bisher[i].Tad, Vorsatzschichten[i].Tad);
+                }
             }
             finally
             {
@@ -248,6 +256,14 @@ namespace TA2_Calculation
             }
             _cadAktuell = false;
             BerechnungAktualisiert?.Invoke(this, EventArgs.Empty);
+        }
+
+        private static void BehalteCadIds(Thermoanker bisher, Thermoanker neu)
+        {
+            foreach (var pkt in neu.Positionen)
+            {
+                pkt.ObjektID = bisher.Positionen.FirstOrDefault(b => b == pkt)?.ObjektID ?? pkt.ObjektID;
+            }
         }
         #endregion
 

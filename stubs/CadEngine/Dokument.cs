@@ -88,6 +88,16 @@ namespace Cadida.CAD.EngineDWG
             MeldeNeuzeichnen(false);
         }
 
+        // Verschiebt die Objekte um dx, dy und meldet jedes als geändert.
+        internal void Verschiebe(List<long> ids, double dx, double dy)
+        {
+            foreach (var eintrag in Einträge.Where(e => ids.Contains(e.Id)).ToList())
+            {
+                eintrag.Punkte.ForEach(p => { p.X += dx; p.Y += dy; });
+                Ändere(eintrag);
+            }
+        }
+
         internal void Lösche(IEnumerable<long> ids)
         {
             foreach (var id in ids.ToList())

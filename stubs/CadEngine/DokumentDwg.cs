@@ -25,9 +25,19 @@ namespace Sollavex.CAD.EngineDWG.Ausgabe
 {
     internal static class Export
     {
-        // PDF, DWG und DXF: die Objekte der aktiven Zeichnung in Textform in die Datei pfad\dateiName.endung.
-        internal static void Speichere(string pfad, string dateiName, string endung) =>
-            Dokument.Aktiv.Speichere(System.IO.Path.Combine(pfad, dateiName + endung));
+        // PDF, DWG und DXF: die Objekte der aktiven Zeichnung in Textform in die Datei, die der Benutzer im
+        // Speichern-Dialog wählt (Start: Ordner pfad, Name dateiName); pfad wird ihr Ordner. Abbrechen speichert nichts.
+        internal static void Speichere(ref string pfad, string dateiName, string endung)
+        {
+            var dialog = new Microsoft.Win32.SaveFileDialog
+            {
+                InitialDirectory = pfad, FileName = dateiName + endung, DefaultExt = endung,
+                Filter = endung.Substring(1).ToUpperInvariant() + "|*" + endung
+            };
+            if (dialog.ShowDialog() != true) return;
+            Dokument.Aktiv.Speichere(dialog.FileName);
+            pfad = System.IO.Path.GetDirectoryName(dialog.FileName);
+        }
     }
 }
 
@@ -68,11 +78,11 @@ namespace Sollavex.CAD.EngineDWG.WPF
 
         public static void SchliesseService() => Dokument.Empfänger.Clear();
 
-        public static void SpeichereAlsPdf(ref string pfad, string dateiName) => Export.Speichere(pfad, dateiName, ".pdf");
+        public static void SpeichereAlsPdf(ref string pfad, string dateiName) => Export.Speichere(ref pfad, dateiName, ".pdf");
 
-        public static void SpeichereAlsDwg(ref string pfad, string dateiName) => Export.Speichere(pfad, dateiName, ".dwg");
+        public static void SpeichereAlsDwg(ref string pfad, string dateiName) => Export.Speichere(ref pfad, dateiName, ".dwg");
 
-        public static void SpeichereAlsDxf(ref string pfad, string dateiName) => Export.Speichere(pfad, dateiName, ".dxf");
+        public static void SpeichereAlsDxf(ref string pfad, string dateiName) => Export.Speichere(ref pfad, dateiName, ".dxf");
 
         internal void Neuzeichnen(bool zoomAlles)
         {
@@ -190,6 +200,8 @@ namespace Sollavex.CAD.EngineDWG.WPF
             {
                 case Modus.Auswahl:
                     Dokument.Selektiere(Treffer(p));
+                    _ziehStart = p;
+                    CaptureMouse();
                     break;
                 case Modus.Polylinie:
                     _neuePolylinie.Add(Fange(ZuZeichnung(p)));
@@ -216,6 +228,10 @@ namespace Sollavex.CAD.EngineDWG.WPF
         {
             if (_ziehStart == null) return;
             ReleaseMouseCapture();
+            // Auswahl: die gewählten Objekte an die Stelle ziehen, an der die Taste losgelassen wird.
+            var zug = e.GetPosition(this) - _ziehStart.Value;
+            if (AktuellerModus == Modus.Auswahl && zug.Length > 5)
+                Dokument.Verschiebe(Dokument.Auswahl, zug.X / Maßstab, -zug.Y / Maßstab);
             var fenster = new Rect(ZuZeichnung(_ziehStart.Value), ZuZeichnung(e.GetPosition(this)));
             if (AktuellerModus == Modus.ZoomFenster && fenster.Width > 0 && fenster.Height > 0)
             {

@@ -75,7 +75,12 @@ namespace Cadida.CAD.EngineDWG.Elemente
 
         public static int Genauigkeit { set { Dokument.Aktiv.Genauigkeit = value; } }
 
-        public static void SelektiereKeine() => Dokument.Aktiv.Selektiere(new List<long>());
+        // Eine Abwahl durch das Programm meldet keine Auswahl des Benutzers.
+        public static void SelektiereKeine()
+        {
+            Dokument.Aktiv.Auswahl = new List<long>();
+            Dokument.Aktiv.MeldeNeuzeichnen(false);
+        }
 
         public static void ZoomAlles() => Dokument.Aktiv.MeldeNeuzeichnen(true);
     }
@@ -223,10 +228,10 @@ namespace Cadida.CAD.EngineDWG.Elemente
 
         public Punkt EinfügePunkt { set { Verschiebe(ObjektID, value); } }
 
-        // Die Definition hält Kopien der Objekte, die danach gelöscht werden dürfen.
+        // Die Definition hält Kopien der Objekte, die danach gelöscht werden dürfen; schon gelöschte fehlen in ihr.
         public static void ErzeugeBlockEintrag(string name, List<ObjektID> elemente, ObjektID layer)
         {
-            Dokument.Aktiv.Blöcke[name] = elemente.Select(i => Dokument.Aktiv.Gib(i).Kopie()).ToList();
+            Dokument.Aktiv.Blöcke[name] = elemente.Select(Dokument.Aktiv.Gib).Where(e => e != null).Select(e => e.Kopie()).ToList();
         }
 
         public static IEnumerable<ObjektID> GibAlleBlockReferenzenIDs(string blockName) =>

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using Cadida.CAD.EngineDWG.Elemente;
 using Isolink.Projekt;
+using Ixlavio.Common.Geometrie;
 using Sollavex.Gemeinsam.Logbuch;
 using TA2;
 using TA2_Calculation;
@@ -43,6 +44,39 @@ namespace Isolink.Tests
                 position.MeldeEreignisseAn();
                 Assert.Equal(Werte(quellen[i]), Werte(position));
             }
+        }
+
+        [Fact]
+        public void VonHandGesetzteAnkerEinerVerteilungOhneKommenMitDerDateiZurueck()
+        {
+            // Ohne behält das erzeugte Raster; wie im CAD wird ein Anker gelöscht und einer verschoben.
+            var quelle = new PositionsDaten { ItemName = "H1" };
+            var raster = quelle.Ankeranordnungen[0];
+            raster.PassRaster = RasterTyp.Ohne;
+            raster.TahPositionen.RemoveAt(0);
+            raster.TahPositionen[0] = new PunktS(raster.TahPositionen[0].X + 50, raster.TahPositionen[0].Y, 0);
+            quelle.IstGeaendert = true;
+            var position = new Position();
+            position.ReadFrom(quelle);
+            var projekt = new Isolink.Projekt.Projekt { Version = "1.0.0.50" };
+            projekt.PositionsListe.Add(position);
+            var datei = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".isolink");
+            new Serialisierung().Speichere(datei, projekt);
+
+            // Wie Projekt öffnen: die Datei wird das Projekt der Einstellungen (deren Version AnkerItem liest),
+            // dann füllt Model.LadeProjektAusXML die Position daraus.
+            var einstellungen = typeof(Position).Assembly.GetType("Isolink.Projekt.Einstellungen");
+            einstellungen.GetMethod("LadeEigenesProjekt").Invoke(null, new object[] { datei });
+            var geladen = (Isolink.Projekt.Projekt)einstellungen.GetProperty("Projekt").GetValue(null);
+            File.Delete(datei);
+            var ziel = new PositionsDaten();
+            ziel.MeldeEreignisseAb();
+            geladen.PositionsListe[0].WriteInto(ref ziel);
+            ziel.MeldeEreignisseAn();
+
+            Assert.Equal(RasterTyp.Ohne, ziel.Ankeranordnungen[0].PassRaster);
+            Assert.NotEmpty(quelle.Vorsatzschichten[0].Tah.Positionen);
+            Assert.Equal(Anker(quelle), Anker(ziel));
         }
 
         [Fact]
@@ -129,6 +163,11 @@ namespace Isolink.Tests
         {
             return string.Join(";", objekt.GetType().GetProperties().Where(p => p.PropertyType.IsValueType || p.PropertyType == typeof(string))
                 .Select(p => p.Name + "=" + p.GetValue(objekt)).Concat(objekt.GetType().GetFields().Select(f => f.Name + "=" + f.GetValue(objekt))));
+        }
+
+        private static string Anker(PositionsDaten position)
+        {
+            return string.Join(" ", position.Vorsatzschichten[0].Tah.Positionen.Concat(position.Vorsatzschichten[0].Tad.Positionen).Select(p => p.X + "," + p.Y));
         }
 
         private static string Punkte(Umriss umriss)

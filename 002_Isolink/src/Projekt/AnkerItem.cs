@@ -1,7 +1,7 @@
 /*
  * Saves an anchor distribution's settings and its three point sets, and restores them. The named
  * settings go through the inherited store by reflection, and the Tah, Tad and constructive Tah
- * positions become PunktItem lists only when PassRaster is Neutral. On writing back, the positions
+ * positions become PunktItem lists only when PassRaster is Neutral or Ohne (placed by hand). On writing back, the positions
  * are replaced only if that raster check holds and the build number of the project version is 50
  * or more; otherwise the anchor keeps the positions it already had.
  */
@@ -41,7 +41,7 @@ namespace Isolink.Projekt
 
 		public AnkerItem()
 		{
-			// PassRaster is set from the store before WriteInto checks it for Neutral.
+			// PassRaster is set from the store before WriteInto checks it for Neutral or Ohne.
 			EigenschaftenKeysArray = new string[] { "Bezeichnung", "NeigungsbereichVon", "NeigungsbereichBis", "ZugKraftTreppen", "KmSchubdrehSchrauben", "QkD", "StandardQku", "zugkraefte", "EntwurfsNeigung", "Bemessung", "FelderFestgelegtX", "FelderFestgelegtY",
 				"PassRaster", "MinXedR", "MinXedL", "MinYedO", "MinYedU", "MinAbstTaH", "MinAbstTaD" };
 
@@ -69,7 +69,7 @@ namespace Isolink.Projekt
 
 
 			// For any other raster the three lists stay empty, so no positions are saved.
-			if (anker.PassRaster == TA2.RasterTyp.Neutral)
+			if (anker.PassRaster == TA2.RasterTyp.Neutral || anker.PassRaster == TA2.RasterTyp.Ohne)
 			{
 				for (int i = 0; i < anker.TahPositionen.Count; i++)
 				{
@@ -115,7 +115,7 @@ namespace Isolink.Projekt
 				}
 			}
 
-			if (anker.PassRaster == TA2.RasterTyp.Neutral)
+			if (anker.PassRaster == TA2.RasterTyp.Neutral || anker.PassRaster == TA2.RasterTyp.Ohne)
 			{
 
 

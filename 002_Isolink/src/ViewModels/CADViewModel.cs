@@ -3,12 +3,14 @@
  * requested view name both here and in the model. Drawing only happens for the nine known view
  * names and only while IstCADInitialisiert is true; this class never sets that flag, so until it
  * is set every request does nothing. The model's AktuellePositionGeändert event triggers a redraw
- * of the last requested view for the current position. Exceptions from drawing are caught and
+ * of the last requested view for the current position, and so does each calculation of it, once
+ * the event that caused the calculation is done. Exceptions from drawing are caught and
  * passed to Fehler.Info, so they never reach the caller.
  */
 using Sollavex.Gemeinsam.Logbuch;
 using Isolink.Models;
 using System;
+using System.Windows.Threading;
 using TA2_Calculation;
 
 namespace Isolink.ViewModels
@@ -74,6 +76,12 @@ namespace Isolink.ViewModels
         private string _fensterName;
 
         /// <summary>
+        /// Set from a calculation until the redraw it asked for is done; calculations during that
+        /// redraw (its comparison with the drawing) ask for none, so the redraws do not loop.
+        /// </summary>
+        private bool _neuZeichnenAngefordert;
+
+        /// <summary>
         /// Gibt an, ob die CAD-Komponente initialisiert ist.
         /// </summary>
         public bool IstCADInitialisiert { get; set; }
@@ -119,6 +127,7 @@ namespace Isolink.ViewModels
             // Subscribed before the initial name is set, so the model can trigger redraws from the
             // start; they do nothing until IstCADInitialisiert is set.
             _model.AktuellePositionGeändert += AktuellePositionGeändert;
+            _model.BerechnungAktualisiert += BerechnungAktualisiert;
 
             // Takes the model's stored name, and the setter writes that same value back to the
             // model.
@@ -175,6 +184,9 @@ namespace Isolink.ViewModels
                     if (position is not null)
                         try
                         {
+                            // While the facing-layer window draws, a closed polyline drawn in the
+                            // CAD becomes a new facing layer; in every other window it is deleted.
+                            position.VsTemp = fensterName == FensternameVorsatzschicht ? new Vorsatzschicht() : null;
                             position.ZeichneCAD(fensterName);
                         }
                         catch (Exception ex)
@@ -211,7 +223,7 @@ namespace Isolink.ViewModels
         /// Zeichnet das CAD-Fenster mit dem angegebenen Namen neu.
         /// </summary>
         /// <param name="fensterName">Der Name des CAD-Fensters.</param>
-        private void ZeichneCADFenster(string fensterName)
+        public void ZeichneCADFenster(string fensterName)
         {
             try
             {
@@ -265,6 +277,25 @@ namespace Isolink.ViewModels
         {
             // Redraws the stored view with whatever TaObject the model now holds.
             ZeichneNeu();
+        }
+
+        /// <summary>
+        /// Behandelt das Ereignis, wenn die aktuelle Position neu gerechnet wurde: die Zeichnung zeigt
+        /// danach die geänderten Eingaben und Anker.
+        /// </summary>
+        /// <param name="sender">Der Sender des Ereignisses.</param>
+        /// <param name="e">Die Ereignisargumente.</param>
+        private void BerechnungAktualisiert(object sender, EventArgs e)
+        {
+            if (_neuZeichnenAngefordert)
+                return;
+            _neuZeichnenAngefordert = true;
+            // Drawn after the input or CAD event that calculated, never inside it.
+            Dispatcher.CurrentDispatcher.BeginInvoke(new Action(() =>
+            {
+                ZeichneNeu();
+                _neuZeichnenAngefordert = false;
+            }));
         }
     }
 }

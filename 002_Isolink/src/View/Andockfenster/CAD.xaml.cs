@@ -115,6 +115,7 @@ namespace Isolink.View.Andockfenster
             var viewModel = (CADViewModel)DataContext;
             if (viewModel != null && viewModel.TaObject != null)
             {
+                viewModel.ZeichneCADFenster(viewModel.Fenstername);
             }
         }
 
