@@ -33,7 +33,8 @@ namespace TA2_Calculation
         /// <summary>
         /// Eine Reihe Diagonalanker in der Höhe zeile, gleichmäßig über die Breite verteilt (Feldmitten), so
         /// viele wie verlangt, solange ihr Abstand MinAbstTaD nicht unterschreitet. Ein Platz in einer Öffnung
-        /// oder zu nah an ihr rückt an den nächsten zulässigen Punkt links, rechts, unter oder über ihr.
+        /// oder zu nah an ihr rückt an den nächsten zulässigen Punkt links, rechts, unter oder über ihr, der von den
+        /// schon gesetzten Diagonalankern mindestens MinAbstTaD entfernt ist.
         /// </summary>
         internal static List<Punkt> ErzeugeTad(Vorsatzschicht v, Ankerverteilung r, int anzahl, double zeile)
         {
@@ -44,10 +45,18 @@ namespace TA2_Calculation
             }
             var n = laenge / anzahl >= r.MinAbstTaD ? anzahl : Math.Max(1, (int)Math.Floor(laenge / r.MinAbstTaD));
             var rand = new[] { r.MinXedL, r.MinXedR, r.MinYedO, r.MinYedU }.Min();
-            return Enumerable.Range(0, n).Select(i => new Punkt(von + (i + 0.5) * laenge / n, zeile, 0))
-                .Select(p => new[] { p }.Concat(v.Oeffnungen.SelectMany(o => new[] { new Punkt(o.Minxy.X - rand, p.Y, 0), new Punkt(o.Maxxy.X + rand, p.Y, 0), new Punkt(p.X, o.Minxy.Y - rand, 0), new Punkt(p.X, o.Maxxy.Y + rand, 0) }))
-                    .Where(q => IstZulaessig(v, r, q)).OrderBy(q => Math.Abs(q.X - p.X) + Math.Abs(q.Y - p.Y)).FirstOrDefault())
-                .Where(p => p != null).ToList();
+            var gesetzt = new List<Punkt>();
+            foreach (var p in Enumerable.Range(0, n).Select(i => new Punkt(von + (i + 0.5) * laenge / n, zeile, 0)))
+            {
+                var q = new[] { p }.Concat(v.Oeffnungen.SelectMany(o => new[] { new Punkt(o.Minxy.X - rand, p.Y, 0), new Punkt(o.Maxxy.X + rand, p.Y, 0), new Punkt(p.X, o.Minxy.Y - rand, 0), new Punkt(p.X, o.Maxxy.Y + rand, 0) }))
+                    .Where(k => IstZulaessig(v, r, k) && gesetzt.All(g => Math.Abs(g.X - k.X) >= r.MinAbstTaD - PunktS.Toleranz))
+                    .OrderBy(k => Math.Abs(k.X - p.X) + Math.Abs(k.Y - p.Y)).FirstOrDefault();
+                if (q != null)
+                {
+                    gesetzt.Add(q);
+                }
+            }
+            return gesetzt;
         }
 
         /// <summary>Gesetzte Positionen, die in der Vorsatzschicht liegen.</summary>

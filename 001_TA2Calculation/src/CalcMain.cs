@@ -197,7 +197,8 @@ namespace TA2_Calculation
 
             // Diagonalanker tragen das Gewicht einer nicht gestützten Schicht über ihre Neigung.
             tad.EinwirkungZugEnd = nTad > 0 && !p.IstGestuetzt ? gewichtD / (nTad * cosTad) : 0;
-            tad.AuslastungEndZug = tad.EinwirkungZugEnd / tad.WiderstandZug;
+            // Ohne Last ist der Diagonalanker nicht ausgelastet, auch wenn er (0 mm Verbundlänge) nichts trägt.
+            tad.AuslastungEndZug = tad.EinwirkungZugEnd == 0 ? 0 : tad.EinwirkungZugEnd / tad.WiderstandZug;
             tad.StatusEndzustand = tad.AuslastungEndZug <= 1 && nTad >= v.ErfTadAnz;
 
             // Meldungen

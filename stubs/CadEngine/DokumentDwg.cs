@@ -244,17 +244,19 @@ namespace Sollavex.CAD.EngineDWG.WPF
             InvalidateVisual();
         }
 
-        // Rechtsklick beendet die Polylinie; ab drei Punkten ist sie geschlossen.
+        // Rechtsklick beendet die Polylinie; ab drei Punkten ist sie geschlossen. Eine Polylinie, die die
+        // Anwendung nicht gleich wieder löscht, ist danach ausgewählt.
         protected override void OnMouseRightButtonDown(MouseButtonEventArgs e)
         {
             if (AktuellerModus != Modus.Polylinie || _neuePolylinie.Count < 2) return;
-            Dokument.FügeHinzu(new Eintrag
+            var id = Dokument.FügeHinzu(new Eintrag
             {
                 Art = "Polylinie3d", Layer = Dokument.AktuellerLayer, Farbe = new Farbe(Farbe.Farbtyp.DurchLayerBestimmt),
                 Geschlossen = _neuePolylinie.Count > 2, Punkte = _neuePolylinie.ToList()
             });
             _neuePolylinie.Clear();
             AktuellerModus = Modus.Auswahl;
+            if (Dokument.Gib(id) != null) Dokument.Selektiere(new List<long> { id.Wert });
         }
 
         private Punkt Fange(Point w)

@@ -107,6 +107,11 @@ namespace Isolink.Tests
             position.FügeHinzuÖffnung(ref fenster);
             Assert.Equal(new[] { (200.0, 500.0), (1000.0, 500.0) }, schicht.Tad.Positionen.Select(p => (p.X, p.Y)));
             Assert.Equal(new[] { "Nachweis_Horizontalanker", "erfüllt", "Nachweis_Diagonalanker", "erfüllt" }, position.Ergebnisse.Zusammenfassung);
+
+            // 850 mm breit: Platz ist nur links; ein zweiter Anker am selben Platz zählt nicht.
+            ((OeffnungRechteck)fenster).Breite = 850;
+            Assert.Equal(new[] { (200.0, 500.0) }, schicht.Tad.Positionen.Select(p => (p.X, p.Y)));
+            Assert.Equal("nicht_erfüllt", position.Ergebnisse.Zusammenfassung[3]);
         }
 
         [Fact]

@@ -313,9 +313,11 @@ namespace Isolink.ViewModels
         {
             // The index is read before the list is replaced and set again after it: a combo box
             // bound to both loses its selection when the selected name is gone (after a rename).
+            // Entry 0 is not set again, as selecting it creates a new entry.
             var index = _ankerverteilungIndex;
             AnkerverteilungNamenListe = GibNamenListeMitNeu();
-            AnkerverteilungIndex = index;
+            if (index > 0)
+                AnkerverteilungIndex = index;
 
             TaDurchmesser = _model.TaDurchmesser;
 

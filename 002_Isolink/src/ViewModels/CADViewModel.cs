@@ -1,7 +1,7 @@
 /*
  * Routes redraw requests for named CAD views to PositionsDaten.ZeichneCAD, and stores the
  * requested view name both here and in the model. Drawing only happens for the nine known view
- * names and only while IstCADInitialisiert is true; this class never sets that flag, so until it
+ * names and the position list, and only while IstCADInitialisiert is true; this class never sets that flag, so until it
  * is set every request does nothing. The model's AktuellePositionGeändert event triggers a redraw
  * of the last requested view for the current position, and so does each calculation of it, once
  * the event that caused the calculation is done. Exceptions from drawing are caught and
@@ -173,10 +173,12 @@ namespace Isolink.ViewModels
             // reaches the model, but nothing is drawn.
             Fenstername = fensterName;
 
-            // The non-short-circuit | tests all nine names; the result is the same as with ||.
+            // The non-short-circuit | tests all nine names and the position list, whose window the
+            // main window activates like an input window; the result is the same as with ||.
             if (fensterName == FensternameWand | fensterName == FensternameMaterial | fensterName == FensternameEinwirkungen |
                 fensterName == FensternameVorsatzschicht | fensterName == FensternameTragschicht | fensterName == FensternameÖffnungen |
-                fensterName == FensternameVerstärkungen | fensterName == FensternameAnker | fensterName == FensternameErgebnis)
+                fensterName == FensternameVerstärkungen | fensterName == FensternameAnker | fensterName == FensternameErgebnis |
+                fensterName == "Position")
             {
                 if (IstCADInitialisiert)
                 {

@@ -169,7 +169,13 @@ namespace Isolink.ViewModels
         {
 
             // WorkaroundBreadcrumbNotUpdatedAfterNameChange (#36904)
+            // The index is read before the list is replaced and set again after it: a combo box
+            // bound to both loses its selection when the selected name is gone (after a rename).
+            // Entry 0 is not set again, as selecting it creates a new entry.
+            var index = _einwirkungenIndex;
             EinwirkungenNamenListe = GibNamenListeMitNeu();
+            if (index > 0)
+                EinwirkungenIndex = index;
 
             OnPropertyChanged(nameof(ZeigeFrischbetondruck));
         }

@@ -145,6 +145,7 @@ namespace Isolink.ViewModels
 
             _model.EigenschaftenGeändert += ModelEigenschaftenGeändert;
             _model.BerechnungAktualisiert += ModelEigenschaftenGeändert;
+            _model.AktuellePositionGeändert += ModelEigenschaftenGeändert;
             _model.LanguageChanged += SpracheGeaendert;
         }
 

@@ -155,6 +155,7 @@ namespace Isolink.ViewModels
             AktualisiereModelEigenschaften();
             _model.EigenschaftenGeändert += ModelEigenschaftenGeändert;
             _model.BerechnungAktualisiert += ModelEigenschaftenGeändert;
+            _model.AktuellePositionGeändert += ModelEigenschaftenGeändert;
             _model.LanguageChanged += SpracheGeaendert;
         }
 
