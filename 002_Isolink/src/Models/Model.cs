@@ -536,6 +536,7 @@ namespace Isolink.Models
             _projektNummer = "";
             _projektNutzer = "";
             _projektGUID = Guid.NewGuid().ToString();
+            _projektDateiName = "";
             _projektDateiDatumErstellt = "";
             _projektDateiDatumGeändert = "";
             // If the PositionsDaten constructor fails, ErstelleNeueTAPosition returns null and the
@@ -557,8 +558,8 @@ namespace Isolink.Models
             _positionLöschen = false;
             _positionsName = TAObject.ItemName;
             _positionsBemerkung = TAObject.ItemRem;
-            // Copied once here. SetzePositionsAnzahl writes only to TAObject.ItemNum, so this
-            // field keeps the value read at initialization.
+            // Copied here and again on every change of position; SetzePositionsAnzahl writes the
+            // count into both this field and TAObject.ItemNum.
             _positionsAnzahl = TAObject.ItemNum;
             _automatischesSpeichern = Isolink.Properties.Settings.Default.AutoSpeichern;
             _istSandwichwand = TAObject.IstSandwich;
@@ -745,10 +746,15 @@ namespace Isolink.Models
         {
             if (ProjektPositionsListe.Count != 0)
             {
+                // The position left behind no longer forwards its calculation updates.
+                TAObject.BerechnungAktualisiert -= SendeBerechnungAktualisiertEvent;
                 TAObject = ProjektPositionsListe[_indexAktuellePosition];
                 _vorsatzschichtProjektListe = TAObject.Vorsatzschichten;
                 _öffnungenProjektListe = TAObject.Oeffnungen;
                 _verstärkungenProjektListe = TAObject.Verstaerkungen;
+                _positionsName = TAObject.ItemName;
+                _positionsBemerkung = TAObject.ItemRem;
+                _positionsAnzahl = TAObject.ItemNum;
                 // Removing before adding keeps exactly one subscription when the same position is
                 // selected again, so calculation updates are not forwarded twice.
                 TAObject.BerechnungAktualisiert -= SendeBerechnungAktualisiertEvent;
@@ -1121,6 +1127,7 @@ namespace Isolink.Models
             if (positionsName != "")
             {
                 _positionsName = positionsName;
+                TAObject.ItemName = positionsName;
                 return true;
             }
             return false;
@@ -1131,6 +1138,7 @@ namespace Isolink.Models
             if (positionsBemerkung != "")
             {
                 _positionsBemerkung = positionsBemerkung;
+                TAObject.ItemRem = positionsBemerkung;
                 return true;
             }
             return false;
@@ -1145,6 +1153,7 @@ namespace Isolink.Models
             if (positionsAnzahl > 0)
             {
                 TAObject.ItemNum = positionsAnzahl;
+                _positionsAnzahl = positionsAnzahl;
                 return true;
             }
             return false;
@@ -1219,6 +1228,7 @@ namespace Isolink.Models
             }
             _neuePositionName = positionsName;
             var neuePosition = new PositionsDaten() { ItemName = _neuePositionName, ItemNorm =    TAObject.ItemNorm};
+            TAObject.BerechnungAktualisiert -= SendeBerechnungAktualisiertEvent;
             TAObject = neuePosition;
 
             // For sandwich walls the embedment depth is switched to manual and zero depths are
@@ -1306,6 +1316,7 @@ namespace Isolink.Models
             var neuePosition = new PositionsDaten(TAObject);
             var neuerName = MacheKopiertenNamenGültig(neuePosition.ItemName + Isolink.Properties.Resources.Kopie);
             neuePosition.ItemName = neuerName;
+            TAObject.BerechnungAktualisiert -= SendeBerechnungAktualisiertEvent;
             TAObject = neuePosition;
             FügePositionZuProjektHinzu();
             SetzeIndexAktuellePosition(ProjektPositionsListe.Count - 1);
@@ -1437,12 +1448,12 @@ namespace Isolink.Models
         }
 
         /// <summary>
-        /// Appends the combination to the current position and notifies listeners. The reference to
-        /// the first facing layer's load needs at least one facing layer, or the indexer throws.
+        /// Appends the combination to the current position and notifies listeners. A position
+        /// without facing layers has no reference load; the combination is added all the same.
         /// </summary>
         public void FügeEWKHinzu(ref EWK neueEWK)
         {
-            var bezugsEWK = TAObject.Vorsatzschichten[0].Belastung;
+            var bezugsEWK = TAObject.Vorsatzschichten.FirstOrDefault()?.Belastung;
             TAObject.Einwirkungskombinationen.Add(neueEWK);          
             SendeEigenschaftenGeändertEvent();
         }
@@ -1450,9 +1461,9 @@ namespace Isolink.Models
         public void FügeAnkerverteilungHinzu(ref Ankerverteilung neueAnkerverteilung)
         {
             // The new distribution takes over the six minimum values of the first facing layer's
-            // anchor grid before it is added, so it starts from the same limits. A position
-            // without facing layers makes index 0 throw.
-            var bezugsRaster = TAObject.Vorsatzschichten[0].AnkerRaster;
+            // anchor grid before it is added, so it starts from the same limits. On a position
+            // without facing layers it keeps its own values.
+            var bezugsRaster = TAObject.Vorsatzschichten.FirstOrDefault()?.AnkerRaster ?? neueAnkerverteilung;
 
             neueAnkerverteilung.MinXedR = bezugsRaster.MinXedR;
             neueAnkerverteilung.MinXedL = bezugsRaster.MinXedL;
