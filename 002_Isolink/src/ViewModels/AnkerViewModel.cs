@@ -356,7 +356,9 @@ namespace Isolink.ViewModels
             AnkerverteilungNamenListe = GibNamenListeMitNeu();
             // _position is updated only after the list and the index have switched. Until then it
             // still holds the previous position, so the guard in SelektierteAnkerverteilungName
-            // blocks any name pushed back during the switch.
+            // blocks any name pushed back during the switch. The selection is cleared first, so
+            // that a position without layouts keeps none of the previous one.
+            SelektierteAnkerverteilung = null;
             AnkerverteilungIndex = 1;
 
             _position = _model.TAObject;

@@ -153,6 +153,8 @@ namespace Isolink.ViewModels
         private void AktuellePositionGeändert(object sender, System.EventArgs e)
         {
             EinwirkungenNamenListe = GibNamenListeMitNeu();
+            // Cleared first, so that a position without combinations keeps none of the previous one.
+            SelektierteEWK = null;
             EinwirkungenIndex = 1;
 
             // Assigned last, so that during the list and index switch _position still holds the
@@ -204,7 +206,7 @@ namespace Isolink.ViewModels
         public void SezteNeueEinwirkungen()
         {
             // The default name of a new EWK is made unique against the current dropdown entries,
-            // placeholder included, and is then shown and handed to the model by reference.
+            // placeholder included, and is then handed to the model by reference and shown.
             var coreEinwirkung = new EWK();
             var neueBezeichnung = coreEinwirkung.Bezeichnung;
             // Alle Namen muessen eindeutig sein. Dadurch wird ggf. die neue Default-Bezeichnung veraendert
@@ -212,9 +214,12 @@ namespace Isolink.ViewModels
             neueBezeichnung = Liste.MacheNamenGültig(neueBezeichnung, EinwirkungenNamenListe.ToList());
             // Die neue (ggf. veraenderte) Bezeichnung setzen.
             coreEinwirkung.Bezeichnung = neueBezeichnung;
-            SelektierteEinwirkungenName = neueBezeichnung;
 
             _model.FügeEWKHinzu(ref coreEinwirkung);
+            // The new combination is selected before its name is set, so the name does not rename
+            // the combination selected until now.
+            EinwirkungenIndex = _model.TAObject.Einwirkungskombinationen.IndexOf(coreEinwirkung) + 1;
+            SelektierteEinwirkungenName = neueBezeichnung;
         }
 
         public bool LoescheEinwirkungAt(int index)

@@ -276,9 +276,15 @@ namespace Isolink.View.Steuerelemente
                     // The view model removes the name at that index.
                     vm.LoescheAnkerverteilungAt(indexToRemove);
 
-                    // Restores the old index if it still exists, otherwise selects the last. With
-                    // 4 items, selecting 3 and deleting 1 leaves 3 items; index 3 no longer
-                    // exists, so 2 is selected, the same layout shifted down.
+                    // A layout after the removed one has moved up one place, so its index is
+                    // lowered by one: with 4 items, selecting 3 and deleting 1 selects 2, the same
+                    // layout. If the selected layout itself was removed, the one now at its index
+                    // is selected, or the last if it was the last.
+                    if (selIndex > indexToRemove)
+                    {
+                        selIndex--;
+                    }
+
                     if (selIndex < AVcombo.Items.Count)
                     {
                         AVcombo.SelectedIndex = selIndex;

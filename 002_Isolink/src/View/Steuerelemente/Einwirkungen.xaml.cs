@@ -129,6 +129,12 @@ namespace Isolink.View.Steuerelemente {
                     EinwirkungenViewModel einwirkungenViewModel = (EinwirkungenViewModel)this.DataContext;
                     einwirkungenViewModel.LoescheEinwirkungAt(index);
 
+                    //Lag die Auswahl hinter dem gelöschten Element, ist sie um eins nach oben gerückt
+                    if (currentlySelectedIndex > index)
+                    {
+                        currentlySelectedIndex--;
+                    }
+
                     //Nach Löschen des Items wird das nächste Element ausgewählt
                     if (currentlySelectedIndex < EWKcombo.Items.Count)
                     {
