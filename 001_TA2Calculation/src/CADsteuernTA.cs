@@ -935,7 +935,7 @@ namespace TA2_Calculation
                 foreach (var pkt in v.Tad.Positionen)
                 {
                     var pktSeit1 = new Punkt(v.Dicke - v.Tad.VerbundlaengeVs, pkt.Y - v.Tad.VerbundlaengeVs - AktPosition.DickeDaemm, 0);
-                    var pktSeit2 = new Punkt(v.Dicke - v.Tad.VerbundlaengeVs + v.Tad.Laenge * Cos(v.Tad.Einbauwinkel * PI / 180), pkt.Y + v.Tad.Laenge * Cos(v.Tad.Einbauwinkel * PI / 180) - v.Tad.VerbundlaengeVs - AktPosition.DickeDaemm, 0);
+                    var pktSeit2 = new Punkt(v.Dicke - v.Tad.VerbundlaengeVs + v.Tad.Laenge * Sin(v.Tad.Einbauwinkel * PI / 180), pkt.Y + v.Tad.Laenge * Cos(v.Tad.Einbauwinkel * PI / 180) - v.Tad.VerbundlaengeVs - AktPosition.DickeDaemm, 0);
                     elemIds.Add(ZeichneElement(new List<Punkt>{pktSeit1, pktSeit2}, Linienstärke.Linie_0_20_mm, FarbeVorsatz));
                 }
             }

@@ -2,10 +2,10 @@
  * Hosts a DokumentDwg drawing control inside a docked tool window and forwards toolbar clicks to
  * that control's Befehle object. The constructor only resolves the template path. InitialisiereCAD
  * must run after the window is initialized: it creates the control, adds it to the grid, opens the
- * template if present, activates it and flags the view model. SchliesseFenster disposes the
- * control and clears the reference, so the click handlers do nothing until InitialisiereCAD runs
- * again. The static export methods start from the last export folder in settings, let DokumentDwg
- * change it by reference, and store a changed, non-empty result back.
+ * template if present, activates it and flags the view model. SchliesseFenster removes the
+ * control from the grid, disposes it and clears the reference, so the click handlers do nothing
+ * until InitialisiereCAD runs again. The static export methods start from the last export folder
+ * in settings, let DokumentDwg change it by reference, and store a changed, non-empty result back.
  */
 using System.IO;
 using System.Windows;
@@ -87,6 +87,7 @@ namespace Isolink.View.Andockfenster
         {
             if (DokumentDwgFenster == null)
                 return;
+            GridFürCADcontrol.Children.Remove(DokumentDwgFenster);
             DokumentDwgFenster.Dispose();
             // Clearing the reference turns the click handlers into no-ops.
             DokumentDwgFenster = null;

@@ -36,7 +36,7 @@ namespace Isolink.View.Steuerelemente.Drucken
 
         public static readonly DruckLayout
             A3 = new DruckLayout("420mm", "297mm", "15mm", "10mm"),
-            A4 = new DruckLayout("10in", "297mm", "0.5in", "10mm");
+            A4 = new DruckLayout("210mm", "297mm", "0.5in", "10mm");
 
         public System.Windows.Thickness Margin
         {

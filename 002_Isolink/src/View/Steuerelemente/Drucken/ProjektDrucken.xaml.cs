@@ -341,10 +341,11 @@ namespace Isolink.View.Steuerelemente.Drucken
                         MessageBoxButton.OKCancel, MessageBoxImage.Warning) == MessageBoxResult.Cancel)
                 {
                     // The flag makes the nested SelectionChanged for index 0 return without
-                    // rebuilding, and this call returns as well, so the preview is left unchanged.
+                    // rebuilding; this call then rebuilds the preview for the current position once.
                     _interneAenderung = true;
                     druckerPosition.SelectedIndex = 0;
                     _interneAenderung = false;
+                    InitialisiereReport();
                     return;
                 }
 

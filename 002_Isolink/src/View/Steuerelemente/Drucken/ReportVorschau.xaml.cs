@@ -135,7 +135,8 @@ namespace Isolink.View.Steuerelemente.Drucken
 
                     if (printServer != null)
                     {
-                        var printQueue = new PrintQueue(printServer, printQueueName);
+                        using var server = printServer;
+                        using var printQueue = new PrintQueue(printServer, printQueueName);
                         var xpsWriter = PrintQueue.CreateXpsDocumentWriter(printQueue);
                         // Uses the viewer's paginator, so exactly what the preview shows is
                         // printed; if no report was built, Document is null and the resulting
