@@ -115,12 +115,11 @@ namespace Isolink.View
 
                     if (MainWindow.IsLoaded)
                     {
-                        // The null check covers runs where no splash thread was started; Invoke is
-                        // needed because the splash window belongs to its own thread and
-                        // dispatcher.
-                        if (_begrüßungsBildschirm != null && _begrüßungsBildschirm.IsVisible)
+                        // The null check covers runs where no splash thread was started; Schliesse
+                        // checks and closes the splash on its own thread and dispatcher.
+                        if (_begrüßungsBildschirm != null)
                         {
-                            _begrüßungsBildschirm?.Dispatcher.Invoke(() => _begrüßungsBildschirm.Schliesse());
+                            _begrüßungsBildschirm.Schliesse();
                         }
                     }
                 }
@@ -227,6 +226,12 @@ namespace Isolink.View
                                    _begrüßungsBildschirm = new Begrüßungsbildschirm(_programmStartDauer);
                                    _begrüßungsBildschirm.Closed += (s, ee) => Dispatcher.CurrentDispatcher.BeginInvokeShutdown(DispatcherPriority.Background);
                                    _begrüßungsBildschirm.Show();
+                                   // ProgrammaufbauFertig may have run before the field was set and
+                                   // found no splash to close; the splash is then closed here.
+                                   if (_programmEndZeit != default(DateTime))
+                                   {
+                                       _begrüßungsBildschirm.Schliesse();
+                                   }
                                    Dispatcher.Run();
                                });
                             thread.SetApartmentState(ApartmentState.STA);

@@ -336,7 +336,7 @@ namespace Isolink.View
             if (Directory.Exists(Datei.GibPfad(assembly.Location)))
             {
                 String DateiName = System.IO.Path.ChangeExtension(assembly.Location, ".pdb");
-                Isolink.Properties.Settings.Default.AnzeigenEntwicklerversion = !Datei.IstDateiVorhanden(DateiName);
+                Isolink.Properties.Settings.Default.AnzeigenEntwicklerversion = Datei.IstDateiVorhanden(DateiName);
             }
         }
 

@@ -9,6 +9,7 @@ using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using System.Windows.Threading;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Isolink.Projekt;
@@ -59,12 +60,15 @@ namespace Isolink.View.Steuerelemente
 
         public void Schliesse()
         {
-            if (IsVisible && IsLoaded)
+            // BeginInvoke runs the check and Close on the window's own thread, after the window has
+            // loaded, and the visibility check turns repeated calls after closing into no-ops.
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
             {
-                // Invoke runs Close on the window's own thread, and the visibility check turns
-                // repeated calls after closing into no-ops.
-                Dispatcher.Invoke(Close);
-            }
+                if (IsVisible && IsLoaded)
+                {
+                    Close();
+                }
+            }));
         }
 
         private void Begrüßungsbildschirm_OnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -71,7 +71,7 @@ internal partial class ProjektÖffnenZuletztElement
                 var ergebnisMessageBox =
                     MessageBox.Show(
                         Lokalisation.GebeLaenderspezifischenText(@"Dateiöffnen Dateinamen ist unbekannt") +
-                        @"\n" + dateiName,
+                        "\n" + dateiName,
                         Lokalisation.GebeLaenderspezifischenText(@"Hinweis"),
                         MessageBoxButton.YesNoCancel, MessageBoxImage.Hand);
 

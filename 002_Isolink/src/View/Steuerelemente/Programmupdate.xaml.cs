@@ -178,6 +178,7 @@ public partial class ProgrammUpdate
     /// </summary>
     private void StarteDownload()
     {
+        _dateiDownloader.DateiLadenFortschrittsÄnderung -= OnDownloadProgressChanged;
         _dateiDownloader.DateiLadenFortschrittsÄnderung += OnDownloadProgressChanged;
 
         _dateiDownloader.LadeDateiAsync(new Uri(QuellPfad), ZielPfad);
@@ -336,6 +337,10 @@ public partial class ProgrammUpdate
                 if (VersionIstErfolgreich && !IstErfolgreich)
                 {
                     StarteDownload();
+
+                    FortschrittsanzeigePanel.Visibility = Visibility.Visible;
+                    AktualisierenDockPanel.Visibility = Visibility.Hidden;
+                    AbbrechenDockPanel.Visibility = Visibility.Visible;
                 }
 
                 break;

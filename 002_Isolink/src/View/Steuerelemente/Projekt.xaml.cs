@@ -93,12 +93,14 @@ namespace Isolink.View.Steuerelemente
             _keineSicherheitsKopie = true;
             // Zuerst überprüfen wir, ob das Projekt in einer Sicherungsdatei gespeichert
             // wurde oder nicht.  Es wird versucht die Sicherungsdatei zu löschen.
+            string sicherheitskopie = "";
             if (Einstellungen.DateiName.Contains(Properties.Settings.Default.SicherheitsDateiSubstring))
             {
-                // A project opened from a backup copy is saved under its original name: the backup
-                // file is deleted and the substring with the appended _ext is cut from the name, so
-                // folder\a.ext plus substring plus _ext becomes folder\a.ext again.
-                LöscheSicherheitskopie(Einstellungen.DateiName);
+                // A project opened from a backup copy is saved under its original name: the
+                // substring with the appended _ext is cut from the name, so folder\a.ext plus
+                // substring plus _ext becomes folder\a.ext again. The backup file is deleted only
+                // once the project has been written.
+                sicherheitskopie = Einstellungen.DateiName;
                 Einstellungen.DateiName = Einstellungen.DateiName.Replace(Properties.Settings.Default.SicherheitsDateiSubstring + $"_{Einstellungen.DateiEndung}", "");
             }
             // 1a. Keine Beachtung der GeaenderteEigenschaften (true) und soll nichts gespeichert werden
@@ -107,6 +109,10 @@ namespace Isolink.View.Steuerelemente
                 // Reached only when not asking and no real name exists; the save dialog opens even
                 // if nothing changed.
                 rs = SpeichereUnter();
+                if (rs == DialogResult.Yes && sicherheitskopie != "")
+                {
+                    LöscheSicherheitskopie(sicherheitskopie);
+                }
                 _keineSicherheitsKopie = false;
                 return rs;
             }
@@ -227,6 +233,10 @@ namespace Isolink.View.Steuerelemente
                     rs = SpeichereUnter(Einstellungen.DateiName);
                 }
                 _hauptfenster.MRibbon.IsApplicationMenuOpen = false;    // close the backstage view
+            }
+            if (rs == DialogResult.Yes && sicherheitskopie != "")
+            {
+                LöscheSicherheitskopie(sicherheitskopie);
             }
             _keineSicherheitsKopie = false;
             return rs;
