@@ -198,6 +198,12 @@ namespace Isolink.ViewModels
             {
                 index = 1;
             }
+            // After the last entry was deleted the index lies past the list; it moves to the new
+            // last entry, so the deleted object does not stay selected.
+            else if (index >= namenListe.Count && namenListe.Count > 1)
+            {
+                index = namenListe.Count - 1;
+            }
 
             // With only the placeholder left there is no model entry; index 1 is then out of
             // range, so the selection must be cleared here.
@@ -222,6 +228,9 @@ namespace Isolink.ViewModels
             // position once its height, length and thickness are above 0.
             verstärkung.Geaendert += (sender, e) => PruefeVerstärkungsGiltigkeit(_selektierteVerstärkung);
             SelektierteVerstärkung = verstärkung;
+            // The pending name's position is selected, so the rebuild does not reapply a stored
+            // entry, which would end new mode.
+            _verstärkungIndex = _model.TAObject.Verstaerkungen.Count + 1;
 
             AktualisiereModelEigenschaften();
         }
@@ -263,10 +272,10 @@ namespace Isolink.ViewModels
             bool gelungen = false;
 
             // The argument is a name-list position, so 1 maps to model entry 0. For example, with
-            // 3 entries, 2 deletes Verstaerkungen[1] and 4 removes the pending entry; any higher
-            // value returns false.
+            // 3 entries, 2 deletes Verstaerkungen[1] and 4 removes the pending entry; 0, the
+            // placeholder, and any higher value return false.
             int position = index - 1;
-            if (position < _model.TAObject.Verstaerkungen.Count)
+            if (position >= 0 && position < _model.TAObject.Verstaerkungen.Count)
             {
                 var verstärkung = _model.TAObject.Verstaerkungen[position];
                 gelungen = _model.LöscheVerstärkung(verstärkung);

@@ -201,6 +201,12 @@ namespace Isolink.ViewModels
             {
                 index = 1;
             }
+            // After the last entry was deleted the index lies past the list; it moves to the new
+            // last entry, so the deleted opening does not stay selected.
+            else if (index >= cbContent.Count && cbContent.Count > 1)
+            {
+                index = cbContent.Count - 1;
+            }
             // A list holding only the title means there are no openings, so the selection is
             // cleared.
             if (cbContent.Count == 1)
@@ -225,6 +231,9 @@ namespace Isolink.ViewModels
             // the position once its length and height are above 0.
             neueÖffnung.Geaendert += (sender, e) => PruefeOeffnungsGiltigkeit(_selektierteOeffnung);
             SelektierteOeffnung = neueÖffnung;
+            // The pending name's position is selected, so the rebuild does not reapply a stored
+            // opening, which would end new mode.
+            _oeffnungIndex = _model.TAObject.Oeffnungen.Count + 1;
             AktualisiereModelEigenschaften();
         }
 
@@ -262,9 +271,9 @@ namespace Isolink.ViewModels
             bool ergebnis=false;
             // The index counts the title entry, so list index 1 is Oeffnungen[0]. Example: with 3
             // openings, index 2 deletes Oeffnungen[1], index 4 discards the pending opening and
-            // index 5 returns false.
+            // index 0, the title, and index 5 return false.
             int i = index - 1;
-            if(i<_model.TAObject.Oeffnungen.Count)
+            if(i>=0&&i<_model.TAObject.Oeffnungen.Count)
             {
                 Oeffnung loeschOeffnung = _model.TAObject.Oeffnungen[i];
                 ergebnis=_model.LöscheÖffnung(loeschOeffnung); 

@@ -107,10 +107,10 @@ namespace Isolink.View.Steuerelemente
                 {
                     if (selectedIndex < VerstärkungenBezeichnungCombo.Items.Count)
                     {
-                        // The old index now points to the entry that followed, or to the last one
-                        // if it ran past the end; for [new, A, B, C] with C selected, deleting B
-                        // reselects index 2, which is C.
-                        VerstärkungenBezeichnungCombo.SelectedIndex = (int) selectedIndex;
+                        // The old index, one less when the deleted entry lay above it, points to
+                        // the same entry, or to the one that followed a deleted selected entry; for
+                        // [new, A, B, C, D] with C selected, deleting B reselects index 2, which is C.
+                        VerstärkungenBezeichnungCombo.SelectedIndex = selectedIndex > hIndex ? selectedIndex - 1 : selectedIndex;
                     }
                     else
                     {

@@ -153,12 +153,13 @@ namespace Isolink.View.Steuerelemente
 				viewModel.LoescheÖffnungAt(zuLöschenderIndex);
 
 				// Example: with four items, deleting selected entry 3 leaves three, so index 3 is
-				// out of range and entry 2 is selected.
+				// out of range and entry 2 is selected. An entry deleted above the selected one moves
+				// it up by one.
 				if(ÖffnungBezeichnungCombo.Items.Count > 1)
 				{
 					if(selectedIndex < ÖffnungBezeichnungCombo.Items.Count)
 					{
-						ÖffnungBezeichnungCombo.SelectedIndex = selectedIndex;
+						ÖffnungBezeichnungCombo.SelectedIndex = selectedIndex > zuLöschenderIndex ? selectedIndex - 1 : selectedIndex;
 					}
 					else
 					{
