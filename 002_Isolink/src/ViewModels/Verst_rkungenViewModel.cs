@@ -106,7 +106,7 @@ namespace Isolink.ViewModels
 
                 // Renames apply only to a real model entry (index above 0) of the current
                 // TAObject; the model event that follows rebuilds the name list with the new name.
-                if (_selektierteVerstärkungName != null && _verstärkungIndex > 0 && _position == _model.TAObject)
+                if (_selektierteVerstärkungName != null && _selektierteVerstärkung != null && _verstärkungIndex > 0 && _position == _model.TAObject)
                 {
                     if (_selektierteVerstärkung.Bezeichnung != _selektierteVerstärkungName)
                     {
