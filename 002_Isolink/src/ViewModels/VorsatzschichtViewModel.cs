@@ -406,13 +406,17 @@ namespace Isolink.ViewModels
             }
             else
             {
-                ÖffnungenListe = null;
-                VerstärkungenListe = null;
-                // The null assignments above are ignored by the setters, so these raises make
-                // bindings re-read the points and the anchor layout, whose getter now returns
-                // null.
+                // The setters ignore null, so the fields are cleared here and the bindings are told
+                // to re-read the lists, the points, the anchor layout and the load combination.
+                _öffnungenListe = null;
+                _verstärkungenListe = null;
+                _CADkoordinatenPunkte = null;
+                _cadPunkteChanged = false;
+                OnPropertyChanged(nameof(ÖffnungenListe));
+                OnPropertyChanged(nameof(VerstärkungenListe));
                 OnPropertyChanged(nameof(CADKoordinatenPunkte));
                 OnPropertyChanged(nameof(SelektierteAnkerverteilung));
+                OnPropertyChanged(nameof(SelektierteEWK));
             }
             OnPropertyChanged(nameof(SelektierteVorsatzschicht));
         }

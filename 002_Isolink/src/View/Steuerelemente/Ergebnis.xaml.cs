@@ -37,6 +37,7 @@ namespace Isolink.View.Steuerelemente
                 if (e.PropertyName == "RowError" || e.PropertyName == "RowState")
                 {
                     e.Cancel = true;
+                    return;
                 }
 
                 var dataGridBoundColumn = e.Column as DataGridBoundColumn;

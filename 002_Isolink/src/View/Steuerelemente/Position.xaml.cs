@@ -62,8 +62,8 @@ namespace Isolink.View.Steuerelemente
 
         /// <summary>
         /// Starts from the cleaned name and appends 0, 1, 2 and so on until IstVorhanden reports
-        /// the candidate as free. For "Wand": if "Wand0" is free it becomes "Wand", because a
-        /// trailing 0 is removed; if "Wand0" is taken and "Wand1" is free, it returns "Wand1".
+        /// the candidate as free. For "Wand": if "Wand0" is free and no other row is named "Wand",
+        /// it becomes "Wand"; otherwise the first free of "Wand0", "Wand1", ... is returned.
         /// </summary>
         public string MacheNamenGültig(string name)
         {
@@ -87,7 +87,7 @@ namespace Isolink.View.Steuerelemente
                 i++;
                 name = $"{basisName}{i}";
             } while (positionViewModel.IstVorhanden(name));
-            if (name.EndsWith("0"))
+            if (i == 0 && !positionViewModel.PositionsListeTA.Any(p => p != PositionDataGrid.SelectedItem && p.ItemName == basisName))
                 name = $"{basisName}";
             return name;
         }

@@ -37,13 +37,17 @@ namespace Isolink.View.Steuerelemente
         {
             var viewmodel = (ProjektViewModel)DataContext;
             var combobox = (ComboBox)sender;
-            // A cleared selection is reset to 0 only when there is no view model; when a view
-            // model is present, -1 is passed on unchanged.
+            // A cleared selection is reset to 0 when there is no view model; when a view model is
+            // present, its approval is selected again, so -1 is not passed on.
             if (combobox.SelectedIndex == -1)
             {
                 if (viewmodel == null)
                 {
                     combobox.SelectedIndex = 0;
+                }
+                else
+                {
+                    combobox.SelectedItem = viewmodel.Zulassung;
                 }
             }
 

@@ -35,7 +35,7 @@ namespace Isolink.View.Steuerelemente
 
             if (e.Text == ".")
             {
-                e.Handled = textbox.Text.Contains(",");
+                e.Handled = textbox.Text.Contains(".");
 
             }
 
@@ -53,7 +53,7 @@ namespace Isolink.View.Steuerelemente
         /// <summary>
         /// Runs on every change, so each keystroke updates the view model at once. Empty text
         /// stores 0, so clearing the box resets the thickness. Otherwise, for example, "80" becomes
-        /// 80.
+        /// 80, and text that is no integer (pasted letters, too many digits) changes nothing.
         /// </summary>
         private void TragschichtTextBox_OnTextChanged(object sender, TextChangedEventArgs e)
         {
@@ -61,7 +61,7 @@ namespace Isolink.View.Steuerelemente
             TextBox tb = (TextBox)sender;
 
             if (tb.Text == "") vm.DickeTragschicht = 0;
-            else vm.DickeTragschicht = int.Parse(tb.Text);
+            else if (int.TryParse(tb.Text, out int dicke)) vm.DickeTragschicht = dicke;
         }
 
         private void VorsatzschichtTextBox_OnTextChanged(object sender, TextChangedEventArgs e)
@@ -70,7 +70,7 @@ namespace Isolink.View.Steuerelemente
             TextBox tb = (TextBox)sender;
 
             if (tb.Text == "") vm.DickeVorsatzschicht = 0;
-            else vm.DickeVorsatzschicht = int.Parse(tb.Text);
+            else if (int.TryParse(tb.Text, out int dicke)) vm.DickeVorsatzschicht = dicke;
 
             
         }
@@ -85,7 +85,7 @@ namespace Isolink.View.Steuerelemente
             TextBox tb = (TextBox)sender;
 
             if (tb.Text == "") vm.DickeDämmschicht = 0;
-            else vm.DickeDämmschicht = int.Parse(tb.Text);
+            else if (int.TryParse(tb.Text, out int dicke)) vm.DickeDämmschicht = dicke;
         }
 
         private void OrtbetonschichtTextBox_OnTextChanged(object sender, TextChangedEventArgs e)
@@ -94,7 +94,7 @@ namespace Isolink.View.Steuerelemente
             TextBox tb = (TextBox)sender;
 
             if (tb.Text == "") vm.DickeOrtbetonschicht = 0;
-            else vm.DickeOrtbetonschicht = int.Parse(tb.Text);
+            else if (int.TryParse(tb.Text, out int dicke)) vm.DickeOrtbetonschicht = dicke;
         }
 
         private void GesamtwandstärkeTextBox_OnTextChanged(object sender, TextChangedEventArgs e)
