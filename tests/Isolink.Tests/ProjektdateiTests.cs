@@ -80,6 +80,46 @@ namespace Isolink.Tests
         }
 
         [Fact]
+        public void EintraegeMitFehlendenSchluesselnWerdenTrotzdemZurueckgeschrieben()
+        {
+            // Leere Namen übergeht ReadFrom; einer älteren Datei fehlt ein Schlüssel der Einwirkungskombination.
+            var quelle = new PositionsDaten { ItemName = "W2", ItemRem = null };
+            quelle.Vorsatzschichten[0].Bezeichnung = null;
+            quelle.Ankeranordnungen[0].Bezeichnung = null;
+            quelle.Ankeranordnungen[0].MinXedR = 175;
+            quelle.Einwirkungskombinationen[0].Winddruck = 1.3;
+            Oeffnung fenster = new OeffnungRechteck { Bezeichnung = null, x = 500, y = 800, Breite = 900, Hoehe = 1100 };
+            quelle.FügeHinzuÖffnung(ref fenster);
+            var position = new Position();
+            position.ReadFrom(quelle);
+            position.EWKListe[0].Eigenschaften.Remove(nameof(EWK.GammaQ));
+
+            var ziel = new PositionsDaten();
+            ziel.MeldeEreignisseAb();
+            position.WriteInto(ref ziel);
+
+            Assert.Equal(175, ziel.Ankeranordnungen[0].MinXedR);
+            Assert.Equal(1.3, ziel.Einwirkungskombinationen[0].Winddruck);
+            Assert.Equal(new EWK().GammaQ, ziel.Einwirkungskombinationen[0].GammaQ);
+            Assert.Equal(500, ((OeffnungRechteck)ziel.Oeffnungen[0]).x);
+        }
+
+        [Fact]
+        public void ZurueckschreibenErsetztVorhandeneOeffnungenUndVerstaerkungen()
+        {
+            var position = new Position();
+            position.ReadFrom(Sandwichwand());
+            var ziel = new PositionsDaten();
+            ziel.MeldeEreignisseAb();
+
+            position.WriteInto(ref ziel);
+            position.WriteInto(ref ziel);
+
+            Assert.Single(ziel.Oeffnungen);
+            Assert.Single(ziel.Verstaerkungen);
+        }
+
+        [Fact]
         public void FehlendeOderKaputteDateiGibtNullUndEinenLogbucheintrag()
         {
             var ordner = Path.Combine(Path.GetTempPath(), "Projektdatei_" + Guid.NewGuid().ToString("N"));

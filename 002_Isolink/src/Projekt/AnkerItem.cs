@@ -108,7 +108,7 @@ namespace Isolink.Projekt
 		{
 			foreach (string x in EigenschaftenKeysArray)
 			{
-				object value = Eigenschaften[x];
+				Eigenschaften.TryGetValue(x, out object value);
 				if (value != null)
 				{
 					anker.GetType().GetProperty(x).SetValue(anker, value);

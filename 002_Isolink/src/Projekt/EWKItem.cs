@@ -54,11 +54,10 @@ namespace Isolink.Projekt
                 Eigenschaften.Add("AuskragungBeruecksichtigen", Wert);
             }
 
-            // Only AuskragungBeruecksichtigen gets a default when it is missing; the other keys
-            // are read by the indexer without a check, so they must already be in the store.
+            // A key missing from the store leaves the EWK's own value in place.
             foreach (string key in EigenschaftenKeysArray)
 			{
-				object value = Eigenschaften[key];
+				Eigenschaften.TryGetValue(key, out object value);
 				if (value != null)
 				{
 					ewk.GetType().GetProperty(key).SetValue(ewk, value);

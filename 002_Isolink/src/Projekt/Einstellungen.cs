@@ -130,7 +130,7 @@ namespace Isolink.Projekt
             // property's type, so what ReadFrom stored is what fits.
             foreach (var key in EigenschaftenKeysArray)
             {
-                var value = Eigenschaften[key];
+                Eigenschaften.TryGetValue(key, out var value);
                 if (value != null)
                 {
                     var property = vorsatzschich.GetType().GetProperty(key);
@@ -221,7 +221,7 @@ namespace Isolink.Projekt
                 // which the first catch separates from all other failures. StreamWriter overwrites
                 // an existing file.
                 var x = new System.Xml.Serialization.XmlSerializer(typeof(Projekt));
-                TextWriter w = new StreamWriter(dateiName);
+                using TextWriter w = new StreamWriter(dateiName);
 
                 x.Serialize(w, projekt);
                 w.Close();

@@ -61,7 +61,7 @@ namespace Isolink.Projekt
             }
             foreach (string x in p_prop)
 			{
-                object value = Eigenschaften[x];
+                Eigenschaften.TryGetValue(x, out object value);
 				if (value != null)
 				{
 					oeffnung.GetType().GetProperty(x).SetValue(oeffnung, value);

@@ -4,7 +4,7 @@
  * into the inherited Eigenschaften store. The load bearing layer and the item lists for facing
  * layers, load combinations, anchor layouts, openings and reinforcements are converted by each
  * item's own ReadFrom and WriteInto. ReadFrom fills this object from calculation data, and
- * WriteInto pushes it back, rebuilding most calculation lists.
+ * WriteInto pushes it back, rebuilding the calculation lists.
  */
 using Sollavex.Gemeinsam.Basis.Einstellung;
 using System.Collections.Generic;
@@ -132,7 +132,7 @@ namespace Isolink.Projekt
 		{
 			foreach (string key in EigenschaftenKeysArray)
 			{
-				object wert = Eigenschaften[key];
+				Eigenschaften.TryGetValue(key, out object wert);
 				// As in ReadFrom, a null value leaves the calculation property unchanged instead
 				// of clearing it.
 				if (wert != null)
@@ -141,8 +141,8 @@ namespace Isolink.Projekt
 
 			Tragschicht.WriteInto(posData.Tragschicht);
 
-			// Load combinations, anchor layouts and facing layers are cleared and then rebuilt
-			// from the item lists, so their order follows the lists here.
+			// Load combinations, anchor layouts, facing layers, openings and reinforcements are
+			// cleared and then rebuilt from the item lists, so their order follows the lists here.
 			posData.Einwirkungskombinationen.Clear();
 			for (int i = 0; i < EWKListe.Count; i++)
 			{
@@ -169,6 +169,7 @@ namespace Isolink.Projekt
 				posData.Vorsatzschichten.Add(viewItem);
 			}
 
+			posData.Oeffnungen.Clear();
 			for (int i = 0; i < OeffnungenListe.Count; i++)
 			{
 				// Starts as null and is passed by ref, so whatever the item's WriteInto leaves in
@@ -178,6 +179,7 @@ namespace Isolink.Projekt
 				posData.Oeffnungen.Add(viewItem);
 			}
 
+			posData.Verstaerkungen.Clear();
 			for (int i = 0; i < VerstaerkungenListe.Count; i++)
 			{
 				Verstaerkung viewItem = null;
