@@ -90,6 +90,9 @@ namespace Isolink.Tests
             quelle.Einwirkungskombinationen[0].Winddruck = 1.3;
             Oeffnung fenster = new OeffnungRechteck { Bezeichnung = null, x = 500, y = 800, Breite = 900, Hoehe = 1100 };
             quelle.FügeHinzuÖffnung(ref fenster);
+            quelle.Tragschicht.Bezeichnung = null;
+            Verstaerkung sturz = new VerstaerkungRechteck { Bezeichnung = null, x = 400, y = 2000, Breite = 1100, Hoehe = 300, Dicke = 40 };
+            quelle.FügeHinzuVerstärkung(ref sturz);
             var position = new Position();
             position.ReadFrom(quelle);
             position.EWKListe[0].Eigenschaften.Remove(nameof(EWK.GammaQ));
@@ -102,6 +105,7 @@ namespace Isolink.Tests
             Assert.Equal(1.3, ziel.Einwirkungskombinationen[0].Winddruck);
             Assert.Equal(new EWK().GammaQ, ziel.Einwirkungskombinationen[0].GammaQ);
             Assert.Equal(500, ((OeffnungRechteck)ziel.Oeffnungen[0]).x);
+            Assert.Equal(400, ((VerstaerkungRechteck)ziel.Verstaerkungen[0]).x);
         }
 
         [Fact]

@@ -72,7 +72,7 @@ namespace Isolink.Projekt
 		{
 			foreach (string x in EigenschaftenKeysArray)
 			{
-				object value = Eigenschaften[x];
+				Eigenschaften.TryGetValue(x, out object value);
 				if (value != null)
 				{
 					tragschicht.GetType().GetProperty(x).SetValue(tragschicht, value);

@@ -64,7 +64,7 @@ namespace Isolink.Projekt
             }
             foreach (string x in p_prop)
 			{
-                object value = Eigenschaften[x];
+                Eigenschaften.TryGetValue(x, out object value);
 				if (value != null)
 				{
 					verstaerkung.GetType().GetProperty(x).SetValue(verstaerkung, value);
