@@ -342,10 +342,13 @@ namespace Isolink.ViewModels
             // names list, title entry included.
             name = Liste.MacheNamenGültig(name, VorsatzschichtNamenListe.ToList());
             neueVorsatzschicht.Bezeichnung = name;
-            SelektierteVorsatzschichtName = name;
             // Passed by ref, so the catalogue lookups below apply to whatever reference the call
             // leaves in neueVorsatzschicht.
             _model.FügeVosatzschichtHinzu(ref neueVorsatzschicht);
+            // The new layer is selected before its name is set, so the name does not rename the
+            // layer selected until now.
+            VorsatzschichtIndex = _model.TAObject.Vorsatzschichten.IndexOf(neueVorsatzschicht) + 1;
+            SelektierteVorsatzschichtName = name;
             // The anchor layout and load combination are replaced by catalogue entries, falling
             // back to the first entry of each catalogue.
             neueVorsatzschicht.AnkerRaster = FindeKatalogAnker(neueVorsatzschicht.AnkerRaster);
