@@ -110,11 +110,11 @@ namespace Isolink.ViewModels
         private CollectionViewSource CreateErgebnisViewSource()
         {
             System.Data.DataTable dtErgebnis = this.CreateTAErgebnissDataTable();
-            CollectionViewSource dadaAufstellungViewSource = new System.Windows.Data.CollectionViewSource();
-            dadaAufstellungViewSource.Source = dtErgebnis;
-            dadaAufstellungViewSource.GroupDescriptions.Add(new System.Windows.Data.PropertyGroupDescription("Bereich"));
+            CollectionViewSource ergebnisViewSource = new System.Windows.Data.CollectionViewSource();
+            ergebnisViewSource.Source = dtErgebnis;
+            ergebnisViewSource.GroupDescriptions.Add(new System.Windows.Data.PropertyGroupDescription("Bereich"));
 
-            return dadaAufstellungViewSource;
+            return ergebnisViewSource;
 
         }
 
@@ -128,25 +128,25 @@ namespace Isolink.ViewModels
 
 
             var zusammenfassungList = _model.TAObject.Ergebnisse.Zusammenfassung;
-            foreach (var z in zusammenfassungList)
+            foreach (var schlüssel in zusammenfassungList)
             {
-                string s = Lokalisation.GebeLaenderspezifischenText(z, true);
+                string text = Lokalisation.GebeLaenderspezifischenText(schlüssel, true);
                 // When the looked-up text starts with "System", the key's "System" is rewritten to
                 // "_etabs_1" and looked up again; if that text starts with "_etabs_", the
                 // rewritten key has "_etabs_" turned into "ETABS" for a third lookup. Example: key
                 // "SystemLast" tries "_etabs_1Last" and then "ETABS1Last". Replace acts on every
                 // occurrence within the key.
-                if (s.StartsWith("System"))
+                if (text.StartsWith("System"))
                 {
-                    string s2 = z.Replace("System", "_etabs_1");
-                    s = Lokalisation.GebeLaenderspezifischenText(s2, true);
-                    if (s.StartsWith("_etabs_"))
+                    string ersatzSchlüssel = schlüssel.Replace("System", "_etabs_1");
+                    text = Lokalisation.GebeLaenderspezifischenText(ersatzSchlüssel, true);
+                    if (text.StartsWith("_etabs_"))
                     {
-                        s2 = s2.Replace("_etabs_", "ETABS");
-                        s = Lokalisation.GebeLaenderspezifischenText(s2, true);
+                        ersatzSchlüssel = ersatzSchlüssel.Replace("_etabs_", "ETABS");
+                        text = Lokalisation.GebeLaenderspezifischenText(ersatzSchlüssel, true);
                     }
                 }
-                zusammenfassung = zusammenfassung + s + Environment.NewLine;
+                zusammenfassung = zusammenfassung + text + Environment.NewLine;
             }
 
             return zusammenfassung;
@@ -327,7 +327,7 @@ namespace Isolink.ViewModels
                         "bistBemessungAnhandKF"
                 };
 
-            TA2_Calculation.Ergebnisse eErg = _model.TAObject.Ergebnisse;
+            TA2_Calculation.Ergebnisse ergebnisse = _model.TAObject.Ergebnisse;
             for (int i = 0; i < konvexKey.Length; i++)
             {
                 System.Data.DataRow dtRow = dtErgebnis.NewRow();
@@ -336,41 +336,37 @@ namespace Isolink.ViewModels
                 dtRow["Bereich"] = Lokalisation.GebeLaenderspezifischenText(bereichKey[i].Replace("Erg", ""), true);
                 // Stored as the raw key; this method does not translate it.
                 dtRow["Name"] = nameKey[i];
-                object ob = null;
+                object wert = null;
                 if (einheitKey[i] != "")
                 {
                     // GetField finds only a public instance field with exactly this name; when
                     // none exists it returns null and the GetValue call throws, so every non-empty
                     // key must match a field on Ergebnisse.
-                    ob = eErg.GetType().GetField(einheitKey[i]).GetValue(eErg);
+                    wert = ergebnisse.GetType().GetField(einheitKey[i]).GetValue(ergebnisse);
 
                 }
-                if (ob != null)
+                if (wert != null)
                 {
-                    string obEinheit = ob.ToString();
-                    var t = ob.GetType();
+                    string wertText = wert.ToString();
                     // Only Wandlagerung, Wandart and Concrete get localized enum text; any other
                     // enum, and any non-enum value, keeps its ToString() text, which for numbers
                     // follows the current thread culture.
-                    if (t.IsEnum)
+                    if (wert.GetType().IsEnum)
                     {
-                        if (ob.GetType() == typeof(TA2_Calculation.Wandlagerung))
+                        if (wert.GetType() == typeof(TA2_Calculation.Wandlagerung))
                         {
-                            var ob1 = (TA2_Calculation.Wandlagerung)ob;
-                            obEinheit = EnumHelper.GetLocValue(ob1);
+                            wertText = EnumHelper.GetLocValue((TA2_Calculation.Wandlagerung)wert);
                         }
-                        else if (ob.GetType() == typeof(TA2_Calculation.Wandart))
+                        else if (wert.GetType() == typeof(TA2_Calculation.Wandart))
                         {
-                            var ob1 = (TA2_Calculation.Wandart)ob;
-                            obEinheit = EnumHelper.GetLocValue(ob1);
+                            wertText = EnumHelper.GetLocValue((TA2_Calculation.Wandart)wert);
                         }
-                        else if (ob.GetType() == typeof(TA2.Concrete))
+                        else if (wert.GetType() == typeof(TA2.Concrete))
                         {
-                            var ob1 = (TA2.Concrete)ob;
-                            obEinheit = EnumHelper.GetLocValue(ob1);
+                            wertText = EnumHelper.GetLocValue((TA2.Concrete)wert);
                         }
                     }
-                    dtRow["Ergebnis"] = obEinheit;
+                    dtRow["Ergebnis"] = wertText;
                 }
                 dtRow["Einheit"] = Lokalisation.VersucheÜbersetzungInGegebeneKultur(kommentarKey[i],LocalizeDictionary.Instance.Culture);
                 // Rows with a zeige entry have Einheit overwritten by an availability text taken
@@ -379,12 +375,12 @@ namespace Isolink.ViewModels
                 // text.
                 if (zeige[i] != "")
                 {
-                    ob = eErg.GetType().GetField(zeige[i]).GetValue(eErg);
+                    wert = ergebnisse.GetType().GetField(zeige[i]).GetValue(ergebnisse);
 
                     // The unboxing cast needs the field to hold exactly a bool; any other type
                     // throws InvalidCastException.
-                    bool _b = (Boolean)ob;
-                    if (!_b)
+                    bool vorhanden = (Boolean)wert;
+                    if (!vorhanden)
                     {
                         dtRow["Einheit"] = Lokalisation.GebeLaenderspezifischenText("pV_nicht_vorhanden", true);
                         dtRow["Kommentar"] = "-";
