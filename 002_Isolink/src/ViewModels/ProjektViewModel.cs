@@ -548,36 +548,36 @@ namespace Isolink.ViewModels
 
 
             // Fill the list with all point positions of the project
-            List<PositionsDaten> gesamteVosatzPositionsListe = _model.ProjektPositionsListe.ToList();
+            List<PositionsDaten> positionsListe = _model.ProjektPositionsListe.ToList();
 
             // Die Erzeugnisse werden nach Bezeichnung summiert, getrennt nach Horizontal- und Diagonalankern.
-            _model.ProjektKatalog.SummiereProdukteNachBezeichnung(gesamteVosatzPositionsListe);
+            _model.ProjektKatalog.SummiereProdukteNachBezeichnung(positionsListe);
             // Both lists are read only after SummiereProdukteNachBezeichnung has refilled them
             // from the current positions; each entry holds an anchor name as Key and its summed
             // value as Value.
-            var aPositionsListe = _model.ProjektKatalog.GesamtlisteHorizontalanker.ToList();
-            var bPositionsListe = _model.ProjektKatalog.GesamtlisteDiagonalanker.ToList();
+            var horizontalankerSummen = _model.ProjektKatalog.GesamtlisteHorizontalanker.ToList();
+            var diagonalankerSummen = _model.ProjektKatalog.GesamtlisteDiagonalanker.ToList();
 
             // The row count is the longer of the two lists. For example, 3 horizontal and 1
             // diagonal entries give 3 rows, and rows 1 and 2 leave the DA cells empty. If both
             // lists are empty, no rows are added.
-            for (int jDaPos = 0, loopTo = Math.Max(aPositionsListe.Count, bPositionsListe.Count) - 1; jDaPos <= loopTo; jDaPos++)
+            for (int zeilenIndex = 0, loopTo = Math.Max(horizontalankerSummen.Count, diagonalankerSummen.Count) - 1; zeilenIndex <= loopTo; zeilenIndex++)
             {
                 Zeile = Tabelle.NewRow();
                 // The "Σ" symbol goes only into the first row; the other rows keep DBNull in
                 // column 0.
-                if (jDaPos == 0)
+                if (zeilenIndex == 0)
                     Zeile[0] = "Σ";
-                if (jDaPos < aPositionsListe.Count)
+                if (zeilenIndex < horizontalankerSummen.Count)
                 {
-                    Zeile[1] = aPositionsListe[jDaPos].Key;
-                    Zeile[2] = aPositionsListe[jDaPos].Value;
+                    Zeile[1] = horizontalankerSummen[zeilenIndex].Key;
+                    Zeile[2] = horizontalankerSummen[zeilenIndex].Value;
                 }
 
-                if (jDaPos < bPositionsListe.Count)
+                if (zeilenIndex < diagonalankerSummen.Count)
                 {
-                    Zeile[3] = bPositionsListe[jDaPos].Key;
-                    Zeile[4] = bPositionsListe[jDaPos].Value;
+                    Zeile[3] = diagonalankerSummen[zeilenIndex].Key;
+                    Zeile[4] = diagonalankerSummen[zeilenIndex].Value;
                 }
 
                 Tabelle.Rows.Add(Zeile);
