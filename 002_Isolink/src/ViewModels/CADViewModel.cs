@@ -211,11 +211,11 @@ namespace Isolink.ViewModels
             // Every position whose ItemName matches is drawn in list order, so duplicates are
             // drawn one after another. If nothing matches, nothing happens and Fenstername stays
             // as it was.
-            foreach (var po in _model.ProjektPositionsListe)
+            foreach (var position in _model.ProjektPositionsListe)
             {
-                if (po.ItemName == positionName)
+                if (position.ItemName == positionName)
                 {
-                    ZeichneNeu(fensterName, po);
+                    ZeichneNeu(fensterName, position);
                 }
             }
         }
@@ -250,8 +250,8 @@ namespace Isolink.ViewModels
         /// Zeichnet ein Vorsatzschicht-Fenster.
         /// </summary>
         /// <param name="position">Die Position der Vorsatzschicht.</param>
-        /// <param name="vosatzIndex">Der Index der Vorsatzschicht.</param>
-        public void ZeichneVosatzschicht(PositionsDaten position, int vosatzIndex)
+        /// <param name="vorsatzIndex">Der Index der Vorsatzschicht.</param>
+        public void ZeichneVosatzschicht(PositionsDaten position, int vorsatzIndex)
         {
             // No view-name check here, and Fenstername is not changed.
             if (IstCADInitialisiert)
@@ -261,11 +261,11 @@ namespace Isolink.ViewModels
                     {
                         // An out-of-range index or a failed cast to Schicht throws here and is
                         // caught below; the message then includes the index.
-                        position.ZeichneSchichtFuerAusdruck((Schicht)position.Vorsatzschichten[vosatzIndex]);
+                        position.ZeichneSchichtFuerAusdruck((Schicht)position.Vorsatzschichten[vorsatzIndex]);
                     }
                     catch (Exception ex)
                     {
-                        Fehler.Info("Fehler beim Zeichnen der Vorsatzschicht (Schicht-Index ist " + vosatzIndex.ToString() + ")", ex, true);
+                        Fehler.Info("Fehler beim Zeichnen der Vorsatzschicht (Schicht-Index ist " + vorsatzIndex.ToString() + ")", ex, true);
                     }
             }
         }

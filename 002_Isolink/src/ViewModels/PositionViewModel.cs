@@ -154,9 +154,9 @@ namespace Isolink.ViewModels
 
             // Linear scan with exact, case-sensitive comparison against each item's ItemName;
             // stops at the first match.
-            foreach (PositionsDaten dat in PositionsListeTA)
+            foreach (PositionsDaten position in PositionsListeTA)
             {
-                if (dat.ItemName == name)
+                if (position.ItemName == name)
                 {
                     vorhanden = true;
                     break;
@@ -171,11 +171,11 @@ namespace Isolink.ViewModels
             string neuerName = neuePosition;
             // Only the text before the first space is kept as the base, so a numbered name starts
             // again from its stem.
-            string[] list = neuerName.Split(' ');
-            neuerName = list[0];
+            string[] namensTeile = neuerName.Split(' ');
+            neuerName = namensTeile[0];
 
             int i = 0;
-            string s1 = neuerName;
+            string basisName = neuerName;
 
             // Appends 1, 2, ... to the base until no item has that name. Example: for "Wand 3"
             // with "Wand" and "Wand 1" taken, the base "Wand" is taken, then "Wand 1" is taken, so
@@ -183,7 +183,7 @@ namespace Isolink.ViewModels
             while (IstVorhanden(neuerName))
             {
                 i++;
-                neuerName = $"{s1} {i}";
+                neuerName = $"{basisName} {i}";
             }
 
             return neuerName;

@@ -215,9 +215,9 @@ namespace Isolink.ViewModels
             // A null layer yields an empty collection instead of an exception.
             if (schicht != null)
             {
-                foreach (Punkt koor in schicht.Umrisspunkte.PunktenList)
+                foreach (Punkt umrissPunkt in schicht.Umrisspunkte.PunktenList)
                 {
-                    punkt = new KoordinatenPunkt(nr, koor.X, koor.Y, koor.Z);
+                    punkt = new KoordinatenPunkt(nr, umrissPunkt.X, umrissPunkt.Y, umrissPunkt.Z);
                     koordinatenPunkte.Add(punkt);
                     nr++;
                 }

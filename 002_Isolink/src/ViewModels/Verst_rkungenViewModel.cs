@@ -174,9 +174,9 @@ namespace Isolink.ViewModels
             namenListe.Add(keinEintrag);
             if (_model.TAObject.Verstaerkungen != null)
             {
-                foreach (var entrag in _model.TAObject.Verstaerkungen)
+                foreach (var verstärkung in _model.TAObject.Verstaerkungen)
                 {
-                    namenListe.Add(entrag.Bezeichnung);
+                    namenListe.Add(verstärkung.Bezeichnung);
                 }
             }
 
@@ -245,12 +245,12 @@ namespace Isolink.ViewModels
                 var typ = neueVerstaerkung.GetType().ToString();
                 if (typ == typeof(VerstaerkungRechteck).ToString())
                 {
-                    var verstKasten = (VerstaerkungRechteck)neueVerstaerkung;
+                    var rechteck = (VerstaerkungRechteck)neueVerstaerkung;
                     // All three dimensions must be above zero; for example, a height of 100, a
                     // length of 50 and a thickness of 0 leave the entry pending.
-                    neueVerstaerkungIstGueltig = verstKasten.Hoehe > 0;
-                    neueVerstaerkungIstGueltig = neueVerstaerkungIstGueltig && verstKasten.Laenge > 0;
-                    neueVerstaerkungIstGueltig = neueVerstaerkungIstGueltig && verstKasten.Dicke > 0;
+                    neueVerstaerkungIstGueltig = rechteck.Hoehe > 0;
+                    neueVerstaerkungIstGueltig = neueVerstaerkungIstGueltig && rechteck.Laenge > 0;
+                    neueVerstaerkungIstGueltig = neueVerstaerkungIstGueltig && rechteck.Dicke > 0;
                 }
             }
             if (neueVerstaerkungIstGueltig)

@@ -357,7 +357,7 @@ namespace Isolink.ViewModels
         public void FügeÖffnungDerVorsatzschichtHinzu(string nameÖffnung, string nameSchicht)
         {
         }
-        public void FügeVerstärkungDerVorsatzschichtHinzu(string nameÖffnung, string nameSchicht)
+        public void FügeVerstärkungDerVorsatzschichtHinzu(string nameVerstärkung, string nameSchicht)
         {
         }
 
