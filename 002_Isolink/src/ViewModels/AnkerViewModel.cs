@@ -404,9 +404,7 @@ namespace Isolink.ViewModels
             // The index is the dropdown index, so it must lie between 1 and Count; for example,
             // index 3 deletes Ankeranordnungen[2]. The model's result is returned unchanged.
             var coreAnkerverteilung = _model.TAObject.Ankeranordnungen[index - 1];
-            var result = _model.LöscheAnkerverteilung(coreAnkerverteilung);
-
-            return result;
+            return _model.LöscheAnkerverteilung(coreAnkerverteilung);
         }
 
         #region INotifyPropertyChangedImpl

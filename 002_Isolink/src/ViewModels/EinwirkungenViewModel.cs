@@ -227,9 +227,7 @@ namespace Isolink.ViewModels
             // The index is the dropdown index and must lie between 1 and Count; for example, index
             // 2 deletes Einwirkungskombinationen[1].
             var coreEinwirkungskombination = _model.TAObject.Einwirkungskombinationen[index-1];
-            var result = _model.LöscheEinwirkungskombination(coreEinwirkungskombination);
-
-            return result;
+            return _model.LöscheEinwirkungskombination(coreEinwirkungskombination);
         }
 
 

@@ -45,7 +45,7 @@ namespace Isolink.ViewModels
             {
                 // Equal values are ignored, so assigning the model's own value again during a
                 // refresh neither calls the model nor raises PropertyChanged.
-                if (!(_einbindeTiefeManuell == value))
+                if (_einbindeTiefeManuell != value)
                 {
                     _einbindeTiefeManuell = value;
                     _model.SetzeEinbindeTiefeManuell(value);
