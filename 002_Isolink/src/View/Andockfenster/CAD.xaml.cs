@@ -136,7 +136,6 @@ namespace Isolink.View.Andockfenster
             // A null name becomes an empty string, so DokumentDwg never receives null.
             if (projektDateiName == null)
                 projektDateiName = "";
-            projektDateiName += "";
             DokumentDwg.SpeichereAlsPdf(ref pfad, projektDateiName);
             MerkePfad(pfad);
         }
@@ -146,7 +145,6 @@ namespace Isolink.View.Andockfenster
             string pfad = Settings.Default.PfadExportierenLetzter;
             if (projektDateiName == null)
                 projektDateiName = "";
-            projektDateiName += "";
             DokumentDwg.SpeichereAlsDwg(ref pfad, projektDateiName);
             MerkePfad(pfad);
         }
@@ -166,7 +164,7 @@ namespace Isolink.View.Andockfenster
                 position.ZeichneCAD("");
                 // For example, with two positions, two files are written, each name built from
                 // projektDateiName and that position's ItemName.
-                string dateiName = string.Concat(projektDateiName, "", position.ItemName, "");
+                string dateiName = projektDateiName + position.ItemName;
                 DokumentDwg.SpeichereAlsDwg(ref pfad, dateiName);
             }
             MerkePfad(pfad);
@@ -177,7 +175,6 @@ namespace Isolink.View.Andockfenster
             string pfad = Settings.Default.PfadExportierenLetzter;
             if (projektDateiName == null)
                 projektDateiName = "";
-            projektDateiName += "";
             DokumentDwg.SpeichereAlsDxf(ref pfad, projektDateiName);
             MerkePfad(pfad);
         }
