@@ -249,7 +249,7 @@ namespace Isolink.View
                 }
 
                 // Sorgt dafür, dass beim Drücken der Return-Taste die Eingabe bestätigt wird
-                EventManager.RegisterClassHandler(typeof(EingabeControl), UIElement.PreviewKeyDownEvent, new KeyEventHandler(this.InputControl_PreviewKeyDown));
+                EventManager.RegisterClassHandler(typeof(EingabeControl), UIElement.PreviewKeyDownEvent, new KeyEventHandler(InputControl_PreviewKeyDown));
 
                 // Class handlers apply to every TextBox in the application, so focusing or
                 // double-clicking one selects all of its text.

@@ -249,9 +249,8 @@ namespace Isolink.View
             _projektViewModel.ProjektWurdeGeaendert = false;
             Projekt.ProgrammOptionenBackstageTab.DataContext = _programmOptionenViewModel;
 
-            Hauptfenster d = this;
             // Called last, after the project control already has its DataContext.
-            this.Projekt.Assoziiere(d);
+            this.Projekt.Assoziiere(this);
         }
 
         private void LadeFensterPosition()
@@ -573,9 +572,9 @@ namespace Isolink.View
         /// </summary>
         private void ToggleButton_Click(object sender, ExecuteRoutedEventArgs e)
         {
-            ActiproSoftware.Windows.Controls.Ribbon.Controls.Button abwTB = sender as ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
+            ActiproSoftware.Windows.Controls.Ribbon.Controls.Button knopf = sender as ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
 
-            string ControlName = abwTB.Tag as string;
+            string ControlName = knopf.Tag as string;
             if (ControlName != null)
             {
                 if (ControlName == "ErgebnisZusammenfassung")
@@ -595,10 +594,10 @@ namespace Isolink.View
         private void Internet_OnClick(object sender, ExecuteRoutedEventArgs e)
         {
             // Hier muss eine länderspezifische URL aufgerufen werden
-            String CultureInfo = System.Globalization.CultureInfo.CurrentCulture.ToString();
+            String kulturName = CultureInfo.CurrentCulture.ToString();
 
             // Produktspezifische URL aufrufen
-            Uri SpezifURL = CultureInfo.Equals("de-DE") ? new Uri(Isolink.Properties.Settings.Default.IsolinkURLDE) : new Uri(Isolink.Properties.Settings.Default.IsolinkURLDE);
+            Uri SpezifURL = kulturName.Equals("de-DE") ? new Uri(Isolink.Properties.Settings.Default.IsolinkURLDE) : new Uri(Isolink.Properties.Settings.Default.IsolinkURLDE);
 
             try
             {
