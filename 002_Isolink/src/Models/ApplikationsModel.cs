@@ -40,8 +40,7 @@ namespace Isolink.Models
 	        // The method returns true only on a real change: going from false to true returns
 	        // true, while setting true when it is already true returns false and leaves the flag
 	        // as it is.
-	        bool ergebnis = (zeigeSchweißnaht != _zeigeSchweißnaht);
-	        if (ergebnis)
+	        if (zeigeSchweißnaht != _zeigeSchweißnaht)
 	        {
 				_zeigeSchweißnaht = zeigeSchweißnaht;
 				return true;

@@ -1194,21 +1194,21 @@ namespace Isolink.Models
 
        
 
-        public bool SetzeProjektDateiDatumErstellt(string projetkDateiDatumErstellt)
+        public bool SetzeProjektDateiDatumErstellt(string projektDateiDatumErstellt)
         {
-            if (projetkDateiDatumErstellt != "")
+            if (projektDateiDatumErstellt != "")
             {
-                _projektDateiDatumErstellt = projetkDateiDatumErstellt;
+                _projektDateiDatumErstellt = projektDateiDatumErstellt;
                 return true;
             }
             return false;
         }
 
-        public bool SetzeProjektDateiDatumGeändert(string projetkDateiDatumGeändert)
+        public bool SetzeProjektDateiDatumGeändert(string projektDateiDatumGeändert)
         {
-            if (projetkDateiDatumGeändert != "")
+            if (projektDateiDatumGeändert != "")
             {
-                _projektDateiDatumGeändert = projetkDateiDatumGeändert;
+                _projektDateiDatumGeändert = projektDateiDatumGeändert;
                 return true;
             }
             return false;
@@ -1340,7 +1340,7 @@ namespace Isolink.Models
             }
             else
             {
-                return name = MacheKopiertenNamenGültig(name + "*");
+                return MacheKopiertenNamenGültig(name + "*");
             }           
         }
 
@@ -1448,12 +1448,10 @@ namespace Isolink.Models
         }
 
         /// <summary>
-        /// Appends the combination to the current position and notifies listeners. A position
-        /// without facing layers has no reference load; the combination is added all the same.
+        /// Appends the combination to the current position and notifies listeners.
         /// </summary>
         public void FügeEWKHinzu(ref EWK neueEWK)
         {
-            var bezugsEWK = TAObject.Vorsatzschichten.FirstOrDefault()?.Belastung;
             TAObject.Einwirkungskombinationen.Add(neueEWK);          
             SendeEigenschaftenGeändertEvent();
         }

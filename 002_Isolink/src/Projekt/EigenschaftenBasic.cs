@@ -44,8 +44,7 @@ namespace Isolink.Projekt
 
         public override bool Validiere()
         {
-            bool result = true;
-            return result;
+            return true;
         }
 
         /// <summary>
