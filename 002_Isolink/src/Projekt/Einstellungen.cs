@@ -62,30 +62,30 @@ namespace Isolink.Projekt
         /// <summary>
         /// Liest die Einwirkungsdefinitionen aus dem TA-Daten-Modul ein.
         /// </summary>
-        /// <param name="vorsatzschich">Die Vorsatzschichtdefinition</param>
+        /// <param name="vorsatzschicht">Die Vorsatzschichtdefinition</param>
         /// <param name="pData">Die Positionsdaten</param>
-        public void ReadFrom(TA2_Calculation.Vorsatzschicht vorsatzschich, TA2_Calculation.PositionsDaten pData)
+        public void ReadFrom(TA2_Calculation.Vorsatzschicht vorsatzschicht, TA2_Calculation.PositionsDaten pData)
         {
-            Name = vorsatzschich.Bezeichnung;
+            Name = vorsatzschicht.Bezeichnung;
             // A null property value is skipped, so an entry already in Eigenschaften keeps its
             // earlier value.
             foreach (var key in EigenschaftenKeysArray)
             {
-                var property = vorsatzschich.GetType().GetProperty(key);
-                var value = property.GetValue(vorsatzschich, null);
+                var property = vorsatzschicht.GetType().GetProperty(key);
+                var value = property.GetValue(vorsatzschicht, null);
                 if (value != null)
                 { Eigenschaften[key] = value;}
             }
             // Die Indizes ermitteln
-            Eigenschaften[nameof(TA2_Calculation.Stahlbeton.BelastungIndex)] = GetEWKListenIndex(vorsatzschich.Belastung, pData.Einwirkungskombinationen);
-            Eigenschaften[nameof(TA2_Calculation.Stahlbeton.AnkerverteilungIndex)] = GetAnkerVerteilungListenIndex(vorsatzschich.AnkerRaster, pData.Ankeranordnungen);
+            Eigenschaften[nameof(TA2_Calculation.Stahlbeton.BelastungIndex)] = GetEWKListenIndex(vorsatzschicht.Belastung, pData.Einwirkungskombinationen);
+            Eigenschaften[nameof(TA2_Calculation.Stahlbeton.AnkerverteilungIndex)] = GetAnkerVerteilungListenIndex(vorsatzschicht.AnkerRaster, pData.Ankeranordnungen);
 
             // Each outline point is copied into its own PunktItem, keeping the order of
             // PunktenList.
-            for (int i = 0; i < vorsatzschich.Umrisspunkte.PunktenList.Count; i++)
+            for (int i = 0; i < vorsatzschicht.Umrisspunkte.PunktenList.Count; i++)
             {
                 var uP = new PunktItem();
-                uP.ReadFrom(vorsatzschich.Umrisspunkte.PunktenList[i]);
+                uP.ReadFrom(vorsatzschicht.Umrisspunkte.PunktenList[i]);
                 UmrissListe.Add(uP);
             }
         }
@@ -124,7 +124,7 @@ namespace Isolink.Projekt
         /// <summary>
         /// Ändert die mit dieser Einstellung korrespondierenden Parameter im TA-Berechnungsobjekt.
         /// </summary>
-        public void WriteInto(ref TA2_Calculation.Vorsatzschicht vorsatzschich, TA2_Calculation.PositionsDaten pData)
+        public void WriteInto(ref TA2_Calculation.Vorsatzschicht vorsatzschicht, TA2_Calculation.PositionsDaten pData)
         {
             // Only non-null values are written. SetValue needs a value assignable to the
             // property's type, so what ReadFrom stored is what fits.
@@ -133,22 +133,22 @@ namespace Isolink.Projekt
                 Eigenschaften.TryGetValue(key, out var value);
                 if (value != null)
                 {
-                    var property = vorsatzschich.GetType().GetProperty(key);
-                    property.SetValue(vorsatzschich, value, null);
+                    var property = vorsatzschicht.GetType().GetProperty(key);
+                    property.SetValue(vorsatzschicht, value, null);
                 }
             }
             // Indizes holen
             var ewkIndex = (int)Eigenschaften[nameof(TA2_Calculation.Stahlbeton.BelastungIndex)];
-            vorsatzschich.Belastung = pData.Einwirkungskombinationen[ewkIndex];
+            vorsatzschicht.Belastung = pData.Einwirkungskombinationen[ewkIndex];
             var ankerVerteilungIndex = (int)Eigenschaften[nameof(TA2_Calculation.Stahlbeton.AnkerverteilungIndex)];
-            vorsatzschich.AnkerRaster = pData.Ankeranordnungen[ankerVerteilungIndex];
+            vorsatzschicht.AnkerRaster = pData.Ankeranordnungen[ankerVerteilungIndex];
 
             //Umrissliste   ggf. wichtig für Vorsatzschichten, die von der Wand abweichende Höhe haben
             for (var i = 0; i < UmrissListe.Count; i++)
             {
                 var uP = new Cadida.CAD.EngineDWG.Elemente.Punkt();
                 UmrissListe[i].WriteInto(ref uP);
-                vorsatzschich.Umrisspunkte.PunktenList.Add(uP);
+                vorsatzschicht.Umrisspunkte.PunktenList.Add(uP);
             }
         }
     }

@@ -44,8 +44,8 @@ namespace Isolink.Projekt
                 // sind Elemente unbesetzt, dann werden "leere" Strings einsepeichert
                 if (dzg.Count < Properties.Settings.Default.DateienZuletztGeöffnetAnzahlMaximum)
                 {
-                    var aufzuüllenAnzahl = Properties.Settings.Default.DateienZuletztGeöffnetAnzahlMaximum - dzg.Count;
-                    for (var cntr0 = 0; cntr0 < aufzuüllenAnzahl; cntr0++)
+                    var aufzufüllenAnzahl = Properties.Settings.Default.DateienZuletztGeöffnetAnzahlMaximum - dzg.Count;
+                    for (var cntr0 = 0; cntr0 < aufzufüllenAnzahl; cntr0++)
                         dzg.Add("");
                 }
                 return dzg;

@@ -97,7 +97,7 @@ namespace Isolink.Properties
         /// </summary>
         Members = 2,
         /// <summary>
-        /// Entitlement sum of <see cref="F:Isolink.Properties.ImplicitUseTargetFlags.Itself"/> and <see cref="F:Isolink.Properties.ImplicitUseTargetFlags.Members"/>.
+        /// Combination of <see cref="F:Isolink.Properties.ImplicitUseTargetFlags.Itself"/> and <see cref="F:Isolink.Properties.ImplicitUseTargetFlags.Members"/>.
         /// </summary>
         WithMembers = Itself | Members
     }

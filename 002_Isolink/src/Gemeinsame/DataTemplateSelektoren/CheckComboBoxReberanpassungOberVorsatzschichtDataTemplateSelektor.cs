@@ -1,6 +1,6 @@
 /*
- * Selector for the edge-adjustment items of the facing-layer check combo; its siblings name it to
- * leave those items to it. No view uses it yet, so it selects no template (the base returns null).
+ * Empty selector: its siblings return no template for an item whose text contains this class
+ * name. No view uses it, so it selects no template (the base returns null).
  */
 namespace Isolink.Gemeinsame.DataTemplateSelektoren
 {
