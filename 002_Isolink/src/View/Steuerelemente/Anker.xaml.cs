@@ -123,11 +123,11 @@ namespace Isolink.View.Steuerelemente
         /// </summary>
         private void ToggleButton_Click(object sender, ActiproSoftware.Windows.Controls.Ribbon.Controls.ExecuteRoutedEventArgs e)
         {
-            var value = sender as ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
+            var button = sender as ActiproSoftware.Windows.Controls.Ribbon.Controls.Button;
 
-            if (value != null)
+            if (button != null)
             {
-                value.IsChecked = !(value.IsChecked);
+                button.IsChecked = !button.IsChecked;
             }
         }
 

@@ -87,13 +87,13 @@ namespace Isolink.View.Steuerelemente
 
             // The delete button lives inside an item template, so its ComboBoxItem and that item's
             // position in the items panel identify the entry to remove.
-            var delButton = FindParent<ComboBoxItem>(sender as DependencyObject);
-            var listBox = VisualTreeHelper.GetParent(delButton) as StackPanel;
-            var hIndex = listBox.Children.IndexOf(delButton);
+            var comboItem = FindParent<ComboBoxItem>(sender as DependencyObject);
+            var itemsPanel = VisualTreeHelper.GetParent(comboItem) as StackPanel;
+            var zuLöschenderIndex = itemsPanel.Children.IndexOf(comboItem);
             // Position 0 is the new-entry trigger and is never deleted.
-            if (hIndex > 0)
+            if (zuLöschenderIndex > 0)
             {
-                if (selectedIndex >= hIndex)
+                if (selectedIndex >= zuLöschenderIndex)
                 {
                     // Clearing the selection first keeps it from following shifted items while the
                     // entry is removed.
@@ -101,7 +101,7 @@ namespace Isolink.View.Steuerelemente
                 }
 
                 var verstärkungen = (VerstärkungenViewModel) DataContext;
-                verstärkungen.LöscheVerstärkungAt(hIndex);
+                verstärkungen.LöscheVerstärkungAt(zuLöschenderIndex);
 
                 if (VerstärkungenBezeichnungCombo.Items.Count > 1)
                 {
@@ -110,7 +110,7 @@ namespace Isolink.View.Steuerelemente
                         // The old index, one less when the deleted entry lay above it, points to
                         // the same entry, or to the one that followed a deleted selected entry; for
                         // [new, A, B, C, D] with C selected, deleting B reselects index 2, which is C.
-                        VerstärkungenBezeichnungCombo.SelectedIndex = selectedIndex > hIndex ? selectedIndex - 1 : selectedIndex;
+                        VerstärkungenBezeichnungCombo.SelectedIndex = selectedIndex > zuLöschenderIndex ? selectedIndex - 1 : selectedIndex;
                     }
                     else
                     {
