@@ -120,16 +120,16 @@ namespace Isolink.View.Steuerelemente
 
                 var row = ((PositionsDaten)PositionDataGrid.SelectedItem);
 
-                var Name = row.ItemName;
-                if (AlterName != Name)
+                var name = row.ItemName;
+                if (AlterName != name)
                 {
-                    if (Name == "")
+                    if (name == "")
                     {
                         // The message is only a notice: MacheNamenGültig then replaces the empty
                         // name with the default position name.
                         MessageBox.Show(Lokalisation.GebeLaenderspezifischenText("Der leere Text ist ungültig."));
                     }
-                    row.ItemName = MacheNamenGültig(Name);
+                    row.ItemName = MacheNamenGültig(name);
                     AlterName = row.ItemName;
                 }
             }
@@ -166,10 +166,9 @@ namespace Isolink.View.Steuerelemente
             {
                 var viewModel = (PositionViewModel)DataContext;
 
-                var temp = viewModel.NeuePositionName;
                 // The view model builds the final name from its requested one. Storing it in
                 // AlterName keeps the name handler from renaming the new row again.
-                var name = viewModel.ErstelleNamenDerNeuenPosition(temp);
+                var name = viewModel.ErstelleNamenDerNeuenPosition(viewModel.NeuePositionName);
                 AlterName = name;
                 viewModel.NeuePositionName = name;
 
@@ -182,11 +181,11 @@ namespace Isolink.View.Steuerelemente
         /// Searches the rows in order and returns the first one whose ItemName matches, or -1 if no
         /// row matches.
         /// </summary>
-        private int FindDataGridRowIndexFromName(string Name)
+        private int FindDataGridRowIndexFromName(string name)
         {
             for (int i = 0; i < PositionDataGrid.Items.Count; i++)
             {
-                if ((PositionDataGrid.Items.GetItemAt(i) as PositionsDaten).ItemName == Name)
+                if ((PositionDataGrid.Items.GetItemAt(i) as PositionsDaten).ItemName == name)
                     return i;
             }
 
@@ -235,11 +234,11 @@ namespace Isolink.View.Steuerelemente
                             positionsDaten.ItemName + "  " + Lokalisation.GebeLaenderspezifischenText("löschen") + "?",
                             Lokalisation.GebeLaenderspezifischenText("Löschen") + positionsDaten.ItemName, MessageBoxButton.YesNo, MessageBoxImage.Warning, MessageBoxResult.No);
 
-                var temp = result != MessageBoxResult.No && result != MessageBoxResult.Cancel;
+                var löschen = result != MessageBoxResult.No && result != MessageBoxResult.Cancel;
                 // The view model is told the answer in both cases. After a delete the row above
                 // becomes selected, and after deleting the first row the new first row.
-                positionViewModel.PositionLöschen = temp;
-                if (temp)
+                positionViewModel.PositionLöschen = löschen;
+                if (löschen)
                     PositionDataGrid.SelectedIndex = Math.Max(index - 1, 0);
             }
         }
@@ -258,8 +257,7 @@ namespace Isolink.View.Steuerelemente
         }
         private void Hinzufügen_Click(object sender, RoutedEventArgs e)
         {
-            AddingNewItemEventArgs ev = new AddingNewItemEventArgs();
-            SendeNeueZeileHinzugefügtEvent(ev);
+            SendeNeueZeileHinzugefügtEvent(new AddingNewItemEventArgs());
         }
 
         private void LayoutGrid_Loaded(object sender, RoutedEventArgs e)
