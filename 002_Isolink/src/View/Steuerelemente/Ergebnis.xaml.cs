@@ -64,15 +64,15 @@ namespace Isolink.View.Steuerelemente
                 string mySpaltenName = (((myCell?.Column as DataGridBoundColumn)?.Binding as Binding).Path.Path);
                 if (mySpaltenName == "h" || mySpaltenName == "RestEnergiedichte")
                 {
-                    string myDataRowComputeSlice = "Zwischenergebnisse.Style";
+                    string styleSpaltenName = "Zwischenergebnisse.Style";
                     // The walk goes up to the DataGridRow because only the row's Item gives access
                     // to the underlying DataRow.
                     var myDataRow = (ViewModels.ErgebnisViewModel.GetParent<DataGridRow>(myCell).Item as System.Data.DataRowView).Row;
-                    string myStyle = myDataRow[myDataRowComputeSlice].ToString();
+                    string styleName = myDataRow[styleSpaltenName].ToString();
                     // An empty style name leaves the cell's current style in place.
-                    if (myStyle != "")
+                    if (styleName != "")
                     {
-                        Style myResourcenStyle = ErgebnisSteuerelement.FindResource(myStyle) as Style;
+                        Style myResourcenStyle = ErgebnisSteuerelement.FindResource(styleName) as Style;
                         myCell.Style = myResourcenStyle;
                     }
                 }

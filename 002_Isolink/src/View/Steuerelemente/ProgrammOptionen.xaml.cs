@@ -79,11 +79,11 @@ namespace Isolink.View.Steuerelemente
                         // This only changes the in-memory settings value; this handler does not
                         // call Save.
                         Properties.Settings.Default.Sprachkürzel = kürzel;
-                        ViewModels.ProgrammOptionenViewModel tmp =
+                        ViewModels.ProgrammOptionenViewModel viewModel =
                             (ViewModels.ProgrammOptionenViewModel)this.DataContext;
                         // The view model is notified last, after the language and the setting have
                         // already changed.
-                        tmp?.SprachEigenschaftGeändert();
+                        viewModel?.SprachEigenschaftGeändert();
                     }
                 }
             }

@@ -324,9 +324,9 @@ public partial class ProgrammUpdate
     private void UpdateAutomatisch_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
     {
         var model = (ProjektViewModel)DataContext;
-        var item = (ComboBox)sender;
+        var comboBox = (ComboBox)sender;
 
-        switch (item.SelectedIndex)
+        switch (comboBox.SelectedIndex)
         {
             case 0: //Automatischsoll gestartet werden
                 if (model != null)
