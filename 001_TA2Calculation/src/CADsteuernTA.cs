@@ -9,7 +9,6 @@ using Cadida.CAD.EngineDWG.Elemente.Eigenschaften;
 using static Cadida.CAD.EngineDWG.Elemente.Eigenschaften.LinienStärke;
 using Cadida.CAD.EngineDWG.Layerly;
 using Ixlavio.Common.Geometrie;
-// using static System.Double entfällt: seit .NET 7 hat Double wie Math Abs, Min, Sin, Cos (mehrdeutige Aufrufe).
 using static System.Math;
 using static System.String;
 using ICadidaCad = TA2_Calculation.contracts.ICadidaCad;
@@ -798,14 +797,14 @@ namespace TA2_Calculation
             {
                 pts.Add(new Punkt(pt.X - elem.Minxy.X, pt.Y - elem.Minxy.Y, pt.Z - elem.Minxy.Z));
             }
-            var tempLayerId = ZeichneElement(pts, linStaerke, farbe, true);
+            var umrissId = ZeichneElement(pts, linStaerke, farbe, true);
 
-            blockName += (string) tempLayerId;
+            blockName += (string) umrissId;
 
             //Blockdefinition
             var block = new Block(new ObjektID());
             var blockId = block.ObjektID;
-            var blockIds = new List<ObjektID>{tempLayerId};
+            var blockIds = new List<ObjektID>{umrissId};
  
             if (isOeffnung)
             {
@@ -826,7 +825,7 @@ namespace TA2_Calculation
             else
             {
                 //Objekt schraffieren
-                var schraffur = SchraffiereObjekt(tempLayerId, farbe, "JIS_STN_1E", 45, 100);
+                var schraffur = SchraffiereObjekt(umrissId, farbe, "JIS_STN_1E", 45, 100);
                 blockIds.Add(schraffur);
             }
             
@@ -941,10 +940,10 @@ namespace TA2_Calculation
             }
 
             //Wandscheibe platzieren.
-            double unten = GetMaxPkt().X + diffMasse / 2;
+            double einfuegeX = GetMaxPkt().X + diffMasse / 2;
             var blockSeitenansicht = new Block(new ObjektID());
             Block.ErzeugeBlockEintrag("Seitenansicht", elemIds, _aktuellerLayer);
-            blockSeitenansicht.FügeEin("Seitenansicht", new Punkt(unten, 0, 0), _aktuellerLayer, _farbe);
+            blockSeitenansicht.FügeEin("Seitenansicht", new Punkt(einfuegeX, 0, 0), _aktuellerLayer, _farbe);
             Objekt.Lösche(elemIds);
         }
 
@@ -1043,9 +1042,9 @@ namespace TA2_Calculation
             elemIds.Add(trageElemId);
 
             //Wand platzieren.
-            var blockSeitenansicht = new Block(new ObjektID());
+            var blockDraufsicht = new Block(new ObjektID());
             Block.ErzeugeBlockEintrag("Draufsicht", elemIds, _aktuellerLayer);
-            blockSeitenansicht.FügeEin("Draufsicht", new Punkt(0, 0, 0), _aktuellerLayer, _farbe);
+            blockDraufsicht.FügeEin("Draufsicht", new Punkt(0, 0, 0), _aktuellerLayer, _farbe);
             Objekt.Lösche(elemIds);
         }
 
@@ -1102,9 +1101,9 @@ namespace TA2_Calculation
         //Anzeige der Thermoankerpositionen im Cad
         internal void ZeichneThermoankerTad()
         {
-            var tahLayerKreis = Layer.GibID("LayerTad");
+            var tadLayer = Layer.GibID("LayerTad");
             //Thermoanker einzeln eintragen.
-            Layer.SetzeAktuellenLayer(tahLayerKreis);
+            Layer.SetzeAktuellenLayer(tadLayer);
             _aktuellerLayer = Layer.GibAktuellen();
 
             _farbe = new Farbe(Farbe.Farbtyp.DurchLayerBestimmt);
@@ -1115,29 +1114,29 @@ namespace TA2_Calculation
                 {
                     for (int x = 0; x < v.Tad.Positionen.Count; x++)
                     {
-                        var blockKreis = new Block(new ObjektID());
+                        var blockAnker = new Block(new ObjektID());
 
                         var thermodiam = v.Tad.Querschnitt.Durchmesser * 2;
                         
-                        var elemsKreis = new List<ObjektID>{};
-                        elemsKreis.Add(Linie.FügeEin(new Punkt(-thermodiam, -thermodiam, 0), new Punkt(thermodiam, thermodiam, 0), _aktuellerLayer, FarbeVorsatz));
-                        elemsKreis.Add(Linie.FügeEin(new Punkt(-thermodiam, thermodiam, 0), new Punkt(thermodiam, -thermodiam, 0), _aktuellerLayer, FarbeVorsatz));
+                        var elemsAnker = new List<ObjektID>{};
+                        elemsAnker.Add(Linie.FügeEin(new Punkt(-thermodiam, -thermodiam, 0), new Punkt(thermodiam, thermodiam, 0), _aktuellerLayer, FarbeVorsatz));
+                        elemsAnker.Add(Linie.FügeEin(new Punkt(-thermodiam, thermodiam, 0), new Punkt(thermodiam, -thermodiam, 0), _aktuellerLayer, FarbeVorsatz));
                         
-                        var staserkLin = new Punkt(0, -v.Tad.VerbundlaengeVs - AktPosition.DickeDaemm, 0);
-                        var windowLin = new Punkt(0, v.Tad.Laenge * Cos(v.Tad.Einbauwinkel * Math.PI / 180) - v.Tad.VerbundlaengeVs - AktPosition.DickeDaemm, 0);
+                        var linieStart = new Punkt(0, -v.Tad.VerbundlaengeVs - AktPosition.DickeDaemm, 0);
+                        var linieEnde = new Punkt(0, v.Tad.Laenge * Cos(v.Tad.Einbauwinkel * Math.PI / 180) - v.Tad.VerbundlaengeVs - AktPosition.DickeDaemm, 0);
 
-                        elemsKreis.Add(Linie.FügeEin(staserkLin, windowLin, _aktuellerLayer, FarbeVorsatz) );
-                        new Linie(elemsKreis.Last()).Linienstärke = new LinienStärke {Stärke = Linienstärke.Linie_0_25_mm};
+                        elemsAnker.Add(Linie.FügeEin(linieStart, linieEnde, _aktuellerLayer, FarbeVorsatz) );
+                        new Linie(elemsAnker.Last()).Linienstärke = new LinienStärke {Stärke = Linienstärke.Linie_0_25_mm};
 
-                        var kreisName = (x + 1) + "-" + v.Tad.Bezeichnung;
-                        kreisName = kreisName.Replace('/', '%');
+                        var ankerName = (x + 1) + "-" + v.Tad.Bezeichnung;
+                        ankerName = ankerName.Replace('/', '%');
 
-                        Block.ErzeugeBlockEintrag(kreisName, elemsKreis, tahLayerKreis);
-                        blockKreis.FügeEin(kreisName, new Punkt(), tahLayerKreis, FarbeVorsatz);
-                        blockKreis.EinfügePunkt = v.Tad.Positionen[x];
+                        Block.ErzeugeBlockEintrag(ankerName, elemsAnker, tadLayer);
+                        blockAnker.FügeEin(ankerName, new Punkt(), tadLayer, FarbeVorsatz);
+                        blockAnker.EinfügePunkt = v.Tad.Positionen[x];
 
-                        Objekt.Lösche(elemsKreis);
-                        v.Tad.Positionen[x].ObjektID = blockKreis.ObjektID;
+                        Objekt.Lösche(elemsAnker);
+                        v.Tad.Positionen[x].ObjektID = blockAnker.ObjektID;
                     }
                 }
             }
@@ -1172,7 +1171,7 @@ namespace TA2_Calculation
             var maxPkt = GetMaxPkt();
 
             var bmNorm = 200;
-            var bmPosRight = minPkt.X - bmNorm;
+            var bmPosLeft = minPkt.X - bmNorm;
             var bmPosTop = maxPkt.Y + bmNorm;
 
             var bmX = new List<Punkt>();
@@ -1187,13 +1186,13 @@ namespace TA2_Calculation
                 }
                 if (bmY.FindIndex(p => Abs(p.Y - pkt.Y) < PunktS.Toleranz) < 0) 
                 { 
-                    bmY.Add(new Punkt(bmPosRight, pkt.Y, 0));
+                    bmY.Add(new Punkt(bmPosLeft, pkt.Y, 0));
                 }
 
             }
             foreach (var oeff in AktPosition.Tragschicht.Oeffnungen)
             {
-                if (!(oeff is OeffnungRechteck pkt1) || oeff.Zuweisung != SchichtZuweisung.Tragschicht)
+                if (!(oeff is OeffnungRechteck rechteck) || oeff.Zuweisung != SchichtZuweisung.Tragschicht)
                 {
                     continue;
                 }
@@ -1202,17 +1201,17 @@ namespace TA2_Calculation
                 {
                     bmX.Add(new Punkt(bezugOeff.X, bmPosTop, 0));
                 }
-                if (!bmX.Any(p => Abs(p.X - bezugOeff.X - pkt1.Laenge) < PunktS.Toleranz))
+                if (!bmX.Any(p => Abs(p.X - bezugOeff.X - rechteck.Laenge) < PunktS.Toleranz))
                 {
-                    bmX.Add(new Punkt(bezugOeff.X + pkt1.Laenge, bmPosTop, 0));
+                    bmX.Add(new Punkt(bezugOeff.X + rechteck.Laenge, bmPosTop, 0));
                 }
                 if (!bmY.Any(p => Abs(p.Y - bezugOeff.Y) < PunktS.Toleranz))
                 {
-                    bmY.Add(new Punkt(bmPosRight, bezugOeff.Y, 0));
+                    bmY.Add(new Punkt(bmPosLeft, bezugOeff.Y, 0));
                 }
-                if (!bmY.Any(p => Abs(p.Y - bezugOeff.Y - pkt1.Hoehe) < PunktS.Toleranz))
+                if (!bmY.Any(p => Abs(p.Y - bezugOeff.Y - rechteck.Hoehe) < PunktS.Toleranz))
                 {
-                    bmY.Add(new Punkt(bmPosRight, bezugOeff.Y + pkt1.Hoehe, 0));
+                    bmY.Add(new Punkt(bmPosLeft, bezugOeff.Y + rechteck.Hoehe, 0));
                 }
             }
             if (!bmX.Select(pkt => pkt.X).Contains(minPkt.X))
@@ -1225,11 +1224,11 @@ namespace TA2_Calculation
             }
             if (!bmY.Select(pkt => pkt.Y).Contains(minPkt.Y))
             {
-                bmY.Add(new Punkt(bmPosRight, minPkt.Y, 0));
+                bmY.Add(new Punkt(bmPosLeft, minPkt.Y, 0));
             }
             if (!bmY.Select(pkt => pkt.Y).Contains(maxPkt.Y))
             {
-                bmY.Add(new Punkt(bmPosRight, maxPkt.Y, 0));
+                bmY.Add(new Punkt(bmPosLeft, maxPkt.Y, 0));
             }
             var listX = bmX.OrderBy(x => x.X).ToList();
             var listY = bmY.OrderBy(y => y.Y).ToList();
@@ -1247,12 +1246,12 @@ namespace TA2_Calculation
             int multiT = 2;
             int multiH = 2;
             int counter = 0;
-            double deltaVsX = 0;
-            double deltaVsY = 0;
+            double deltaVsLinks = 0;
+            double deltaVsRechts = 0;
             if (AktPosition.Vorsatzschichten.Count > 1)
             {
-                deltaVsX = Abs(minPkt.X - AktPosition.Vorsatzschichten.Select(v => v.Umrisspunkte).Select(u => u.PunktenList.Min(p => p.X)).Min());
-                deltaVsY = Abs(maxPkt.X - AktPosition.Vorsatzschichten.Select(v => v.Umrisspunkte).Select(u => u.PunktenList.Max(p => p.X)).Max());
+                deltaVsLinks = Abs(minPkt.X - AktPosition.Vorsatzschichten.Select(v => v.Umrisspunkte).Select(u => u.PunktenList.Min(p => p.X)).Min());
+                deltaVsRechts = Abs(maxPkt.X - AktPosition.Vorsatzschichten.Select(v => v.Umrisspunkte).Select(u => u.PunktenList.Max(p => p.X)).Max());
             }
             foreach (var v in AktPosition.Vorsatzschichten)
             {
@@ -1260,7 +1259,7 @@ namespace TA2_Calculation
                 {
                     multiT++;
                 }
-                bmPosRight = minPkt.X - bmNorm * multiH;
+                bmPosLeft = minPkt.X - bmNorm * multiH;
                 bmPosTop = maxPkt.Y + bmNorm * multiT;
                 var bmX2 = new List<Punkt>();
                 var bmY2 = new List<Punkt>();
@@ -1272,14 +1271,14 @@ namespace TA2_Calculation
                     }
                     if (bmY2.FindIndex(p => Abs(p.Y - pkt.Y) < PunktS.Toleranz) < 0) 
                     { 
-                        bmY2.Add(new Punkt(bmPosRight, pkt.Y, 0));
+                        bmY2.Add(new Punkt(bmPosLeft, pkt.Y, 0));
                     }
                 }
 
                 foreach (var oeff in v.Oeffnungen)
                 {
                     var bezugOeff = Block.GibEinfügePunkt(oeff.ElemId);
-                    if (!(oeff is OeffnungRechteck pkt1))
+                    if (!(oeff is OeffnungRechteck rechteck))
                     {
                         continue;
                     }
@@ -1287,24 +1286,24 @@ namespace TA2_Calculation
                     {
                         bmX2.Add(new Punkt(bezugOeff.X, bmPosTop, 0));
                     }
-                    if (!bmX2.Any(p => Abs(p.X - bezugOeff.X - pkt1.Laenge) < PunktS.Toleranz))
+                    if (!bmX2.Any(p => Abs(p.X - bezugOeff.X - rechteck.Laenge) < PunktS.Toleranz))
                     {
-                        bmX2.Add(new Punkt(bezugOeff.X + pkt1.Laenge, bmPosTop, 0));
+                        bmX2.Add(new Punkt(bezugOeff.X + rechteck.Laenge, bmPosTop, 0));
                     }
                     if (!bmY2.Any(p => Abs(p.Y - bezugOeff.Y) < PunktS.Toleranz))
                     {
-                        bmY2.Add(new Punkt(bmPosRight, bezugOeff.Y, 0));
+                        bmY2.Add(new Punkt(bmPosLeft, bezugOeff.Y, 0));
                     }
-                    if (!bmY2.Any(p => Abs(p.Y - bezugOeff.Y - pkt1.Hoehe) < PunktS.Toleranz))
+                    if (!bmY2.Any(p => Abs(p.Y - bezugOeff.Y - rechteck.Hoehe) < PunktS.Toleranz))
                     {
-                        bmY2.Add(new Punkt(bmPosRight, bezugOeff.Y + pkt1.Hoehe, 0));
+                        bmY2.Add(new Punkt(bmPosLeft, bezugOeff.Y + rechteck.Hoehe, 0));
                     }
                 }
                 if (!bmX2.Select(pkt => pkt.X).Contains(minPkt.X))
                 {
                     if (AktPosition.Vorsatzschichten.Count > 1)
                     {
-                        if (Abs(Abs(bmX2.Min(p => p.X) - minPkt.X) - deltaVsX) <= Double.Epsilon)
+                        if (Abs(Abs(bmX2.Min(p => p.X) - minPkt.X) - deltaVsLinks) <= Double.Epsilon)
                         {
                             bmX2.Add(new Punkt(minPkt.X, bmPosTop, 0));
                         }
@@ -1322,7 +1321,7 @@ namespace TA2_Calculation
                 {
                     if (AktPosition.Vorsatzschichten.Count > 1)
                     {
-                        if (Abs(Abs(bmX2.Max(p => p.X) - maxPkt.X) - deltaVsY) <= Double.Epsilon)
+                        if (Abs(Abs(bmX2.Max(p => p.X) - maxPkt.X) - deltaVsRechts) <= Double.Epsilon)
                         {
                             bmX2.Add(new Punkt(maxPkt.X, bmPosTop, 0));
                         }
@@ -1334,11 +1333,11 @@ namespace TA2_Calculation
                 }
                 if (!bmY2.Select(pkt => pkt.Y).Contains(minPkt.Y))
                 {
-                    bmY2.Add(new Punkt(bmPosRight, minPkt.Y, 0));
+                    bmY2.Add(new Punkt(bmPosLeft, minPkt.Y, 0));
                 }
                 if (!bmY2.Select(pkt => pkt.Y).Contains(maxPkt.Y))
                 {
-                    bmY2.Add(new Punkt(bmPosRight, maxPkt.Y, 0));
+                    bmY2.Add(new Punkt(bmPosLeft, maxPkt.Y, 0));
                 }
                 var listVsX = bmX2.OrderBy(x => x.X).ToList();
                 var listVsY = bmY2.OrderBy(y => y.Y).ToList();
@@ -1355,7 +1354,7 @@ namespace TA2_Calculation
             }
             #endregion
         }
-        //Worker method
+        //Bemaßung der Ankerabstände
         internal void ZeichneBemaßungAnker()
         {
             Layer.SetzeAktuellenLayer(Layer.GibID("LayerBemaßungAnker"));
@@ -1381,7 +1380,7 @@ namespace TA2_Calculation
                 {
                     multiT += 2;
                 }
-                var bmPosTop = GetMinPkt().Y - 2 * AktPosition.DickeGesamt;
+                var bmPosBottom = GetMinPkt().Y - 2 * AktPosition.DickeGesamt;
                 var bmPosRight = GetMaxPkt().X + 2 * AktPosition.DickeGesamt;
 
                 var bmXTah = new List<Punkt>();
@@ -1390,7 +1389,7 @@ namespace TA2_Calculation
                 {
                     if (bmXTah.FindIndex(p => Abs(p.X - tahPkt.X) < PunktS.Toleranz) < 0) 
                     { 
-                        bmXTah.Add(new Punkt(tahPkt.X, bmPosTop, 0));
+                        bmXTah.Add(new Punkt(tahPkt.X, bmPosBottom, 0));
                     }
                     if (bmYTah.FindIndex(p => Abs(p.Y - tahPkt.Y) < PunktS.Toleranz) < 0) 
                     { 
@@ -1401,7 +1400,7 @@ namespace TA2_Calculation
                 {
                     if (bmXTah.FindIndex(p => Abs(p.X - tahPkt.X) < PunktS.Toleranz) < 0) 
                     { 
-                        bmXTah.Add(new Punkt(tahPkt.X, bmPosTop, 0));
+                        bmXTah.Add(new Punkt(tahPkt.X, bmPosBottom, 0));
                     }
                     if (bmYTah.FindIndex(p => Abs(p.Y - tahPkt.Y) < PunktS.Toleranz) < 0) 
                     { 
@@ -1425,7 +1424,7 @@ namespace TA2_Calculation
                 {
                     if (bmXTad.FindIndex(p => Abs(p.X - tadPkt.X) < PunktS.Toleranz) < 0) 
                     { 
-                        bmXTad.Add(new Punkt(tadPkt.X, bmPosTop, 0));
+                        bmXTad.Add(new Punkt(tadPkt.X, bmPosBottom, 0));
                     }
                     if (bmYTad.FindIndex(p => Abs(p.Y - tadPkt.Y) < PunktS.Toleranz) < 0) 
                     { 
@@ -1587,9 +1586,9 @@ namespace TA2_Calculation
         //Erste Ebene anlegen.
         //Die Methode stellt sicher, dass diese uninterressanten
         //Schritte wie das Anlegen neuer Ebenen, getrennt wird.
-        private void ErzeugeLayer(String mylayer)
+        private void ErzeugeLayer(String layerName)
         {
-            var layerId = Layer.Erzeuge(mylayer);
+            var layerId = Layer.Erzeuge(layerName);
             if (!layerId.IstNull)
                 Layer.SetzeAktuellenLayer(layerId);
         }
