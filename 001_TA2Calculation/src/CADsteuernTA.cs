@@ -818,15 +818,13 @@ namespace TA2_Calculation
                 bbox.Add(new Punkt(curUnit, elem.Maxxy.Y - elem.Minxy.Y - curUnit, 0));
 
                 var bboxTempId = ZeichneElement(bbox, linStaerke, farbe, true);
-                var oeffnungSchra = SchraffiereObjekt(bboxTempId, farbe, "SOLID");
-                blockIds.Add(oeffnungSchra);
+                blockIds.Add(SchraffiereObjekt(bboxTempId, farbe, "SOLID"));
                 Objekt.Lösche(bboxTempId);
             }
             else
             {
                 //Objekt schraffieren
-                var schraffur = SchraffiereObjekt(umrissId, farbe, "JIS_STN_1E", 45, 100);
-                blockIds.Add(schraffur);
+                blockIds.Add(SchraffiereObjekt(umrissId, farbe, "JIS_STN_1E", 45, 100));
             }
             
             Block.ErzeugeBlockEintrag(blockName, blockIds, _aktuellerLayer);
@@ -878,8 +876,7 @@ namespace TA2_Calculation
                 new Punkt(startX + AktPosition.DickeVorsatz, AktPosition.Vorsatzschichten.Min(vs => vs.Minxy.Y), 0)
             };
 
-            var wandElemId = ZeichneElement(gewDraufsicht, LinieVorsatz, FarbeVorsatz);
-            elemIds.Add(wandElemId);
+            elemIds.Add(ZeichneElement(gewDraufsicht, LinieVorsatz, FarbeVorsatz));
             elemIds.Add(Bemaßung.FügeEin(new Punkt(0, newY, 0), new Punkt(startX + AktPosition.Vorsatzschichten[0].Dicke, newY, 0), -diffMasse, _aktuellerLayer, _farbe));
             startX += AktPosition.Vorsatzschichten[0].Dicke;
 
@@ -917,9 +914,7 @@ namespace TA2_Calculation
                 new Punkt(startX + AktPosition.Tragschicht.DickeFt, AktPosition.Tragschicht.Maxxy.Y, 0),
                 new Punkt(startX + AktPosition.Tragschicht.DickeFt, AktPosition.Tragschicht.Minxy.Y, 0)
             };
-            var trageElemId = ZeichneElement(gewDraufsicht, LinieTrag, FarbeTrag);
-
-            elemIds.Add(trageElemId);
+            elemIds.Add(ZeichneElement(gewDraufsicht, LinieTrag, FarbeTrag));
             elemIds.Add(Bemaßung.FügeEin(new Punkt(startX, newY, 0), new Punkt(startX + AktPosition.Tragschicht.DickeFt, newY, 0), -diffMasse, _aktuellerLayer, _farbe));
 
             //Thermoanker elnzeichnen
@@ -976,8 +971,7 @@ namespace TA2_Calculation
                     new Punkt(AktPosition.Vorsatzschichten[i].Minxy.X, newY - AktPosition.DickeVorsatz, 0)
                 };
 
-                var vorsatzElemId = ZeichneElement(gewDraufsicht, LinieVorsatz, FarbeVorsatz);
-                elemIds.Add(vorsatzElemId);
+                elemIds.Add(ZeichneElement(gewDraufsicht, LinieVorsatz, FarbeVorsatz));
 
                 //Verstärkungen zeichnen
                 foreach (var ver in AktPosition.Vorsatzschichten[i].Verstaerkungen)
@@ -992,8 +986,7 @@ namespace TA2_Calculation
                         new Punkt(ver.Minxy.X, newY - ver.Dicke, 0)
                     };
 
-                    var verElemId = ZeichneElement(gewDraufsicht, LinieVorsatz, FarbeVorsatz);
-                    elemIds.Add(verElemId);
+                    elemIds.Add(ZeichneElement(gewDraufsicht, LinieVorsatz, FarbeVorsatz));
                 }
 
                 //Daemmung
@@ -1038,8 +1031,7 @@ namespace TA2_Calculation
                 new Punkt(AktPosition.Tragschicht.Maxxy.X, newY - AktPosition.Tragschicht.DickeFt, 0),
                 new Punkt(AktPosition.Tragschicht.Minxy.X, newY - AktPosition.Tragschicht.DickeFt, 0)
             };
-            var trageElemId = ZeichneElement(gewDraufsicht, LinieTrag, FarbeTrag);
-            elemIds.Add(trageElemId);
+            elemIds.Add(ZeichneElement(gewDraufsicht, LinieTrag, FarbeTrag));
 
             //Wand platzieren.
             var blockDraufsicht = new Block(new ObjektID());
