@@ -556,10 +556,10 @@ namespace TA2_Calculation
             switch (quelle)
             {
                 case CadQuelle.Programm:
-                    var tempId = block.ElemId;
+                    var alteId = block.ElemId;
                     ZeichneBlockElement(block, ((IBenennbar) block).Bezeichnung, FarbeTrag, LinieTrag, false);
                     Zeichnung.SelektiereKeine();
-                    Objekt.Lösche(tempId);
+                    Objekt.Lösche(alteId);
                     return true;
 
                 case CadQuelle.Cad:
