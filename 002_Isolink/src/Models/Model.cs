@@ -1532,7 +1532,7 @@ namespace Isolink.Models
             return result;
         }
 
-        public void FügeVosatzschichtHinzu(ref Vorsatzschicht neueSchicht)
+        public void FügeVorsatzschichtHinzu(ref Vorsatzschicht neueSchicht)
         {
             TAObject.FügeHinzuVorsatzschicht(ref neueSchicht);
             SendeEigenschaftenGeändertEvent();
@@ -1543,7 +1543,7 @@ namespace Isolink.Models
             SendeEigenschaftenGeändertEvent();
         }
         /// <summary>
-        /// Adds a facing layer with only a name set. Unlike FügeVosatzschichtHinzu, it raises no
+        /// Adds a facing layer with only a name set. Unlike FügeVorsatzschichtHinzu, it raises no
         /// EigenschaftenGeändert.
         /// </summary>
         public void FügeVorsatzschichtDerTragschichtHinzu(string name)

@@ -380,7 +380,7 @@ namespace Isolink.ViewModels
         }
 
         // Neu (#38438). Die Bezeichnung der selektierten neuen Ankerverteilung ist noch nicht bekannt.
-        public void SezteNeueAnkerverteilung()
+        public void SetzeNeueAnkerverteilung()
         {
             // The default name of a new layout is made unique against every entry currently in the
             // dropdown, placeholder included, before it is shown and added to the model.

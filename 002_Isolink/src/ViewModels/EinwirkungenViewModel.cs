@@ -203,7 +203,7 @@ namespace Isolink.ViewModels
             return namenListe;
         }
 
-        public void SezteNeueEinwirkungen()
+        public void SetzeNeueEinwirkungen()
         {
             // The default name of a new EWK is made unique against the current dropdown entries,
             // placeholder included, and is then handed to the model by reference and shown.

@@ -334,7 +334,7 @@ namespace Isolink.ViewModels
             AktualisiereModelEigenschaften();
         }
 
-        public void SezteNeueVorsatzschicht()
+        public void SetzeNeueVorsatzschicht()
         {
             Vorsatzschicht neueVorsatzschicht = new Vorsatzschicht();
             string name = neueVorsatzschicht.Bezeichnung;
@@ -344,7 +344,7 @@ namespace Isolink.ViewModels
             neueVorsatzschicht.Bezeichnung = name;
             // Passed by ref, so the catalogue lookups below apply to whatever reference the call
             // leaves in neueVorsatzschicht.
-            _model.FügeVosatzschichtHinzu(ref neueVorsatzschicht);
+            _model.FügeVorsatzschichtHinzu(ref neueVorsatzschicht);
             // The new layer is selected before its name is set, so the name does not rename the
             // layer selected until now.
             VorsatzschichtIndex = _model.TAObject.Vorsatzschichten.IndexOf(neueVorsatzschicht) + 1;

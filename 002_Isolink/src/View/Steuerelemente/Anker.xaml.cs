@@ -201,7 +201,7 @@ namespace Isolink.View.Steuerelemente
                 var vm = (AnkerViewModel)DataContext;
                 // Null-conditional calls let a missing DataContext skip creation instead of
                 // throwing here.
-                vm?.SezteNeueAnkerverteilung();
+                vm?.SetzeNeueAnkerverteilung();
 
                 // nach der letzten Nummer markieren
                 cb.SelectedItem =  vm?.SelektierteAnkerverteilungName;

@@ -80,7 +80,7 @@ namespace Isolink.View.Steuerelemente {
                 if (combobox.SelectedIndex == 0) //Erstellen
                 {
                     EinwirkungenViewModel einwirkungenViewModel = (EinwirkungenViewModel)this.DataContext;
-                    einwirkungenViewModel?.SezteNeueEinwirkungen();
+                    einwirkungenViewModel?.SetzeNeueEinwirkungen();
                     combobox.SelectedItem = einwirkungenViewModel?.SelektierteEinwirkungenName;
                 }
             }

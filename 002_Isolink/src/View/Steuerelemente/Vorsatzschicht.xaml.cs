@@ -71,7 +71,7 @@ namespace Isolink.View.Steuerelemente
                 if (cb.SelectedIndex == 0)
                 {
                     VorsatzschichtViewModel vm = (VorsatzschichtViewModel)this.DataContext;
-                    vm?.SezteNeueVorsatzschicht();
+                    vm?.SetzeNeueVorsatzschicht();
 
                     cb.SelectedItem = vm?.SelektierteVorsatzschichtName;
                 }
