@@ -445,39 +445,39 @@ namespace Isolink.ViewModels
             DataTable Tabelle;
             DataRow Zeile;
             Tabelle = new DataTable();
-            var xx = new DataColumn();
+            var spalte = new DataColumn();
             // Type.GetType("System.String") is the same as typeof(string); every column is text,
             // so numeric results are stored as strings.
-            xx.DataType = Type.GetType("System.String"); // Symbol muss an Summen-Tabelle angeglichen werden.
-            xx.ColumnName = "Positionsbezeichnung";
-            Tabelle.Columns.Add(xx);
+            spalte.DataType = Type.GetType("System.String"); // Symbol muss an Summen-Tabelle angeglichen werden.
+            spalte.ColumnName = "Positionsbezeichnung";
+            Tabelle.Columns.Add(spalte);
 
-            xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String");
-            xx.ColumnName = "Erzeugnisnummer";
-            Tabelle.Columns.Add(xx);
+            spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String");
+            spalte.ColumnName = "Erzeugnisnummer";
+            Tabelle.Columns.Add(spalte);
 
-            xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String");
-            xx.ColumnName = "HA-Anker-Bezeichnung";
-            Tabelle.Columns.Add(xx);
+            spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String");
+            spalte.ColumnName = "HA-Anker-Bezeichnung";
+            Tabelle.Columns.Add(spalte);
 
-            xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String");
-            xx.ColumnName = "HA-Gewicht";
-            Tabelle.Columns.Add(xx);
+            spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String");
+            spalte.ColumnName = "HA-Gewicht";
+            Tabelle.Columns.Add(spalte);
 
 
 
-            xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String");
-            xx.ColumnName = "DA-Anker-Bezeichnung";
-            Tabelle.Columns.Add(xx);
+            spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String");
+            spalte.ColumnName = "DA-Anker-Bezeichnung";
+            Tabelle.Columns.Add(spalte);
 
-            xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String");
-            xx.ColumnName = "DA-Gewicht";
-            Tabelle.Columns.Add(xx);
+            spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String");
+            spalte.ColumnName = "DA-Gewicht";
+            Tabelle.Columns.Add(spalte);
 
 
 
@@ -519,30 +519,30 @@ namespace Isolink.ViewModels
             // differs, "Symbol" instead of "Positionsbezeichnung".
             DataRow Zeile;
             Tabelle = new DataTable();
-            var xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String"); // Symbol muss an Stueckliste-Tabelle angeglichen werden.
-            xx.ColumnName = "Symbol";
-            Tabelle.Columns.Add(xx);
+            var spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String"); // Symbol muss an Stueckliste-Tabelle angeglichen werden.
+            spalte.ColumnName = "Symbol";
+            Tabelle.Columns.Add(spalte);
 
-            xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String");
-            xx.ColumnName = "HA-Anker-Bezeichnung";
-            Tabelle.Columns.Add(xx);
+            spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String");
+            spalte.ColumnName = "HA-Anker-Bezeichnung";
+            Tabelle.Columns.Add(spalte);
 
-            xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String");
-            xx.ColumnName = "HA-Gewicht";
-            Tabelle.Columns.Add(xx);
+            spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String");
+            spalte.ColumnName = "HA-Gewicht";
+            Tabelle.Columns.Add(spalte);
 
-            xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String");
-            xx.ColumnName = "DA-Anker-Bezeichnung";
-            Tabelle.Columns.Add(xx);
+            spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String");
+            spalte.ColumnName = "DA-Anker-Bezeichnung";
+            Tabelle.Columns.Add(spalte);
 
-            xx = new DataColumn();
-            xx.DataType = Type.GetType("System.String");
-            xx.ColumnName = "DA-Gewicht";
-            Tabelle.Columns.Add(xx);
+            spalte = new DataColumn();
+            spalte.DataType = Type.GetType("System.String");
+            spalte.ColumnName = "DA-Gewicht";
+            Tabelle.Columns.Add(spalte);
             // -----------------------------------------------------------
 
 
