@@ -50,7 +50,7 @@ namespace Isolink.View.Steuerelemente.Drucken
         /// index it parses from a viewbox name, so this must be set before the XPS document is
         /// created.
         /// </summary>
-        public List<PositionsDaten> _gedrucktePpositionen;
+        public List<PositionsDaten> _gedrucktePositionen;
 
         /// <summary>
         /// CAD window name that was active before a report was built, so Beende can draw it again;
@@ -185,7 +185,7 @@ namespace Isolink.View.Steuerelemente.Drucken
             _cadFensternameAktiv = info.CadViewModel.FensternameAktiv;
             // Stored before CreateXpsDocument, because the viewbox handler indexes this list while
             // the XPS is rendered.
-            _gedrucktePpositionen = positionenZumDruck;
+            _gedrucktePositionen = positionenZumDruck;
             try
             {
                 //Die Reportdaten werden vorbereitet
@@ -865,7 +865,6 @@ namespace Isolink.View.Steuerelemente.Drucken
            // Replaces drawing placeholders with live CAD drawings: "…Das_1" viewboxes get the
            // position's DAS view, "…Schnitt" viewboxes the section of one facing layer. Each
            // redraw changes the CAD window, which is why Beende restores it.
-           bool checkIfRightViewboxSet = true;
 
             var viewModel = (ProjektViewModel)DataContext;
             Grid xamlGrid = null;
@@ -878,14 +877,13 @@ namespace Isolink.View.Steuerelemente.Drucken
                 if (e.Viewbox.Name.EndsWith("Das_1"))
                 {
                     // The position index is parsed from the viewbox name and used directly on
-                    // _gedrucktePpositionen.
-                    var indexInTAL = GetIndexSectionFromElementName(e.Viewbox.Name, "dsSection_V0");
+                    // _gedrucktePositionen.
+                    var positionsIndex = GetIndexSectionFromElementName(e.Viewbox.Name, "dsSection_V0");
 
-                    var itemName = _gedrucktePpositionen[indexInTAL].ItemName;
-                    var pAusrichtung = _gedrucktePpositionen[indexInTAL];
+                    var position = _gedrucktePositionen[positionsIndex];
                     var zeichenebene = GlobaleConstanten.Zeichnung.cadDasAnsicht;
 
-                    viewModel.CadViewModel.ZeichneNeu(zeichenebene, pAusrichtung);
+                    viewModel.CadViewModel.ZeichneNeu(zeichenebene, position);
                     xamlGrid = (Grid)_andockfensterCAD.DokumentDwgFenster.GibXaml(gutStreckungsfaktor * 5.0);
 
                     // Templates that contain the element "das_border2" allow a taller DAS drawing
@@ -894,8 +892,8 @@ namespace Isolink.View.Steuerelemente.Drucken
                     // Size limits scale with the position's real size. Example: width 4000 gives
                     // 4000 × 0.12 = 480, kept between MinWidth and 600; height 3000 gives 360,
                     // capped at 300 or 400 depending on the template.
-                    e.Viewbox.MaxWidth = Math.Min(Math.Max(e.Viewbox.MinWidth, pAusrichtung.EigentlicheBreite * 0.12), 600);
-                    e.Viewbox.MaxHeight = Math.Min(Math.Max(e.Viewbox.MinHeight, pAusrichtung.EigentlicheHoehe * 0.12), isSectionLabelOnBottom ? 400 : 300);
+                    e.Viewbox.MaxWidth = Math.Min(Math.Max(e.Viewbox.MinWidth, position.EigentlicheBreite * 0.12), 600);
+                    e.Viewbox.MaxHeight = Math.Min(Math.Max(e.Viewbox.MinHeight, position.EigentlicheHoehe * 0.12), isSectionLabelOnBottom ? 400 : 300);
 
                     //Sehr unschöne regelung aus dem alten Prog falls das Label verschoben (d.h. Breite größer als 500)
                     //und falls der Höhenwert 400 ist erst ab einer Breite von 590 verschieben
@@ -917,16 +915,16 @@ namespace Isolink.View.Steuerelemente.Drucken
                     // A section slot carries two indexes in its name: the facing-layer index and
                     // the position index.
                     var indexInVSchichtList = GetIndexSectionFromElementName(e.Viewbox.Name, "dsVSchichtList_V0");
-                    var indexInTAL = GetIndexSectionFromElementName(e.Viewbox.Name, "dsSection_V0");
+                    var positionsIndex = GetIndexSectionFromElementName(e.Viewbox.Name, "dsSection_V0");
 
                     //übergibt zwei Zahlen. zum einen den Index aus dem Einbau zum anderen die Ziffer die aus V3 steht.
                     //da dies Voraussetzung für Vsatzschale
-                    var pAusrichtung = _gedrucktePpositionen[indexInTAL];
+                    var position = _gedrucktePositionen[positionsIndex];
                     var zeichenebene = GlobaleConstanten.Zeichnung.cadVorsatzschicht;
 
                     // Draws only the chosen facing layer of the chosen position before the window
                     // is captured as XAML.
-                    viewModel.CadViewModel.ZeichneVosatzschicht(pAusrichtung, indexInVSchichtList);
+                    viewModel.CadViewModel.ZeichneVosatzschicht(position, indexInVSchichtList);
                     xamlGrid = (Grid)_andockfensterCAD.DokumentDwgFenster.GibXaml(gutStreckungsfaktor * 5.0);
                 }
             }
