@@ -217,10 +217,10 @@ namespace Isolink.View.Steuerelemente.Drucken
 
                 // The whole template is read into XamlData; the reader is closed only after the
                 // image path is set.
-                var DocumentStreamTextblock = new StreamReader(new FileStream(ReportVorlagenPfad, FileMode.Open, FileAccess.Read));
-                report.XamlData = DocumentStreamTextblock.ReadToEnd();
+                var vorlagenLeser = new StreamReader(new FileStream(ReportVorlagenPfad, FileMode.Open, FileAccess.Read));
+                report.XamlData = vorlagenLeser.ReadToEnd();
                 report.XamlImagePath = Sollavex.Gemeinsam.Allgemein.Datei.LöseVerzeichnis(ReportBildPfad);
-                DocumentStreamTextblock.Close();
+                vorlagenLeser.Close();
                 //Alle im report-Dokument hinterlegten lokalisierten elemente holen
                 List<string> stringKeys = report.GetLocKeysList();
 
@@ -291,10 +291,10 @@ namespace Isolink.View.Steuerelemente.Drucken
                     ReportVorlagenPfad = ReportVorlagenPfad.Replace(@"\Seite\", @"\Seite_ohne_Rahmen\");
                 }
 
-                var DocumentStreamTextblock = new StreamReader(new FileStream(ReportVorlagenPfad, FileMode.Open, FileAccess.Read));
-                report.XamlData = DocumentStreamTextblock.ReadToEnd();
+                var vorlagenLeser = new StreamReader(new FileStream(ReportVorlagenPfad, FileMode.Open, FileAccess.Read));
+                report.XamlData = vorlagenLeser.ReadToEnd();
                 report.XamlImagePath = Sollavex.Gemeinsam.Allgemein.Datei.LöseVerzeichnis(ReportBildPfad);
-                DocumentStreamTextblock.Close();
+                vorlagenLeser.Close();
                 List<string> stringKeys = report.GetLocKeysList();
 
                 var envelop = new ReportData();
@@ -352,16 +352,16 @@ namespace Isolink.View.Steuerelemente.Drucken
             data.ReportDocumentValues.Add("IsolinkVersion", info.ProjektModel.ProjektKatalog.IsolinkVersion);
 
             // Becomes false as soon as any printed position reports empty results.
-            bool keinePositionArchiviert = true;
+            bool alleErgebnisseVorhanden = true;
             foreach(var p in gedrucktePositionen)
             {
                 if(p.Ergebnisse.SindLeer())
                 {
-                    keinePositionArchiviert = false;
+                    alleErgebnisseVorhanden = false;
                 }
             }
 
-            if(!keinePositionArchiviert)
+            if(!alleErgebnisseVorhanden)
             {
                 // Called only when at least one position has empty results; the returned table is
                 // not added to the report.
@@ -463,7 +463,7 @@ namespace Isolink.View.Steuerelemente.Drucken
                 {
                     var vorsatzschicht = element.Vorsatzschichten[vs - 1];
                     // Layer label is "V" plus the layer's Bezeichnung, e.g. "V2".
-                    var vsZaehler = "V" + ((Schicht)vorsatzschicht).Bezeichnung;
+                    var vsBezeichnung = "V" + vorsatzschicht.Bezeichnung;
 
                     var addVorsatzschichtElement = new SectionItemData();
                     //Bezeichnung Vorsatzschicht und anlzahl
@@ -482,7 +482,7 @@ namespace Isolink.View.Steuerelemente.Drucken
 
                     // The layer label is printed only when a position has more than one facing
                     // layer. Example: two layers give "V1" and "V2"; a single layer gives "".
-                    addVorsatzschichtElement.ReportDocumentValues.Add("VsBezeichnung2", (vorsatzschichtenCount > 1) ? vsZaehler : "");
+                    addVorsatzschichtElement.ReportDocumentValues.Add("VsBezeichnung2", (vorsatzschichtenCount > 1) ? vsBezeichnung : "");
                     // Anchor counts are the regular plus extra positions of each anchor type, e.g.
                     // 12 + 2 = 14.
                     addVorsatzschichtElement.ReportDocumentValues.Add("VorAnkerAnz", (vorsatzschicht.Tah.Positionen.Count + vorsatzschicht.Tah.PositionenExtra.Count));
@@ -496,11 +496,11 @@ namespace Isolink.View.Steuerelemente.Drucken
 
                     // Load-bearing layer thickness is repeated in every layer item so each layer's
                     // block is complete on its own.
-                    addVorsatzschichtElement.ReportDocumentValues.Add("dickeTrag", ((Schicht)element.Tragschicht).Dicke);
+                    addVorsatzschichtElement.ReportDocumentValues.Add("dickeTrag", element.Tragschicht.Dicke);
 
                     addVorsatzschichtElement.ReportDocumentValues.Add("dickeOrtbeton", element.DickeOrtbeton);
                     addVorsatzschichtElement.ReportDocumentValues.Add("dickeDaemmung", element.DickeDaemm);
-                    addVorsatzschichtElement.ReportDocumentValues.Add("dickeVorsatz", ((Schicht)vorsatzschicht).Dicke);
+                    addVorsatzschichtElement.ReportDocumentValues.Add("dickeVorsatz", vorsatzschicht.Dicke);
 
                     addVorsatzschichtElement.ReportDocumentValues.Add("DickeGesamt", element.DickeGesamt);
 
@@ -533,12 +533,12 @@ namespace Isolink.View.Steuerelemente.Drucken
                     addVorsatzschichtElement.ReportDocumentValues.Add("rGSuctionWind", vorsatzschicht.Belastung.Windsog);
                     // Fresh-concrete pressure is reported only for non-sandwich positions;
                     // sandwich positions always show 0.
-                    double GDruck = 0;
+                    double frischbetondruck = 0;
                     if (!element.IstSandwich)
                     {
-                        GDruck = vorsatzschicht.Belastung.Frischbetondruck;
+                        frischbetondruck = vorsatzschicht.Belastung.Frischbetondruck;
                     }
-                    addVorsatzschichtElement.ReportDocumentValues.Add("serviceRDensityFreshConcretePressure", GDruck);
+                    addVorsatzschichtElement.ReportDocumentValues.Add("serviceRDensityFreshConcretePressure", frischbetondruck);
 
                     addVorsatzschichtElement.ReportDocumentValues.Add("TTemperatureDifferenceL", vorsatzschicht.Belastung.TemperaturdifferenzLinear);
                     addVorsatzschichtElement.ReportDocumentValues.Add("TTemperatureDifference", vorsatzschicht.Belastung.Temperaturdifferenz);
@@ -699,14 +699,14 @@ namespace Isolink.View.Steuerelemente.Drucken
             table.TableName = "dattbl_V0";
             data.DataTables.Add(table);
 
-            var nn = "";
+            var hinweise = "";
             // Each translated note is followed by a line break, so the text ends with one; no
             // notes gives "".
-            foreach (var h in info.ProjektModel.ProjektKatalog.HinweiseFuerStueckliste)
+            foreach (var hinweis in info.ProjektModel.ProjektKatalog.HinweiseFuerStueckliste)
             {
-                nn = nn + h.VersucheÜbersetzungInGegebeneKultur(kultur) + Environment.NewLine;
+                hinweise = hinweise + hinweis.VersucheÜbersetzungInGegebeneKultur(kultur) + Environment.NewLine;
             }
-            data.ReportDocumentValues.Add("hinweisFuerStueckliste", nn);
+            data.ReportDocumentValues.Add("hinweisFuerStueckliste", hinweise);
         }
 
         /// <summary>
