@@ -92,16 +92,16 @@ namespace Isolink.View.Steuerelemente.Drucken
             // While the panel is hidden, the printer list is left as it was.
             if (!IsVisible)
                 return;
-            duckerAuswahl.Items.Clear();
+            druckerAuswahl.Items.Clear();
             var printerNames = PrinterSettings.InstalledPrinters;
             foreach (var pn in printerNames)
             {
-                duckerAuswahl.Items.Add(pn);
+                druckerAuswahl.Items.Add(pn);
             }
             // A fresh PrintDocument starts on the system default printer, so its name preselects
             // that entry in the list.
             _druckDokument = new PrintDocument();
-            duckerAuswahl.Text = _druckDokument.PrinterSettings.PrinterName;
+            druckerAuswahl.Text = _druckDokument.PrinterSettings.PrinterName;
         }
 
         private void InitialisiereReport()
@@ -245,7 +245,7 @@ namespace Isolink.View.Steuerelemente.Drucken
 
         private void ProjektDrucken_OnUnloaded(object sender, RoutedEventArgs e)
         {
-            // Lets the preview release what it holds when the panel is closed.
+            // Lets the preview redraw the CAD view that was active before the report.
             Vorschau.Beende();
         }
 

@@ -100,7 +100,7 @@ namespace Isolink.View.Steuerelemente.Drucken
             {
                 // The combo box text is used as the queue name, either local ("HP") or UNC
                 // ("\\server\queue").
-                drucker = ((ComboBox)_projektDrucken.duckerAuswahl).Text;
+                drucker = _projektDrucken.druckerAuswahl.Text;
                 if (!string.IsNullOrEmpty(drucker))
                 {
                     PrintServer printServer = null;
