@@ -57,9 +57,7 @@ namespace Isolink.View.Steuerelemente.Drucken
         {
             get
             {
-                double result = 0;
-                result = Size.Width - Margin.Left - Margin.Right;
-                return result;
+                return Size.Width - Margin.Left - Margin.Right;
             }
         }
 
