@@ -50,7 +50,7 @@ namespace Isolink.View.Steuerelemente.Drucken
         /// index it parses from a viewbox name, so this must be set before the XPS document is
         /// created.
         /// </summary>
-        public List<PositionsDaten> _gedrucktePpositionen;
+        public List<PositionsDaten> _gedrucktePositionen;
 
         /// <summary>
         /// CAD window name that was active before a report was built, so Beende can draw it again;
@@ -100,7 +100,7 @@ namespace Isolink.View.Steuerelemente.Drucken
             {
                 // The combo box text is used as the queue name, either local ("HP") or UNC
                 // ("\\server\queue").
-                drucker = ((ComboBox)_projektDrucken.duckerAuswahl).Text;
+                drucker = _projektDrucken.druckerAuswahl.Text;
                 if (!string.IsNullOrEmpty(drucker))
                 {
                     PrintServer printServer = null;
@@ -185,7 +185,7 @@ namespace Isolink.View.Steuerelemente.Drucken
             _cadFensternameAktiv = info.CadViewModel.FensternameAktiv;
             // Stored before CreateXpsDocument, because the viewbox handler indexes this list while
             // the XPS is rendered.
-            _gedrucktePpositionen = positionenZumDruck;
+            _gedrucktePositionen = positionenZumDruck;
             try
             {
                 //Die Reportdaten werden vorbereitet
@@ -217,10 +217,10 @@ namespace Isolink.View.Steuerelemente.Drucken
 
                 // The whole template is read into XamlData; the reader is closed only after the
                 // image path is set.
-                var DocumentStreamTextblock = new StreamReader(new FileStream(ReportVorlagenPfad, FileMode.Open, FileAccess.Read));
-                report.XamlData = DocumentStreamTextblock.ReadToEnd();
+                var vorlagenLeser = new StreamReader(new FileStream(ReportVorlagenPfad, FileMode.Open, FileAccess.Read));
+                report.XamlData = vorlagenLeser.ReadToEnd();
                 report.XamlImagePath = Sollavex.Gemeinsam.Allgemein.Datei.LöseVerzeichnis(ReportBildPfad);
-                DocumentStreamTextblock.Close();
+                vorlagenLeser.Close();
                 //Alle im report-Dokument hinterlegten lokalisierten elemente holen
                 List<string> stringKeys = report.GetLocKeysList();
 
@@ -291,10 +291,10 @@ namespace Isolink.View.Steuerelemente.Drucken
                     ReportVorlagenPfad = ReportVorlagenPfad.Replace(@"\Seite\", @"\Seite_ohne_Rahmen\");
                 }
 
-                var DocumentStreamTextblock = new StreamReader(new FileStream(ReportVorlagenPfad, FileMode.Open, FileAccess.Read));
-                report.XamlData = DocumentStreamTextblock.ReadToEnd();
+                var vorlagenLeser = new StreamReader(new FileStream(ReportVorlagenPfad, FileMode.Open, FileAccess.Read));
+                report.XamlData = vorlagenLeser.ReadToEnd();
                 report.XamlImagePath = Sollavex.Gemeinsam.Allgemein.Datei.LöseVerzeichnis(ReportBildPfad);
-                DocumentStreamTextblock.Close();
+                vorlagenLeser.Close();
                 List<string> stringKeys = report.GetLocKeysList();
 
                 var envelop = new ReportData();
@@ -352,16 +352,16 @@ namespace Isolink.View.Steuerelemente.Drucken
             data.ReportDocumentValues.Add("IsolinkVersion", info.ProjektModel.ProjektKatalog.IsolinkVersion);
 
             // Becomes false as soon as any printed position reports empty results.
-            bool keinePositionArchiviert = true;
+            bool alleErgebnisseVorhanden = true;
             foreach(var p in gedrucktePositionen)
             {
                 if(p.Ergebnisse.SindLeer())
                 {
-                    keinePositionArchiviert = false;
+                    alleErgebnisseVorhanden = false;
                 }
             }
 
-            if(!keinePositionArchiviert)
+            if(!alleErgebnisseVorhanden)
             {
                 // Called only when at least one position has empty results; the returned table is
                 // not added to the report.
@@ -463,7 +463,7 @@ namespace Isolink.View.Steuerelemente.Drucken
                 {
                     var vorsatzschicht = element.Vorsatzschichten[vs - 1];
                     // Layer label is "V" plus the layer's Bezeichnung, e.g. "V2".
-                    var vsZaehler = "V" + ((Schicht)vorsatzschicht).Bezeichnung;
+                    var vsBezeichnung = "V" + vorsatzschicht.Bezeichnung;
 
                     var addVorsatzschichtElement = new SectionItemData();
                     //Bezeichnung Vorsatzschicht und anlzahl
@@ -482,7 +482,7 @@ namespace Isolink.View.Steuerelemente.Drucken
 
                     // The layer label is printed only when a position has more than one facing
                     // layer. Example: two layers give "V1" and "V2"; a single layer gives "".
-                    addVorsatzschichtElement.ReportDocumentValues.Add("VsBezeichnung2", (vorsatzschichtenCount > 1) ? vsZaehler : "");
+                    addVorsatzschichtElement.ReportDocumentValues.Add("VsBezeichnung2", (vorsatzschichtenCount > 1) ? vsBezeichnung : "");
                     // Anchor counts are the regular plus extra positions of each anchor type, e.g.
                     // 12 + 2 = 14.
                     addVorsatzschichtElement.ReportDocumentValues.Add("VorAnkerAnz", (vorsatzschicht.Tah.Positionen.Count + vorsatzschicht.Tah.PositionenExtra.Count));
@@ -496,11 +496,11 @@ namespace Isolink.View.Steuerelemente.Drucken
 
                     // Load-bearing layer thickness is repeated in every layer item so each layer's
                     // block is complete on its own.
-                    addVorsatzschichtElement.ReportDocumentValues.Add("dickeTrag", ((Schicht)element.Tragschicht).Dicke);
+                    addVorsatzschichtElement.ReportDocumentValues.Add("dickeTrag", element.Tragschicht.Dicke);
 
                     addVorsatzschichtElement.ReportDocumentValues.Add("dickeOrtbeton", element.DickeOrtbeton);
                     addVorsatzschichtElement.ReportDocumentValues.Add("dickeDaemmung", element.DickeDaemm);
-                    addVorsatzschichtElement.ReportDocumentValues.Add("dickeVorsatz", ((Schicht)vorsatzschicht).Dicke);
+                    addVorsatzschichtElement.ReportDocumentValues.Add("dickeVorsatz", vorsatzschicht.Dicke);
 
                     addVorsatzschichtElement.ReportDocumentValues.Add("DickeGesamt", element.DickeGesamt);
 
@@ -533,12 +533,12 @@ namespace Isolink.View.Steuerelemente.Drucken
                     addVorsatzschichtElement.ReportDocumentValues.Add("rGSuctionWind", vorsatzschicht.Belastung.Windsog);
                     // Fresh-concrete pressure is reported only for non-sandwich positions;
                     // sandwich positions always show 0.
-                    double GDruck = 0;
+                    double frischbetondruck = 0;
                     if (!element.IstSandwich)
                     {
-                        GDruck = vorsatzschicht.Belastung.Frischbetondruck;
+                        frischbetondruck = vorsatzschicht.Belastung.Frischbetondruck;
                     }
-                    addVorsatzschichtElement.ReportDocumentValues.Add("serviceRDensityFreshConcretePressure", GDruck);
+                    addVorsatzschichtElement.ReportDocumentValues.Add("serviceRDensityFreshConcretePressure", frischbetondruck);
 
                     addVorsatzschichtElement.ReportDocumentValues.Add("TTemperatureDifferenceL", vorsatzschicht.Belastung.TemperaturdifferenzLinear);
                     addVorsatzschichtElement.ReportDocumentValues.Add("TTemperatureDifference", vorsatzschicht.Belastung.Temperaturdifferenz);
@@ -699,14 +699,14 @@ namespace Isolink.View.Steuerelemente.Drucken
             table.TableName = "dattbl_V0";
             data.DataTables.Add(table);
 
-            var nn = "";
+            var hinweise = "";
             // Each translated note is followed by a line break, so the text ends with one; no
             // notes gives "".
-            foreach (var h in info.ProjektModel.ProjektKatalog.HinweiseFuerStueckliste)
+            foreach (var hinweis in info.ProjektModel.ProjektKatalog.HinweiseFuerStueckliste)
             {
-                nn = nn + h.VersucheÜbersetzungInGegebeneKultur(kultur) + Environment.NewLine;
+                hinweise = hinweise + hinweis.VersucheÜbersetzungInGegebeneKultur(kultur) + Environment.NewLine;
             }
-            data.ReportDocumentValues.Add("hinweisFuerStueckliste", nn);
+            data.ReportDocumentValues.Add("hinweisFuerStueckliste", hinweise);
         }
 
         /// <summary>
@@ -865,7 +865,6 @@ namespace Isolink.View.Steuerelemente.Drucken
            // Replaces drawing placeholders with live CAD drawings: "…Das_1" viewboxes get the
            // position's DAS view, "…Schnitt" viewboxes the section of one facing layer. Each
            // redraw changes the CAD window, which is why Beende restores it.
-           bool checkIfRightViewboxSet = true;
 
             var viewModel = (ProjektViewModel)DataContext;
             Grid xamlGrid = null;
@@ -878,14 +877,13 @@ namespace Isolink.View.Steuerelemente.Drucken
                 if (e.Viewbox.Name.EndsWith("Das_1"))
                 {
                     // The position index is parsed from the viewbox name and used directly on
-                    // _gedrucktePpositionen.
-                    var indexInTAL = GetIndexSectionFromElementName(e.Viewbox.Name, "dsSection_V0");
+                    // _gedrucktePositionen.
+                    var positionsIndex = GetIndexSectionFromElementName(e.Viewbox.Name, "dsSection_V0");
 
-                    var itemName = _gedrucktePpositionen[indexInTAL].ItemName;
-                    var pAusrichtung = _gedrucktePpositionen[indexInTAL];
+                    var position = _gedrucktePositionen[positionsIndex];
                     var zeichenebene = GlobaleConstanten.Zeichnung.cadDasAnsicht;
 
-                    viewModel.CadViewModel.ZeichneNeu(zeichenebene, pAusrichtung);
+                    viewModel.CadViewModel.ZeichneNeu(zeichenebene, position);
                     xamlGrid = (Grid)_andockfensterCAD.DokumentDwgFenster.GibXaml(gutStreckungsfaktor * 5.0);
 
                     // Templates that contain the element "das_border2" allow a taller DAS drawing
@@ -894,8 +892,8 @@ namespace Isolink.View.Steuerelemente.Drucken
                     // Size limits scale with the position's real size. Example: width 4000 gives
                     // 4000 × 0.12 = 480, kept between MinWidth and 600; height 3000 gives 360,
                     // capped at 300 or 400 depending on the template.
-                    e.Viewbox.MaxWidth = Math.Min(Math.Max(e.Viewbox.MinWidth, pAusrichtung.EigentlicheBreite * 0.12), 600);
-                    e.Viewbox.MaxHeight = Math.Min(Math.Max(e.Viewbox.MinHeight, pAusrichtung.EigentlicheHoehe * 0.12), isSectionLabelOnBottom ? 400 : 300);
+                    e.Viewbox.MaxWidth = Math.Min(Math.Max(e.Viewbox.MinWidth, position.EigentlicheBreite * 0.12), 600);
+                    e.Viewbox.MaxHeight = Math.Min(Math.Max(e.Viewbox.MinHeight, position.EigentlicheHoehe * 0.12), isSectionLabelOnBottom ? 400 : 300);
 
                     //Sehr unschöne regelung aus dem alten Prog falls das Label verschoben (d.h. Breite größer als 500)
                     //und falls der Höhenwert 400 ist erst ab einer Breite von 590 verschieben
@@ -917,16 +915,16 @@ namespace Isolink.View.Steuerelemente.Drucken
                     // A section slot carries two indexes in its name: the facing-layer index and
                     // the position index.
                     var indexInVSchichtList = GetIndexSectionFromElementName(e.Viewbox.Name, "dsVSchichtList_V0");
-                    var indexInTAL = GetIndexSectionFromElementName(e.Viewbox.Name, "dsSection_V0");
+                    var positionsIndex = GetIndexSectionFromElementName(e.Viewbox.Name, "dsSection_V0");
 
                     //übergibt zwei Zahlen. zum einen den Index aus dem Einbau zum anderen die Ziffer die aus V3 steht.
                     //da dies Voraussetzung für Vsatzschale
-                    var pAusrichtung = _gedrucktePpositionen[indexInTAL];
+                    var position = _gedrucktePositionen[positionsIndex];
                     var zeichenebene = GlobaleConstanten.Zeichnung.cadVorsatzschicht;
 
                     // Draws only the chosen facing layer of the chosen position before the window
                     // is captured as XAML.
-                    viewModel.CadViewModel.ZeichneVosatzschicht(pAusrichtung, indexInVSchichtList);
+                    viewModel.CadViewModel.ZeichneVosatzschicht(position, indexInVSchichtList);
                     xamlGrid = (Grid)_andockfensterCAD.DokumentDwgFenster.GibXaml(gutStreckungsfaktor * 5.0);
                 }
             }
