@@ -251,7 +251,7 @@ namespace Isolink.ViewModels
         /// </summary>
         /// <param name="position">Die Position der Vorsatzschicht.</param>
         /// <param name="vorsatzIndex">Der Index der Vorsatzschicht.</param>
-        public void ZeichneVosatzschicht(PositionsDaten position, int vorsatzIndex)
+        public void ZeichneVorsatzschicht(PositionsDaten position, int vorsatzIndex)
         {
             // No view-name check here, and Fenstername is not changed.
             if (IstCADInitialisiert)

@@ -924,7 +924,7 @@ namespace Isolink.View.Steuerelemente.Drucken
 
                     // Draws only the chosen facing layer of the chosen position before the window
                     // is captured as XAML.
-                    viewModel.CadViewModel.ZeichneVosatzschicht(position, indexInVSchichtList);
+                    viewModel.CadViewModel.ZeichneVorsatzschicht(position, indexInVSchichtList);
                     xamlGrid = (Grid)_andockfensterCAD.DokumentDwgFenster.GibXaml(gutStreckungsfaktor * 5.0);
                 }
             }
